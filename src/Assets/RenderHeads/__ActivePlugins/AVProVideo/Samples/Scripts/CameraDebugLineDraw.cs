@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CameraDebugLineDraw : MonoBehaviour 
+{
+	// Destroy the script
+	void Awake()
+	{
+		Destroy( this );
+	}
+}

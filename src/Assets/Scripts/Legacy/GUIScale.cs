@@ -1,0 +1,52 @@
+using UnityEngine;
+using System.Collections;
+
+public class GUIScale : MonoBehaviour {
+	
+	private Vector2 m_original;
+	
+	private void Awake () {
+		m_original.x = transform.localScale.x;
+		m_original.y = transform.localScale.z;
+	}
+	
+	private void OnEnable () {
+		UpdateScale();
+		Messenger.Listen(typeof(MessageRefreshGUI), new Messenger.ReceiveMessageDelegate(OnRefreshGUI));
+	}
+	
+	private void OnDisable () {
+		Messenger.Remove(typeof(MessageRefreshGUI), new Messenger.ReceiveMessageDelegate(OnRefreshGUI));
+	}
+	
+	private void OnRefreshGUI (Message m) {
+		StartCoroutine(WaitBeforeUpdateScale());
+	}
+	
+	private IEnumerator WaitBeforeUpdateScale () {
+		yield return new WaitForEndOfFrame();
+		yield return new WaitForEndOfFrame();
+		UpdateScale();
+	}
+	
+	public void UpdateScale () {
+		// Fix scale
+		Camera cam = MgrGUI.Instance.GetComponentInChildren<Camera>();
+		float aspect = (float)System.Math.Round(cam.aspect, 3);
+		
+		Vector3 scale = transform.localScale;
+		if (aspect == 1.778f) {
+			scale.x = m_original.x;
+			scale.z = m_original.y;
+		}
+		else if (aspect < 1.778f) {
+			scale.x = m_original.x*cam.aspect/1.778f;
+			scale.z = m_original.y*cam.aspect/1.778f;
+		} 
+		else {
+			scale.x = m_original.x*1.778f/cam.aspect;
+			scale.z = m_original.y*1.778f/cam.aspect;
+		}
+		transform.localScale = scale;
+	}
+}

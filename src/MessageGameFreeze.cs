@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MessageGameFreeze : Message {
+
+	public MessageGameFreeze() {
+		Publish();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MessageGameNewStart : Message {
+
+	public MessageGameNewStart() {
+		
+		Publish();
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MessageGamePause : Message {
+
+	public MessageGamePause() {
+        new MessageGameFreeze();
+		Publish();
+	}
+
+}

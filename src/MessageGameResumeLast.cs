@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MessageGameResumeLast : Message {
+	public MessageGameResumeLast () {
+		
+		Publish();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MessageGameRetry : Message {
+	public MessageGameRetry () {
+		
+		Publish();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MessageGameUnfreeze : Message {
+
+	public MessageGameUnfreeze() {
+		Publish();
+	}
+	
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MessageGameUnpause : Message {
+
+	public MessageGameUnpause() {
+		Publish();
+        new MessageGameUnfreeze();
+	}
+	
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MessageLevelRestore : Message {
+
+	public MessageLevelRestore () {
+		Publish();
+	}
+}

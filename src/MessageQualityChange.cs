@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MessageQualityChange : Message {
+
+	public MessageQualityChange() {
+		Publish();
+	}
+	
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MessageRefreshGUI : Message {
+
+	public MessageRefreshGUI() {
+        Publish();
+    }
+}

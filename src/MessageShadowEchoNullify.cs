@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MessageShadowEchoNullify : Message {
+
+	public MessageShadowEchoNullify() {
+		Publish();
+	}
+}

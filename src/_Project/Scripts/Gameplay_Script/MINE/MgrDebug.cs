@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public sealed class MgrDebug : MonoBehaviour {
+
+	void Awake() {
+		Destroy (gameObject);
+	}
+}

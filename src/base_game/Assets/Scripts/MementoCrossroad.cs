@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class MementoCrossroad : MementoBase
+{
+	public MementoCrossroad( Transform trans ) 
+	{
+		m_moveAxis = trans.GetComponent<CrossroadMechanism>().MoveAxisForSaving();
+	}
+	
+	public override Identifier ID
+	{ 
+		get { return Identifier.Crossroad; }
+	}
+	
+	public override string SaveAsString()
+	{
+		string s = ((int)m_moveAxis).ToString();
+		return s;
+	}
+	
+	public override void RestoreFromString( string str )
+	{
+		m_moveAxis = (CrossroadMechanism.MoveAxis)(int.Parse( str ));
+	}
+	
+	public override void RestoreGob( ref GameObject gob )
+	{
+		gob.transform.GetComponent<CrossroadMechanism>().Reset( m_moveAxis );
+	}
+	
+    CrossroadMechanism.MoveAxis m_moveAxis;
+}
