@@ -7,13 +7,13 @@ public static class PS4Main
     public static bool HasInitialized = false;
     public static void Init()
     {
-        Main.enableInternalLogging = true;
+        Sony.NP.Main.enableInternalLogging = true;
 
         // Setup the EventHandler delegates
-        Main.OnNPInitialized += OnNPInitialized;
-        Main.OnLog += OnLog;
-        Main.OnLogWarning += OnLogWarning;
-        Main.OnLogError += OnLogError;
+        Sony.NP.Main.OnNPInitialized += OnNPInitialized;
+        Sony.NP.Main.OnLog += OnLog;
+        Sony.NP.Main.OnLogWarning += OnLogWarning;
+        Sony.NP.Main.OnLogError += OnLogError;
 
         User.OnSignedIn += OnSignedIn;
         User.OnSignedOut += OnSignedOut;
@@ -22,7 +22,7 @@ public static class PS4Main
 
         // initialize NP
     int kNpToolkitCreate_CacheTrophyIcons = Sony.NP.Main.kNpToolkitCreate_CacheTrophyIcons;
-        Main.InitializeWithNpAgeRating(kNpToolkitCreate_CacheTrophyIcons, 0);
+        Sony.NP.Main.InitializeWithNpAgeRating(kNpToolkitCreate_CacheTrophyIcons, 0);
 
     UnityEngine.Debug.Log("[PS4Main] Initializing NP...");
     }

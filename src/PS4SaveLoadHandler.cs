@@ -85,7 +85,7 @@ public class PS4SaveLoadHandler : MonoBehaviour
                 {
                     Destroy(gameObject);
                 }
-            });
+            }, 1);
 
         MgrGUI.Instance.LoadScreen(m_errorPopup);
         StartCoroutine(DoUpdateScreen());

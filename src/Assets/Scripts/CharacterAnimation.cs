@@ -285,7 +285,7 @@ public class CharacterAnimation : MonoBehaviour
 			break;
 		case SwitchType.LeftRight:
 			SwitchAnimLeftRight tempSwitchAnim = (SwitchAnimLeftRight)switchAnim;
-			if (tempSwitchAnim.LRState == SwitchAnimLeftRight.State.LeftRight)
+			if (tempSwitchAnim.LRState == SwitchLRState.Left)
 			{
 				m_animState = State.SwitchLR;
 			}

@@ -31,9 +31,9 @@ public static class PS4SavedGame
 
     public static void Init()
     {
-        Main.OnLog += OnLog;
-        Main.OnLogWarning += OnLogWarning;
-        Main.OnLogError += OnLogError;
+        Sony.PS4.SavedGame.Main.OnLog += OnLog;
+        Sony.PS4.SavedGame.Main.OnLogWarning += OnLogWarning;
+        Sony.PS4.SavedGame.Main.OnLogError += OnLogError;
 
         SaveLoad.OnGameSaved += OnSavedGameSaved;
         SaveLoad.OnGameLoaded += OnSavedGameLoaded;
@@ -44,7 +44,7 @@ public static class PS4SavedGame
         SaveLoad.OnLoadError += OnLoadError;
         SaveLoad.OnLoadNoData += OnLoadNoData;
 
-        Main.Initialise();
+        Sony.PS4.SavedGame.Main.Initialise();
     }
 
     public static void Save(bool useDialogs)

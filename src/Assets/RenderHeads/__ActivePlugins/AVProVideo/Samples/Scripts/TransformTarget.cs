@@ -56,4 +56,6 @@ public class TransformTargetList
 	{
 		return targets.Length;
 	}
+	
+	public int Increment { get { return m_increment; } }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SystemConstants;
+using static SystemConstants;
 
 public class DoorMain : MonoBehaviour
 {

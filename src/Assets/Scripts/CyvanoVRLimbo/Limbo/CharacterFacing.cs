@@ -1,0 +1,5 @@
+public enum CharacterFacing
+{
+	STOP,
+	UP
+}

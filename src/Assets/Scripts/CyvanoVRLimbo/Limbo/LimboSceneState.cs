@@ -1,0 +1,10 @@
+public enum LimboSceneState
+{
+	NONE,
+	SEARCHING,
+	JOINING,
+	EGOS_TOWARDS_LIGHT,
+	MAIN_TOWARDS_LIGHT,
+	FINISH,
+	END
+}

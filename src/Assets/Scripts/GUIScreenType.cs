@@ -1,0 +1,5 @@
+public enum GUIScreenType {
+	Screen,
+	PopUp,
+	Frame
+}

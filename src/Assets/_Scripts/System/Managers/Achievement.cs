@@ -1,0 +1,9 @@
+public enum Achievement {
+	LowLightAssembly,
+	NotTheSun,
+	ArtificialNocturne,
+	GlitteringBlackness,
+	EverythingInItsRightPlace,
+	ThisIsNotAnExit,
+	Sciamachy
+}

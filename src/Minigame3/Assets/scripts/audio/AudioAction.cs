@@ -1,0 +1,10 @@
+public enum AudioAction
+{
+	Play,
+	PlayLoop,
+	PlayOneShot,
+	Stop,
+	Pause,
+	TogglePlay,
+	TogglePause
+}

@@ -1,0 +1,6 @@
+public enum AudioLayerName
+{
+	SFX,
+	GUI,
+	BGM
+}

@@ -1,0 +1,5 @@
+public enum SwitchLRState
+{
+	Left,
+	Right
+}

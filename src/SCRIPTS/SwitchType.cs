@@ -1,0 +1,7 @@
+public enum SwitchType
+{
+	Button,
+	LeftRight,
+	UpDown,
+	Max
+}

@@ -1,0 +1,8 @@
+public enum FireMode
+{
+	OnePerFire,
+	AllSequentially,
+	AllAtOnce,
+	Disabled,
+	On
+}

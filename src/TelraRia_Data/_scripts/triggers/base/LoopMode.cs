@@ -1,0 +1,6 @@
+public enum LoopMode
+{
+	Replayable,
+	AutoLoop,
+	DisableWhenDone
+}

@@ -1,0 +1,5 @@
+public enum LightOn {
+	NONE,
+	WORLD,
+	CHARACTER
+}

@@ -1,0 +1,46 @@
+// Runs the example's level from the start for a test: a fresh host, its own save folder, the frames stepped.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public class LevelRun : IDisposable
+{
+	public readonly List<string> m_log = new List<string>();
+
+	public LevelRun()
+	{
+		Host.Reset();
+		Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "shadow-tests-" + Guid.NewGuid().ToString("N"));
+		Host.Log = m_log.Add;
+		MgrCheckpoint.ContinueFromSave = false;
+		ExampleLevel.Start();
+	}
+
+	public GameObject Character
+	{
+		get { return MgrCharacter.Instance.activeCharacter; }
+	}
+
+	// Runs frames with the keys held, then lets them go.
+	public void Run(int frames, params KeyCode[] keys)
+	{
+		Host.SetKeys(keys);
+		Host.Step(frames);
+		Host.SetKeys();
+	}
+
+	// Steps until the level has started and the pan is over: the character can move.
+	public void StartLevel()
+	{
+		Run(300);
+	}
+
+	public void Dispose()
+	{
+		Host.Reset();
+		Host.Log = Console.WriteLine;
+	}
+}
