@@ -30,7 +30,6 @@ public static class ExampleLevel
 	{
 		Register();
 		BuildAudio();
-		Wake();
 		MgrLevel.Instance.IsFirstLoad = true;
 		MgrLevel.Instance.LoadLevel("Level 01");
 	}
@@ -38,7 +37,6 @@ public static class ExampleLevel
 	static void BuildLoadingScreen()
 	{
 		Make("Screen Loading").AddComponent<ScreenLoading>();
-		Wake();
 	}
 
 	public static void Build()
@@ -98,7 +96,8 @@ public static class ExampleLevel
 		exitTrigger.m_triggerData.triggers = new TriggerElement[] { new TriggerElement("endlevel") };
 		exit.AddComponent<BhvrEndLevel>();
 
-		Wake();
+		Make("Journal").AddComponent<DestroyIfLoop>();
+		Make("Loop Sign").AddComponent<DestroyIfNotLoop>();
 	}
 
 	static void BuildAudio()
@@ -130,6 +129,9 @@ public static class ExampleLevel
 			}
 		}
 		model.AddComponent<SkinnedMeshRenderer>();
+		CharacterReplaceModelIfLoop loopModel = model.AddComponent<CharacterReplaceModelIfLoop>();
+		loopModel.m_mesh = new Mesh();
+		loopModel.m_material = new Material();
 
 		character.AddComponent<CharacterInit>();
 		CharacterMove move = character.AddComponent<CharacterMove>();
@@ -154,26 +156,11 @@ public static class ExampleLevel
 		solid.AddComponent<BoxCollider>().size = size;
 	}
 
-	static readonly List<GameObject> s_built = new List<GameObject>();
-
-	static void Wake()
-	{
-		foreach (GameObject root in s_built) {
-			root.SetActive(true);
-		}
-		s_built.Clear();
-	}
-
-	// A scene's objects get their values before Awake: roots are built inactive and woken together.
+	// Scenes are built while the stand-in holds Awake back, so the values set here are there before Awake, as in a scene.
 	public static GameObject Make(string name, Transform parent = null, Vector3 position = default(Vector3))
 	{
 		GameObject gob = new GameObject(name);
-		if (parent == null) {
-			gob.SetActive(false);
-			s_built.Add(gob);
-		} else {
-			gob.transform.parent = parent;
-		}
+		gob.transform.parent = parent;
 		gob.transform.localPosition = position;
 		return gob;
 	}

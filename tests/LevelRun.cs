@@ -9,6 +9,7 @@ using UnityEngine;
 public class LevelRun : IDisposable
 {
 	public readonly List<string> m_log = new List<string>();
+	public readonly List<Message> m_messages = new List<Message>();
 
 	public LevelRun()
 	{
@@ -17,11 +18,25 @@ public class LevelRun : IDisposable
 		Host.Log = m_log.Add;
 		MgrCheckpoint.ContinueFromSave = false;
 		ExampleLevel.Start();
+		Host.Step(2);
 	}
 
 	public GameObject Character
 	{
 		get { return MgrCharacter.Instance.activeCharacter; }
+	}
+
+	// Records the messages of these types from now on (a level load cleans the Messenger's listeners up).
+	public void Record(params Type[] types)
+	{
+		foreach (Type type in types) {
+			Messenger.Listen(type, m_messages.Add);
+		}
+	}
+
+	public int Count<T>() where T : Message
+	{
+		return m_messages.FindAll(m => m is T).Count;
 	}
 
 	// Runs frames with the keys held, then lets them go.
@@ -30,6 +45,7 @@ public class LevelRun : IDisposable
 		Host.SetKeys(keys);
 		Host.Step(frames);
 		Host.SetKeys();
+		Host.Step();
 	}
 
 	// Steps until the level has started and the pan is over: the character can move.

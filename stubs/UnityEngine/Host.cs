@@ -28,7 +28,7 @@ namespace UnityEngine
 		internal static int s_loadedLevel;
 		internal static string s_pendingLevel;
 		internal static bool s_inFixed, s_inEndOfFrame;
-		static List<Component> s_deferred;	// while a scene builder runs: Awake / OnEnable wait until the scene is built, as in a loaded scene
+		static bool s_building;	// while a scene builder runs: Awake / OnEnable wait until the scene is built (then go root by root, parents first)
 		internal static int s_fixedSteps;
 
 		static string DefaultDataPath()
@@ -59,7 +59,7 @@ namespace UnityEngine
 			s_loadedLevelName = "";
 			s_loadedLevel = 0;
 			s_pendingLevel = null;
-			s_deferred = null;
+			s_building = false;
 			s_inFixed = s_inEndOfFrame = false;
 			s_fixedSteps = 0;
 			Scheduler.Clear();
@@ -154,14 +154,17 @@ namespace UnityEngine
 			while (any && s_pendingStart.Count > 0) {
 				any = false;
 				Component[] pending = s_pendingStart.ToArray();
+				s_pendingStart.Clear();
 				foreach (Component c in pending) {
-					if (c.m_destroyed) {
-						s_pendingStart.Remove(c);
-					} else if (c.m_onEnabled && !c.m_started) {
-						s_pendingStart.Remove(c);
+					if (c.m_destroyed || c.m_started) {
+						continue;
+					}
+					if (c.m_onEnabled) {
 						c.m_started = true;
 						any = true;
 						Send(c, Msg.Start, null);
+					} else {
+						s_pendingStart.Add(c);
 					}
 				}
 			}
@@ -219,8 +222,7 @@ namespace UnityEngine
 		// Awake (once) then OnEnable when the component is on a live object and enabled.
 		internal static void Activate(Component c)
 		{
-			if (s_deferred != null) {
-				s_deferred.Add(c);
+			if (s_building) {
 				return;
 			}
 			GameObject go = c.m_gameObject;
@@ -406,16 +408,17 @@ namespace UnityEngine
 			s_loadedLevel = Array.IndexOf(s_scenes, name);
 			Action build;
 			if (s_builders.TryGetValue(name, out build)) {
-				s_deferred = new List<Component>();
+				s_building = true;
 				try {
 					build();
 				} catch (Exception e) {
 					Report(e);
 				}
-				List<Component> built = s_deferred;
-				s_deferred = null;
-				foreach (Component c in built) {
-					Activate(c);
+				s_building = false;
+				foreach (GameObject go in s_objects.ToArray()) {
+					if (go.transform.m_parent == null && go.IsLive) {
+						GameObject.LiveChanged(go, true, true);
+					}
 				}
 			}
 			object[] args = { s_loadedLevel };
