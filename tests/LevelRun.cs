@@ -16,7 +16,9 @@ public class LevelRun : IDisposable
 		Host.Reset();
 		Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "shadow-tests-" + Guid.NewGuid().ToString("N"));
 		Host.Log = m_log.Add;
+		// The game's static managers outlive a level, as in one run of the game: start each test clean.
 		MgrCheckpoint.ContinueFromSave = false;
+		MgrInput.Instance.EnableAllInput();
 		ExampleLevel.Start();
 		Host.Step(2);
 	}

@@ -1,0 +1,78 @@
+using UnityEngine;
+using Xunit;
+
+public class RespawnTests
+{
+	// Walks right into the spot light, past the checkpoint, until the character dies.
+	static void DieInTheSpotLight(LevelRun level)
+	{
+		level.StartLevel();
+		level.Record(typeof(MessageCharacterDies), typeof(MessageStartFadeout), typeof(MessageLevelRestore), typeof(MessageStartFadein));
+		Host.SetKeys(KeyCode.RightArrow);
+		while (level.Count<MessageCharacterDies>() == 0) {
+			Host.Step();
+		}
+		Host.SetKeys();
+		Host.Step();
+	}
+
+	[Fact]
+	public void FourSecondsAfterADeathTheLevelFadesOutAndTheCharacterStandsAtTheCheckpoint()
+	{
+		using (LevelRun level = new LevelRun()) {
+			DieInTheSpotLight(level);
+			Assert.Equal(1, MgrCheckpoint.Instance.CurrCheckPointIndex);
+			level.Run(230);
+			Assert.Equal(0, level.Count<MessageStartFadeout>());
+			level.Run(20);
+			Assert.Equal(1, level.Count<MessageStartFadeout>());
+			level.Run(90);
+			Assert.Equal(1, level.Count<MessageLevelRestore>());
+			Assert.Equal(ExampleLevel.CHECKPOINT_POS, level.Character.transform.position);
+			Assert.Equal(90f, level.Character.transform.rotation.eulerAngles.y, 1);
+			level.Run(150);
+			Assert.Equal(1, level.Count<MessageStartFadein>());
+			Assert.Equal(1f, AudioListener.volume);
+			level.Run(60, KeyCode.UpArrow);
+			Assert.True(level.Character.transform.position.z > 1f);
+			Assert.False(level.Character.GetComponent<CharacterLightHandler>().isDead);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AnyKeyAfterADeathSkipsTheWaitAndWithoutACheckpointTheCharacterStandsAtItsStart()
+	{
+		using (LevelRun level = new LevelRun()) {
+			GameObject.Find("Checkpoint 1").SetActive(false);
+			DieInTheSpotLight(level);
+			Assert.Equal(0, MgrCheckpoint.Instance.CurrCheckPointIndex);
+			level.Run(30);
+			level.Run(1, KeyCode.Space);
+			Assert.Equal(1, level.Count<MessageStartFadeout>());
+			level.Run(120);
+			Assert.Equal(1, level.Count<MessageLevelRestore>());
+			Assert.Equal(ExampleLevel.CHARACTER_START, level.Character.transform.position);
+			Assert.Equal(0f, level.Character.transform.rotation.eulerAngles.y, 1);
+		}
+	}
+
+	[Fact]
+	public void EscapePausesTheGameAndFreezesTimeAndEscapeAgainUnpauses()
+	{
+		using (LevelRun level = new LevelRun()) {
+			level.StartLevel();
+			level.Record(typeof(MessageGamePause), typeof(MessageGameUnpause));
+			level.Run(1, KeyCode.Escape);
+			Assert.Equal(1, level.Count<MessageGamePause>());
+			Assert.Equal(0f, Time.timeScale);
+			level.Run(30, KeyCode.RightArrow);
+			Assert.Equal(0f, level.Character.transform.position.x);
+			level.Run(1, KeyCode.Escape);
+			Assert.Equal(1, level.Count<MessageGameUnpause>());
+			Assert.Equal(1f, Time.timeScale);
+			level.Run(30, KeyCode.RightArrow);
+			Assert.True(level.Character.transform.position.x > 0.5f);
+		}
+	}
+}
