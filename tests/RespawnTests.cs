@@ -58,6 +58,22 @@ public class RespawnTests
 	}
 
 	[Fact]
+	public void ASaveableIsPutBackAsItWasAtTheCheckpointWhenTheLevelIsRestored()
+	{
+		using (LevelRun level = new LevelRun()) {
+			GameObject crate = new GameObject("Crate");
+			crate.transform.position = new Vector3(6f, 0f, 3f);
+			crate.AddComponent<SaveableFromCheckpoint>().m_type = MementoBase.Identifier.Transform;
+			DieInTheSpotLight(level);
+			Assert.Contains("Crate", MgrSave.GetSaveablesString());
+			crate.transform.position = new Vector3(10f, 0f, 3f);
+			level.Run(330);
+			Assert.Equal(1, level.Count<MessageLevelRestore>());
+			Assert.Equal(new Vector3(6f, 0f, 3f), crate.transform.position);
+		}
+	}
+
+	[Fact]
 	public void EscapePausesTheGameAndFreezesTimeAndEscapeAgainUnpauses()
 	{
 		using (LevelRun level = new LevelRun()) {

@@ -12,10 +12,6 @@ public class SaveableFromCheckpoint : MonoBehaviour
 	private string m_key = string.Empty;
 	private bool m_bKeyFixed = false;
 
-	public string Key {
-		get { return m_key; }
-	}
-
 	void OnEnable() {
 		Messenger.Listen(typeof(MessageCheckpointReached), OnCheckpointReached);
 		Register();
