@@ -60,5 +60,8 @@ public class LevelRun : IDisposable
 	{
 		Host.Reset();
 		Host.Log = Console.WriteLine;
+		if (Directory.Exists(Host.PersistentDataPath)) {
+			Directory.Delete(Host.PersistentDataPath, true);
+		}
 	}
 }

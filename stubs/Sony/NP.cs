@@ -25,9 +25,7 @@ namespace Sony.NP
 	public enum ErrorCode
 	{
 		NP_OK = 0,
-		NP_ERR_FAILED,
 		NP_ERR_NOT_INITIALIZED,
-		NP_ERR_NOT_SIGNED_IN,
 	}
 
 	public class ResultCode
@@ -91,16 +89,6 @@ namespace Sony.NP
 			if (handler != null)
 				handler(new PluginMessage(text));
 		}
-
-		internal static void Reset()
-		{
-			s_initialized = false;
-			s_pending.Clear();
-			OnNPInitialized = null;
-			OnLog = null;
-			OnLogWarning = null;
-			OnLogError = null;
-		}
 	}
 
 	class NpUpdater : UnityEngine.MonoBehaviour
@@ -149,16 +137,6 @@ namespace Sony.NP
 			result.lastError = s_lastSignInError;
 			result.lastErrorSCE = 0; // no SCE library behind the stand-in's errors
 			return s_lastSignInError;
-		}
-
-		internal static void Reset()
-		{
-			s_signedIn = false;
-			s_lastSignInError = ErrorCode.NP_OK;
-			OnSignedIn = null;
-			OnSignedOut = null;
-			OnSignInError = null;
-			OnUserProfileError = null;
 		}
 	}
 
@@ -228,14 +206,6 @@ namespace Sony.NP
 				return;
 			}
 			s_unlocked[id] = true;
-		}
-
-		internal static void Reset()
-		{
-			Array.Clear(s_unlocked, 0, TrophyCount);
-			s_cachedData = new TrophyData[0];
-			s_cachedDetails = new TrophyDetails[0];
-			OnGotTrophyInfo = null;
 		}
 	}
 }

@@ -12,7 +12,6 @@ namespace Sony.PS4.SavedGame.Messages
 	public enum MessageType
 	{
 		Log,
-		LogWarning,
 		LogError,
 		GameSaved,
 		GameLoaded,
@@ -21,7 +20,6 @@ namespace Sony.PS4.SavedGame.Messages
 		SaveError,
 		LoadError,
 		SaveDataCorrupted,
-		Canceled,
 	}
 
 	public class PluginMessage
@@ -70,14 +68,6 @@ namespace Sony.PS4.SavedGame
 		{
 			if (handler != null)
 				handler(new PluginMessage(type, text));
-		}
-
-		internal static void Reset()
-		{
-			s_initialised = false;
-			OnLog = null;
-			OnLogWarning = null;
-			OnLogError = null;
 		}
 	}
 
@@ -219,19 +209,6 @@ namespace Sony.PS4.SavedGame
 		{
 			for (int count = s_pending.Count; count > 0; count--)
 				s_pending.Dequeue()();
-		}
-
-		internal static void Reset()
-		{
-			s_pending.Clear();
-			s_loaded = null;
-			OnGameSaved = null;
-			OnGameLoaded = null;
-			OnGameDeleted = null;
-			OnCanceled = null;
-			OnSaveError = null;
-			OnLoadError = null;
-			OnLoadNoData = null;
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Animation, AnimationState and AnimationClip (Unity is not on this machine): state only.
-// A state plays for clip.length / speed seconds of scaled time (Time.time) unless its wrap mode loops; nothing moves.
+// A state plays for clip.length / speed seconds of scaled time (Time.time); nothing moves.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,12 +8,10 @@ namespace UnityEngine
 {
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 
 	public class AnimationClip : Object
 	{
 		public float length;
-		public WrapMode wrapMode;
 
 		public AnimationClip() { }
 		public AnimationClip(string name, float length)
@@ -33,27 +31,23 @@ namespace UnityEngine
 
 		public string name;
 		public AnimationClip clip;
-		public WrapMode wrapMode;
-		public float weight = 1f;
 		internal string source;	// the state a queued clone was made from
 
 		AnimationState() { }
-		internal AnimationState(string name, AnimationClip clip, WrapMode wrapMode)
+		internal AnimationState(string name, AnimationClip clip)
 		{
 			this.name = name;
 			this.clip = clip;
-			this.wrapMode = wrapMode;
 			source = name;
 		}
 
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		bool Loops { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever; } }
 		float Raw() { return m_on ? m_time + Mathf.Max(0f, Time.time - m_stamp) * m_speed : m_time; }
 
 		// A non-looping state that has run its length stops and rewinds, as Unity.
 		void Settle()
 		{
-			if (!m_on || Loops) return;
+			if (!m_on) return;
 			float raw = Raw();
 			if ((m_speed > 0f && raw >= length) || (m_speed < 0f && raw <= 0f))
 			{
@@ -83,12 +77,12 @@ namespace UnityEngine
 			m_on = false;
 			m_time = 0f;
 		}
-		// When this state would end if left alone (Infinity if it loops).
+		// When this state would end if left alone.
 		internal float EndTime
 		{
 			get
 			{
-				if (Loops || m_speed <= 0f) return float.PositiveInfinity;
+				if (m_speed <= 0f) return float.PositiveInfinity;
 				return Mathf.Max(m_stamp, Time.time) + (length - Raw()) / m_speed;
 			}
 		}
@@ -108,9 +102,7 @@ namespace UnityEngine
 			get
 			{
 				Settle();
-				float raw = Raw();
-				if (wrapMode == WrapMode.ClampForever && raw > length) return length;
-				return raw;
+				return Raw();
 			}
 			set
 			{
@@ -119,31 +111,14 @@ namespace UnityEngine
 				if (m_on && Time.time > m_stamp) m_stamp = Time.time;
 			}
 		}
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 	}
 
 	public class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> m_states = new List<AnimationState>();
 		List<AnimationState> m_queued = new List<AnimationState>();
-		WrapMode m_wrapMode;
 
 		public AnimationClip clip;
-		public bool playAutomatically = true;
-
-		public WrapMode wrapMode
-		{
-			get { return m_wrapMode; }
-			set
-			{
-				m_wrapMode = value;
-				foreach (AnimationState s in m_states) s.wrapMode = value;
-			}
-		}
 
 		public AnimationState this[string name]
 		{
@@ -156,17 +131,11 @@ namespace UnityEngine
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
-			WrapMode mode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : m_wrapMode;
 			AnimationState state = this[newName];
 			if (state != null)
-			{
 				state.clip = clip;
-				state.wrapMode = mode;
-			}
 			else
-			{
-				m_states.Add(new AnimationState(newName, clip, mode));
-			}
+				m_states.Add(new AnimationState(newName, clip));
 			if (this.clip == null) this.clip = clip;
 		}
 		public int GetClipCount() { return m_states.Count; }
@@ -230,12 +199,12 @@ namespace UnityEngine
 		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer) { return Start(Find(animation)); }
 		// The fade is not simulated: the state starts at once and the others stop.
 		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Start(Find(animation)); }
-		// A clone of the state plays now, or once every playing state has ended (never if one loops).
+		// A clone of the state plays now, or once every playing state has ended.
 		public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
 		{
 			AnimationState state = Find(animation);
 			if (state == null) return null;
-			AnimationState clone = new AnimationState(state.name + " - Queued Clone", state.clip, state.wrapMode);
+			AnimationState clone = new AnimationState(state.name + " - Queued Clone", state.clip);
 			clone.source = state.name;
 			clone.speed = state.speed;
 			float at = Time.time;
@@ -246,17 +215,6 @@ namespace UnityEngine
 			m_queued.Add(clone);
 			clone.Start(at);
 			return clone;
-		}
-
-		public void Stop()
-		{
-			foreach (AnimationState s in All()) s.Stop();
-			m_queued.Clear();
-		}
-		public void Stop(string name)
-		{
-			foreach (AnimationState s in All()) if (s.source == name) s.Stop();
-			m_queued.RemoveAll(s => s.source == name);
 		}
 	}
 }

@@ -12,15 +12,6 @@ namespace UnityEngine
 		public float value;
 		public float inTangent;
 		public float outTangent;
-
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
-		}
 	}
 
 	[Serializable]
@@ -29,7 +20,6 @@ namespace UnityEngine
 		Keyframe[] m_keys;
 
 		public AnimationCurve() { m_keys = new Keyframe[0]; }
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
 		public Keyframe[] keys
 		{
@@ -43,19 +33,6 @@ namespace UnityEngine
 		}
 		public int length { get { return m_keys.Length; } }
 		public Keyframe this[int index] { get { return m_keys[index]; } }
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-		public int AddKey(Keyframe key)
-		{
-			for (int i = 0; i < m_keys.Length; i++)
-				if (m_keys[i].time == key.time) return -1;
-			List<Keyframe> list = new List<Keyframe>(m_keys);
-			int index = 0;
-			while (index < list.Count && list[index].time < key.time) index++;
-			list.Insert(index, key);
-			m_keys = list.ToArray();
-			return index;
-		}
 
 		public float Evaluate(float time)
 		{
@@ -72,16 +49,6 @@ namespace UnityEngine
 			float t = (time - k0.time) / dt, t2 = t * t, t3 = t2 * t;
 			return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * k0.outTangent * dt
 				+ (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * k1.inTangent * dt;
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 		}
 	}
 }

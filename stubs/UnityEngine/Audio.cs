@@ -25,7 +25,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 
 		public AudioClip lastOneShot { get; private set; }

@@ -145,13 +145,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public Vector3 ClosestPointOnBounds(Vector3 position)
-		{
-			Vector3 min, max;
-			GetWorldBox(out min, out max);
-			return new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
-		}
-
 		internal float MaxAbsScale()
 		{
 			Vector3 scale = transform.lossyScale;

@@ -1,9 +1,8 @@
 // Stand-in for Unity's coroutines (Unity is not on this machine): YieldInstruction, WaitForSeconds (scaled time),
-// WaitForFixedUpdate, WaitForEndOfFrame, Coroutine, and the scheduler that resumes them in the frame's phases; Invoke.
+// WaitForFixedUpdate, WaitForEndOfFrame, Coroutine, and the scheduler that resumes them in the frame's phases.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -36,20 +35,11 @@ namespace UnityEngine
 	{
 		internal enum Wait { Frame, Seconds, FixedUpdate, EndOfFrame, Coroutine }
 
-		sealed class Invocation
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public double time;
-		}
-
 		static readonly List<Coroutine> s_running = new List<Coroutine>();
-		static readonly List<Invocation> s_invokes = new List<Invocation>();
 
 		internal static void Clear()
 		{
 			s_running.Clear();
-			s_invokes.Clear();
 		}
 
 		// Runs the routine to its first yield now, as Unity does.
@@ -168,41 +158,6 @@ namespace UnityEngine
 			foreach (Coroutine co in s_running) {
 				if (ReferenceEquals(co.m_owner, owner)) {
 					co.m_done = true;
-				}
-			}
-		}
-
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
-		{
-			s_invokes.Add(new Invocation { owner = owner, method = method, time = Time.s_time + time });
-		}
-
-		internal static void CancelInvokes(MonoBehaviour owner, string method)
-		{
-			s_invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_invokes.Exists(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-		}
-
-		internal static void RunInvokes()
-		{
-			if (s_invokes.Count == 0) {
-				return;
-			}
-			List<Invocation> due = s_invokes.FindAll(i => i.time <= Time.s_time + 1e-5);
-			foreach (Invocation i in due) {
-				s_invokes.Remove(i);
-				if (i.owner.m_destroyed) {
-					continue;
-				}
-				MethodInfo m = i.owner.m_msgs.Pick(i.method, null, false);
-				if (m == null) {
-					Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
-				} else {
-					Host.Invoke(i.owner, m, null);
 				}
 			}
 		}

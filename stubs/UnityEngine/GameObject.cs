@@ -17,20 +17,11 @@ namespace UnityEngine
 		internal string m_tag = "Untagged";
 		internal int m_layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			m_name = name;
 			Host.s_objects.Add(this);
 			m_transform = (Transform)AddComponentRaw(typeof(Transform));
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) {
-				AddComponent(t);
-			}
 		}
 
 		public Transform transform { get { return m_transform; } }
@@ -41,8 +32,6 @@ namespace UnityEngine
 			get { return m_tag; }
 			set { m_tag = value; }
 		}
-
-		public bool CompareTag(string tag) { return m_tag == tag; }
 
 		public int layer
 		{
@@ -122,10 +111,9 @@ namespace UnityEngine
 		{
 			s_adding.Add(componentType);
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true)) {
-				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 }) {
-					if (t != null && !t.IsAbstract && t != typeof(Collider) && t != typeof(Renderer) && !s_adding.Contains(t) && GetComponent(t) == null) {
-						AddComponent(t);
-					}
+				Type t = req.m_Type0;
+				if (!t.IsAbstract && t != typeof(Collider) && t != typeof(Renderer) && !s_adding.Contains(t) && GetComponent(t) == null) {
+					AddComponent(t);
 				}
 			}
 			s_adding.Remove(componentType);
@@ -167,16 +155,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_components) {
 				if (type.IsInstanceOfType(c) && !c.m_destroyed) {
-					return c;
-				}
-			}
-			return null;
-		}
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components) {
-				if (c.GetType().Name == type && !c.m_destroyed) {
 					return c;
 				}
 			}
@@ -231,19 +209,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent) {
-				if (t.m_gameObject.activeInHierarchy) {
-					T found = t.m_gameObject.GetComponent<T>();
-					if (found != null) {
-						return found;
-					}
-				}
-			}
-			return default(T);
-		}
-
 		public static GameObject Find(string name)
 		{
 			if (name.IndexOf('/') < 0) {
@@ -281,31 +246,7 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-		public void SendMessage(string methodName) { SendMessage(methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, true, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, true, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, false, options); }
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			foreach (GameObject go in Tree()) {
-				received |= go.Deliver(methodName, value, true);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver) {
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-			}
-		}
 
 		void SendMessage(string methodName, object value, bool hasValue, SendMessageOptions options)
 		{
@@ -338,13 +279,10 @@ namespace UnityEngine
 		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 	}
 }

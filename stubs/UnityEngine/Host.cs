@@ -137,7 +137,6 @@ namespace UnityEngine
 			}
 			Broadcast(Msg.Update);
 			Scheduler.RunPhase(Scheduler.Wait.Frame);
-			Scheduler.RunInvokes();
 			Broadcast(Msg.LateUpdate);
 			s_inEndOfFrame = true;
 			Scheduler.RunPhase(Scheduler.Wait.EndOfFrame);
@@ -381,7 +380,6 @@ namespace UnityEngine
 			c.m_onEnabled = false;
 			if (c is MonoBehaviour) {
 				Scheduler.StopOwner((MonoBehaviour)c);
-				Scheduler.CancelInvokes((MonoBehaviour)c, null);
 			}
 		}
 

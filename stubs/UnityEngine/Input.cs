@@ -51,27 +51,12 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return s_held.Contains(key) && !s_previous.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !s_held.Contains(key) && s_previous.Contains(key); }
 
-		public static bool anyKey { get { return s_held.Count > 0; } }
-
-		public static bool anyKeyDown
-		{
-			get {
-				foreach (KeyCode key in s_held) {
-					if (!s_previous.Contains(key)) {
-						return true;
-					}
-				}
-				return false;
-			}
-		}
-
 		public static float GetAxis(string axisName)
 		{
 			float value;
 			return s_axes.TryGetValue(axisName, out value) ? value : 0f;
 		}
 
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static string[] GetJoystickNames() { return (string[])s_joysticks.Clone(); }
 	}
 }

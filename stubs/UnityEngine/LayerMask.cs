@@ -30,11 +30,6 @@ namespace UnityEngine
 			set { m_Mask = value; }
 		}
 
-		public static implicit operator int(LayerMask mask)
-		{
-			return mask.m_Mask;
-		}
-
 		public static implicit operator LayerMask(int intVal)
 		{
 			LayerMask mask;
@@ -50,24 +45,6 @@ namespace UnityEngine
 				}
 			}
 			return -1;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			string name;
-			return s_names.TryGetValue(layer, out name) ? name : "";
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string layerName in layerNames) {
-				int layer = NameToLayer(layerName);
-				if (layer != -1) {
-					mask |= 1 << layer;
-				}
-			}
-			return mask;
 		}
 	}
 }

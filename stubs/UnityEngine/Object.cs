@@ -79,11 +79,6 @@ namespace UnityEngine
 			return Clone(original, false, Vector3.zero, Quaternion.identity);
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Clone(original, true, position, rotation);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Clone(original, false, Vector3.zero, Quaternion.identity);

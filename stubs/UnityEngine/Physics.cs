@@ -25,8 +25,6 @@ namespace UnityEngine
 		public Vector3 point { get { return m_point; } set { m_point = value; } }
 		public Vector3 normal { get { return m_normal; } set { m_normal = value; } }
 		public float distance { get { return m_distance; } set { m_distance = value; } }
-		public Transform transform { get { return m_collider != null ? m_collider.transform : null; } }
-		public Rigidbody rigidbody { get { return m_collider != null ? m_collider.attachedRigidbody : null; } }
 	}
 
 	// What a collider's object is told in OnCollisionEnter: the other side.
@@ -44,17 +42,13 @@ namespace UnityEngine
 		}
 
 		public Collider collider { get { return m_collider; } }
-		public Rigidbody rigidbody { get { return m_rigidbody; } }
 		public GameObject gameObject { get { return m_rigidbody != null ? m_rigidbody.gameObject : m_collider.gameObject; } }
-		public Transform transform { get { return gameObject.transform; } }
-		public Vector3 relativeVelocity { get { return m_relativeVelocity; } }
 	}
 
 	public class Physics
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 
 		// Boxes must overlap by more than this to touch, so boxes side by side on the grid do not.
 		const float kTouchEpsilon = 1e-4f;
@@ -78,23 +72,6 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Cast(origin, direction, maxDistance, layerMask, out hitInfo);
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hitInfo;
-			return Cast(ray.origin, ray.direction, maxDistance, layerMask, out hitInfo);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(ray.origin, ray.direction, maxDistance, layerMask, out hitInfo);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hitInfo;
-			return Linecast(start, end, out hitInfo, layerMask);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)

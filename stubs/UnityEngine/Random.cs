@@ -7,11 +7,6 @@ namespace UnityEngine
 		static int s_seed = DefaultSeed;
 		static System.Random s_rng = new System.Random(DefaultSeed);
 
-		public static int seed
-		{
-			get { return s_seed; }
-			set { InitState(value); }
-		}
 		public static void InitState(int newSeed)
 		{
 			s_seed = newSeed;

@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public bool castShadows = true;
-		public bool receiveShadows = true;
 
 		public Material sharedMaterial
 		{
@@ -80,7 +79,6 @@ namespace UnityEngine
 
 		public void SetVertexCount(int count) { Array.Resize(ref m_positions, Math.Max(0, count)); }
 		public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
-		public Vector3 GetPosition(int index) { return m_positions[index]; }
 		public void SetWidth(float start, float end)
 		{
 			startWidth = start;
@@ -115,20 +113,14 @@ namespace UnityEngine
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
-		public bool HasProperty(string propertyName)
-		{
-			return m_colors.ContainsKey(propertyName) || m_floats.ContainsKey(propertyName) || m_textures.ContainsKey(propertyName);
-		}
 		public Color GetColor(string propertyName) { Color c; return m_colors.TryGetValue(propertyName, out c) ? c : Color.clear; }
 		public void SetColor(string propertyName, Color color) { m_colors[propertyName] = color; }
 		public float GetFloat(string propertyName) { float f; return m_floats.TryGetValue(propertyName, out f) ? f : 0f; }
 		public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
 		public Texture GetTexture(string propertyName) { Texture t; return m_textures.TryGetValue(propertyName, out t) ? t : null; }
 		public void SetTexture(string propertyName, Texture texture) { m_textures[propertyName] = texture; }
-		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return m_offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_offsets[propertyName] = offset; }
 		public Vector2 GetTextureScale(string propertyName) { Vector2 v; return m_scales.TryGetValue(propertyName, out v) ? v : Vector2.one; }
 		public void SetTextureScale(string propertyName, Vector2 scale) { m_scales[propertyName] = scale; }
@@ -151,7 +143,6 @@ namespace UnityEngine
 			m_pixels = new Color[width * height];
 		}
 
-		public Color[] GetPixels() { return GetPixels(0, 0, width, height); }
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			CheckBlock(x, y, blockWidth, blockHeight);
@@ -160,7 +151,6 @@ namespace UnityEngine
 				Array.Copy(m_pixels, (y + j) * width + x, block, j * blockWidth, blockWidth);
 			return block;
 		}
-		public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
 			CheckBlock(x, y, blockWidth, blockHeight);
@@ -179,14 +169,6 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public int depth;
-
-		public RenderTexture(int width, int height, int depth)
-		{
-			this.width = width;
-			this.height = height;
-			this.depth = depth;
-		}
 	}
 
 	public class Mesh : Object
@@ -200,19 +182,9 @@ namespace UnityEngine
 
 		// Assigning vertices recalculates the bounds, as Unity.
 		public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
-		public Vector3[] normals { get { return (Vector3[])m_normals.Clone(); } set { m_normals = (Vector3[])value.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])m_uv.Clone(); } set { m_uv = (Vector2[])value.Clone(); } }
 		public int[] triangles { get { return (int[])m_triangles.Clone(); } set { m_triangles = (int[])value.Clone(); } }
-		public int vertexCount { get { return m_vertices.Length; } }
 
-		public void Clear()
-		{
-			m_vertices = new Vector3[0];
-			m_normals = new Vector3[0];
-			m_uv = new Vector2[0];
-			m_triangles = new int[0];
-			bounds = new Bounds();
-		}
 		public void RecalculateBounds()
 		{
 			if (m_vertices.Length == 0)
@@ -274,18 +246,15 @@ namespace UnityEngine
 		public string text = "";
 	}
 
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+	public enum LightType { Spot = 0, Point = 2 }
+	public enum LightShadows { None = 0, Hard = 1 }
 
 	public class Light : Behaviour
 	{
 		public LightType type = LightType.Point;
 		public float range = 10f;
 		public float spotAngle = 30f;
-		public float intensity = 1f;
-		public Color color = Color.white;
 		public LightShadows shadows = LightShadows.None;
-		public int cullingMask = -1;
 	}
 
 	public class Camera : Behaviour
@@ -295,7 +264,6 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
 		public int eventMask = -1;
 
 		public float pixelWidth { get { return Screen.width; } }
@@ -426,9 +394,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text = "";
-
-		public TextAsset() { }
-		public TextAsset(string text) { this.text = text; }
 	}
 
 	public class ScriptableObject : Object

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Rigidbody (Unity is not on this machine): integrated by Physics.Simulate each fixed step
-// (gravity when useGravity and not kinematic, velocity, drag, angular velocity, MovePosition/MoveRotation); no collision response.
+// (gravity when useGravity and not kinematic, velocity, angular velocity, MovePosition); no collision response.
 namespace UnityEngine
 {
 	public class Rigidbody : Component
@@ -8,13 +8,9 @@ namespace UnityEngine
 		Vector3 m_angularVelocity = Vector3.zero;
 		bool m_isKinematic;
 		bool m_useGravity = true;
-		float m_mass = 1f;
-		float m_drag;
 		bool m_sleeping;
 		bool m_hasMovePosition;
 		Vector3 m_movePosition;
-		bool m_hasMoveRotation;
-		Quaternion m_moveRotation;
 
 		public Vector3 velocity
 		{
@@ -40,28 +36,10 @@ namespace UnityEngine
 			set { m_useGravity = value; }
 		}
 
-		public float mass
-		{
-			get { return m_mass; }
-			set { m_mass = value; }
-		}
-
-		public float drag
-		{
-			get { return m_drag; }
-			set { m_drag = value; }
-		}
-
 		public Vector3 position
 		{
 			get { return transform.position; }
 			set { transform.position = value; }
-		}
-
-		public Quaternion rotation
-		{
-			get { return transform.rotation; }
-			set { transform.rotation = value; }
 		}
 
 		// Takes the body to the position in the next physics step, kinematic or not.
@@ -69,13 +47,6 @@ namespace UnityEngine
 		{
 			m_movePosition = position;
 			m_hasMovePosition = true;
-			m_sleeping = false;
-		}
-
-		public void MoveRotation(Quaternion rot)
-		{
-			m_moveRotation = rot;
-			m_hasMoveRotation = true;
 			m_sleeping = false;
 		}
 
@@ -99,9 +70,6 @@ namespace UnityEngine
 				if (m_useGravity) {
 					m_velocity += Physics.gravity * dt;
 				}
-				if (m_drag > 0f) {
-					m_velocity = m_velocity * (1f / (1f + m_drag * dt));
-				}
 			}
 			if (m_hasMovePosition) {
 				t.position = m_movePosition;
@@ -109,10 +77,6 @@ namespace UnityEngine
 			}
 			else if (!m_isKinematic && !m_sleeping && m_velocity != Vector3.zero) {
 				t.position = t.position + m_velocity * dt;
-			}
-			if (m_hasMoveRotation) {
-				t.rotation = m_moveRotation;
-				m_hasMoveRotation = false;
 			}
 			else if (!m_isKinematic && !m_sleeping && m_angularVelocity != Vector3.zero) {
 				float radians = m_angularVelocity.magnitude * dt;

@@ -28,9 +28,7 @@ namespace UnityEngine
 		}
 
 		public static float deltaTime { get { return Host.s_inFixed ? s_fixedDeltaTime : s_deltaTime; } }
-		public static float smoothDeltaTime { get { return s_deltaTime; } }
 		public static float time { get { return (float)(Host.s_inFixed ? s_fixedTime : s_time); } }
-		public static float unscaledTime { get { return (float)s_unscaledTime; } }
 		public static float realtimeSinceStartup { get { return (float)s_unscaledTime; } }
 		public static int frameCount { get { return s_frameCount; } }
 

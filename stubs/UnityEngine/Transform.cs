@@ -1,12 +1,10 @@
 // Stand-in for UnityEngine.Transform (Unity is not on this machine): the hierarchy with local position, rotation
-// and scale, world values through the parents, directions, Translate / Rotate / LookAt and Find.
+// and scale, world values through the parents, directions, Translate / Rotate and Find.
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Vector3 m_localPosition;
@@ -45,18 +43,6 @@ namespace UnityEngine
 			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return m_localRotation.eulerAngles; }
-			set { m_localRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale
 		{
 			get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
@@ -74,19 +60,11 @@ namespace UnityEngine
 			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
 		}
 
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-		}
-
 		public Transform parent
 		{
 			get { return m_parent; }
 			set { SetParent(value, true); }
 		}
-
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -133,20 +111,10 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount { get { return m_children.Count; } }
-		public Transform GetChild(int index) { return m_children[index]; }
-
 		public IEnumerator GetEnumerator()
 		{
 			for (int i = 0; i < m_children.Count; i++) {
 				yield return m_children[i];
-			}
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in m_children.ToArray()) {
-				child.SetParent(null, true);
 			}
 		}
 
@@ -183,8 +151,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string name) { return Find(name); }
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 q = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
@@ -198,54 +164,21 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		static Vector3 Divide(Vector3 a, Vector3 b)
 		{
 			return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
 		}
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-		public void Translate(Vector3 translation, Space relativeTo)
+		public void Translate(Vector3 translation)
 		{
-			position = position + (relativeTo == Space.Self ? TransformDirection(translation) : translation);
+			position = position + TransformDirection(translation);
 		}
 
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
+		// Around the axis in local space, as Unity's default Space.Self.
+		public void Rotate(Vector3 axis, float angle)
 		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) {
-				m_localRotation = m_localRotation * q;
-			} else {
-				rotation = q * rotation;
-			}
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			Vector3 worldAxis = relativeTo == Space.Self ? TransformDirection(axis) : axis;
-			rotation = Quaternion.AngleAxis(angle, worldAxis) * rotation;
-		}
-
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			Vector3 dir = worldPosition - position;
-			if (dir.sqrMagnitude > 1e-12f) {
-				rotation = Quaternion.LookRotation(dir, worldUp);
-			}
+			rotation = Quaternion.AngleAxis(angle, TransformDirection(axis)) * rotation;
 		}
 	}
 }

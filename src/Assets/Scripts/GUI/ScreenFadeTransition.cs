@@ -79,7 +79,7 @@ public class ScreenFadeTransition : MonoBehaviour
 	IEnumerator DoFade()
 	{
 		Fade fade = m_fades.Peek();
-		if (fade.m_bFadeAudio && AudioManager.Instance != null)
+		if (fade.m_bFadeAudio)
 		{
 			if (fade.m_targetAlpha > 0f)
 			{

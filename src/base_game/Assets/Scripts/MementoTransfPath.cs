@@ -37,20 +37,12 @@ public class MementoTransfPath : MementoBase
 		BhvrTransfPath bhvr = gob.GetComponent<BhvrTransfPath>();
 		bhvr.StopAllCoroutines();
 		iTween.StopByName( gob, bhvr.m_id );
-
-		Vector3[] path = iTweenPath.GetPath( bhvr.m_pathName );
-		if( path != null && path.Length > 0 ) 
-		{
-			iTween.PutOnPath( gob, path, percentage );
-		}
+		iTween.PutOnPath( gob, iTweenPath.GetPath( bhvr.m_pathName ), percentage );
 	}
 
 	// Percentage of the path whose point is closest to pos: coarse samples, then finer ones around the best
 	public static float GetPercentageOnPath( Vector3[] path, Vector3 pos )
 	{
-		if( path == null || path.Length < 2 ) 
-			return 0.0f;
-
 		float best = 0.0f;
 		float bestSqrDist = float.MaxValue;
 		float from = 0.0f;

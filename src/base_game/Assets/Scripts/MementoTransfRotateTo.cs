@@ -6,10 +6,7 @@ public class MementoTransfRotateTo : MementoBase
 	{
 		TransformTargetList targetList = trans.GetComponent<BhvrTransfRotateTo>().m_targetList;
 		m_rotation = trans.rotation.eulerAngles;
-		if( targetList.GetSize() > 0 ) 
-		{
-			m_index = System.Array.IndexOf( targetList.targets, targetList.GetCurrent() );
-		}
+		m_index = System.Array.IndexOf( targetList.targets, targetList.GetCurrent() );
 		m_increment = targetList.Increment;
 	}
 	

@@ -36,7 +36,6 @@ public class MementoTransformKinematic : MementoBase
 		body.isKinematic = m_bIsKinematic;
 		gob.transform.position = m_position;
 		gob.transform.rotation = Quaternion.Euler( m_rotation );
-		body.position = m_position;
 		if( !m_bIsKinematic ) 
 		{
 			body.velocity = Vector3.zero;

@@ -27,10 +27,6 @@ public class MementoTransformRounded : MementoBase
 	public override void RestoreGob( ref GameObject gob )
 	{
 		gob.transform.position = m_position;
-		if( gob.rigidbody != null ) 
-		{
-			gob.rigidbody.position = m_position;
-		}
 	}
 	
 	Vector3 m_position;

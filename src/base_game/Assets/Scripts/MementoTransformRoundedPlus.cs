@@ -32,10 +32,6 @@ public class MementoTransformRoundedPlus : MementoBase
 	{
 		gob.transform.position = m_position;
 		gob.transform.rotation = Quaternion.Euler( m_rotation );
-		if( gob.rigidbody != null ) 
-		{
-			gob.rigidbody.position = m_position;
-		}
 	}
 	
 	Vector3 m_position;

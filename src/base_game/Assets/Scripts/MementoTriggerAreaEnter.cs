@@ -32,7 +32,7 @@ public class MementoTriggerAreaEnter : MementoBase
 		TriggerData data = gob.GetComponentInChildren<TriggerAreaEnter>().m_triggerData;
 		data.type = m_fireMode;
 		data.Reset();
-		for( int i = 0; i < m_index && !data.IsEndOfList(); ++i ) 
+		for( int i = 0; i < m_index; ++i ) 
 		{
 			data.AdvanceIndex();
 		}

@@ -32,7 +32,7 @@ public class MementoTriggerAreaExit : MementoBase
 		TriggerData data = gob.GetComponentInChildren<TriggerAreaExit>().m_triggerData;
 		data.type = m_fireMode;
 		data.Reset();
-		for( int i = 0; i < m_index && !data.IsEndOfList(); ++i ) 
+		for( int i = 0; i < m_index; ++i ) 
 		{
 			data.AdvanceIndex();
 		}
