@@ -33,6 +33,6 @@ public class MementoTransform : MementoBase
 		gob.transform.rotation = Quaternion.Euler( m_rotation );
 	}
 	
-	Vector3 m_position;
+	protected Vector3 m_position;
 	Vector3 m_rotation;
 }

@@ -1,39 +1,15 @@
 using UnityEngine;
 
 // Rounded grid position plus the rotation
-public class MementoTransformRoundedPlus : MementoBase
+public class MementoTransformRoundedPlus : MementoTransform
 {
-	public MementoTransformRoundedPlus( Transform trans ) 
+	public MementoTransformRoundedPlus( Transform trans ) : base( trans )
 	{
 		m_position = Utility.GetRoundedGridPos( trans.position );
-		m_rotation = trans.rotation.eulerAngles;
 	}
 	
 	public override Identifier ID
 	{ 
 		get { return Identifier.TransformRoundedPlus; }
 	}
-	
-	public override string SaveAsString()
-	{
-		string s = m_position.x.ToString() + '|' + m_position.y.ToString() + '|' + m_position.z.ToString() + '|' 
-			+ m_rotation.x.ToString() + '|' + m_rotation.y.ToString() + '|' + m_rotation.z.ToString();
-		return s;
-	}
-	
-	public override void RestoreFromString( string str )
-	{
-		string[] values = str.Split( '|' );
-		m_position = new Vector3( float.Parse( values[0] ), float.Parse( values[1] ), float.Parse( values[2] ) );
-		m_rotation = new Vector3( float.Parse( values[3] ), float.Parse( values[4] ), float.Parse( values[5] ) );
-	}
-	
-	public override void RestoreGob( ref GameObject gob )
-	{
-		gob.transform.position = m_position;
-		gob.transform.rotation = Quaternion.Euler( m_rotation );
-	}
-	
-	Vector3 m_position;
-	Vector3 m_rotation;
 }

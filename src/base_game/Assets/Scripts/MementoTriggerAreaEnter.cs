@@ -4,7 +4,7 @@ public class MementoTriggerAreaEnter : MementoBase
 {
 	public MementoTriggerAreaEnter( Transform trans ) 
 	{
-		TriggerData data = trans.GetComponentInChildren<TriggerAreaEnter>().m_triggerData;
+		TriggerData data = DataOf( trans );
 		m_fireMode = data.type;
 		m_index = data.IsEndOfList() ? data.GetListSize() : data.Index;
 	}
@@ -29,13 +29,18 @@ public class MementoTriggerAreaEnter : MementoBase
 	
 	public override void RestoreGob( ref GameObject gob )
 	{
-		TriggerData data = gob.GetComponentInChildren<TriggerAreaEnter>().m_triggerData;
+		TriggerData data = DataOf( gob.transform );
 		data.type = m_fireMode;
 		data.Reset();
 		for( int i = 0; i < m_index; ++i ) 
 		{
 			data.AdvanceIndex();
 		}
+	}
+	
+	protected virtual TriggerData DataOf( Transform trans )
+	{
+		return trans.GetComponentInChildren<TriggerAreaEnter>().m_triggerData;
 	}
 	
 	FireMode m_fireMode;
