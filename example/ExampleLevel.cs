@@ -157,7 +157,7 @@ public static class ExampleLevel
 	}
 
 	// Scenes are built while the stand-in holds Awake back, so the values set here are there before Awake, as in a scene.
-	static GameObject Make(string name, Transform parent = null, Vector3 position = default(Vector3))
+	public static GameObject Make(string name, Transform parent = null, Vector3 position = default(Vector3))
 	{
 		GameObject gob = new GameObject(name);
 		gob.transform.parent = parent;

@@ -85,6 +85,23 @@ namespace UnityEngine
 			s_resources[path] = asset;
 		}
 
+		// Builds objects as a scene holds them: Awake and OnEnable wait until the builder is done (then root by root, parents first).
+		public static void Build(Action build)
+		{
+			s_building = true;
+			try {
+				build();
+			} catch (Exception e) {
+				Report(e);
+			}
+			s_building = false;
+			foreach (GameObject go in s_objects.ToArray()) {
+				if (go.transform.m_parent == null && go.IsLive) {
+					GameObject.LiveChanged(go, true, true);
+				}
+			}
+		}
+
 		public static void SetKeys(params KeyCode[] keys) { Input.SetNext(keys); }
 		public static void SetAxis(string name, float value) { Input.s_axes[name] = value; }
 		public static void SetJoystickNames(params string[] names) { Input.s_joysticks = (string[])names.Clone(); }
@@ -406,18 +423,7 @@ namespace UnityEngine
 			s_loadedLevel = Array.IndexOf(s_scenes, name);
 			Action build;
 			if (s_builders.TryGetValue(name, out build)) {
-				s_building = true;
-				try {
-					build();
-				} catch (Exception e) {
-					Report(e);
-				}
-				s_building = false;
-				foreach (GameObject go in s_objects.ToArray()) {
-					if (go.transform.m_parent == null && go.IsLive) {
-						GameObject.LiveChanged(go, true, true);
-					}
-				}
+				Build(build);
 			}
 			object[] args = { s_loadedLevel };
 			foreach (Component c in s_components.ToArray()) {
