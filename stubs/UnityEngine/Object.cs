@@ -70,7 +70,7 @@ namespace UnityEngine
 		{
 			GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
 			if (go != null) {
-				go.transform.root.gameObject.m_dontDestroyOnLoad = true;
+				go.m_dontDestroyOnLoad = true;	// kept on load while it is a root, as Unity
 			}
 		}
 
