@@ -108,6 +108,7 @@ namespace UnityEngine
 		class Contact
 		{
 			public Collider a, b;
+			public Rigidbody ra, rb;
 			public bool trigger;
 		}
 
@@ -176,7 +177,7 @@ namespace UnityEngine
 						Collider tmp = a; a = b; b = tmp;
 					}
 					PairKey key = new PairKey { a = a, b = b };
-					current[key] = new Contact { a = a, b = b, trigger = a.isTrigger || b.isTrigger };
+					current[key] = new Contact { a = a, b = b, ra = a.attachedRigidbody, rb = b.attachedRigidbody, trigger = a.isTrigger || b.isTrigger };
 				}
 			}
 
@@ -190,7 +191,9 @@ namespace UnityEngine
 			}
 			foreach (KeyValuePair<PairKey, Contact> pair in current) {
 				Contact contact = pair.Value, before;
-				bool kept = previous.TryGetValue(pair.Key, out before) && before.trigger == contact.trigger;
+				// A side that gained a Rigidbody is a new actor: the pair enters again
+				bool kept = previous.TryGetValue(pair.Key, out before) && before.trigger == contact.trigger
+					&& (before.ra != null || contact.ra == null) && (before.rb != null || contact.rb == null);
 				if (contact.trigger) {
 					SendBoth(kept ? "OnTriggerStay" : "OnTriggerEnter", contact);
 				}
