@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -80,6 +81,161 @@ public class SaveTests
 			Assert.Equal(3, level.Count<MessageCheckpointReached>());
 			Assert.Equal(3, MgrSave.GetLastCheckpoint());
 			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	// The level's checkpoint saves every saveable's state in the save string; the level restore parses it back.
+	// The checkpoints listen after the objects, as in a scene that enables them last (TriggerBase resets its data on restore).
+	static void SaveChangeRestore(LevelRun level, Action change)
+	{
+		GameObject checkpoints = GameObject.Find("Checkpoints");
+		checkpoints.SetActive(false);
+		checkpoints.SetActive(true);
+		level.Run(5);
+		new MessageCheckpointReached(1);
+		level.Run(2);
+		change();
+		new MessageLevelRestore();
+		level.Run(2);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static GameObject Saveable(string name, MementoBase.Identifier type, params Type[] components)
+	{
+		GameObject gob = ExampleLevel.Make(name, null, new Vector3(0f, 0f, -20f));
+		foreach (Type component in components) {
+			gob.AddComponent(component);
+		}
+		gob.AddComponent<SaveableFromCheckpoint>().m_type = type;
+		return gob;
+	}
+
+	static TriggerElement[] Triggers(params string[] names)
+	{
+		return Array.ConvertAll(names, name => new TriggerElement(name));
+	}
+
+	[Fact]
+	public void TriggerLightAudioSenderAndSparkStatesArePutBackFromTheSaveString()
+	{
+		using (LevelRun level = new LevelRun()) {
+			TriggerData exit = null, receiverData = null, connection = null;
+			Light light = null;
+			BhvrAudio audio = null;
+			BhvrSender sender = null, targetSender = null;
+			TriggerReceiver receiverA = null, receiverB = null;
+			ParticleSystem sparks = null;
+			Host.Build(() => {
+				GameObject area = Saveable("Area", MementoBase.Identifier.TriggerAreaExit, typeof(BoxCollider));
+				area.GetComponent<BoxCollider>().isTrigger = true;
+				exit = area.AddComponent<TriggerAreaExit>().m_triggerData;
+				exit.triggers = Triggers("a", "b", "c");
+				light = ExampleLevel.Make("Bulb", Saveable("Lamp", MementoBase.Identifier.LightState).transform).AddComponent<Light>();
+				GameObject speaker = Saveable("Speaker", MementoBase.Identifier.Audio, typeof(AudioSource));
+				audio = speaker.AddComponent<BhvrAudio>();
+				audio.m_cue = new AudioCue();
+				audio.m_cue.m_clips = new AudioClip[] { new AudioClip("hum", 1f) };
+				audio.m_action = AudioAction.PlayLoop;
+				sender = Saveable("Sender", MementoBase.Identifier.Sender).AddComponent<BhvrSender>();
+				GameObject receiver = Saveable("Receiver", MementoBase.Identifier.ReceiverTrigDataIndex);
+				receiverA = receiver.AddComponent<TriggerReceiver>();
+				receiverData = receiverA.m_triggerData;
+				receiverData.triggers = Triggers("a", "b", "c");
+				receiverB = ExampleLevel.Make("Receiver B").AddComponent<TriggerReceiver>();
+				targetSender = ExampleLevel.Make("Target Sender").AddComponent<BhvrSender>();
+				ReceiverElement element = new ReceiverElement();
+				element.value = receiverA;
+				targetSender.receiverData.receivers = new ReceiverElement[] { element };
+				BhvrChangeReceiver change = Saveable("Changer", MementoBase.Identifier.ChangeReceiver).AddComponent<BhvrChangeReceiver>();
+				change.m_targetSender = targetSender;
+				change.m_targetReceiver = receiverB;
+				GameObject spark = Saveable("Sparks", MementoBase.Identifier.EffectSparks);
+				spark.AddComponent<EffectSparks>();
+				sparks = ExampleLevel.Make("Particles", spark.transform).AddComponent<ParticleSystem>();
+				GameObject connected = Saveable("Connection", MementoBase.Identifier.SwitchConnection);
+				GameObject plate = ExampleLevel.Make("Plate", connected.transform);
+				plate.AddComponent<BoxCollider>().isTrigger = true;
+				connection = plate.AddComponent<TriggerAreaEnter>().m_triggerData;
+			});
+			level.Run(2);
+			exit.AdvanceIndex();
+			exit.AdvanceIndex();
+			light.enabled = false;
+			audio.Play();
+			sender.receiverData.type = FireMode.Disabled;
+			receiverData.AdvanceIndex();
+			targetSender.receiverData.receivers[0].value = receiverB;
+			sparks.Play();
+			connection.type = FireMode.Disabled;
+
+			SaveChangeRestore(level, () => {
+				exit.ResetIndex();
+				light.enabled = true;
+				audio.Stop();
+				sender.receiverData.type = FireMode.AllSequentially;
+				receiverData.AdvanceIndex();
+				targetSender.receiverData.receivers[0].value = receiverA;
+				sparks.Stop();
+				connection.type = FireMode.On;
+			});
+			Assert.Equal(2, exit.Index);
+			Assert.False(light.enabled);
+			Assert.True(audio.Source.isPlaying);
+			Assert.Equal(FireMode.Disabled, sender.receiverData.type);
+			Assert.Equal(1, receiverData.Index);
+			Assert.Same(receiverB, targetSender.receiverData.receivers[0].value);
+			Assert.True(sparks.isPlaying);
+			Assert.Equal(FireMode.Disabled, connection.type);
+		}
+	}
+
+	[Fact]
+	public void PositionsRotationsAndPathProgressArePutBackFromTheSaveString()
+	{
+		using (LevelRun level = new LevelRun()) {
+			GameObject crate = null, rider = null, turner = null;
+			BhvrTransfRotateTo rotateTo = null;
+			Host.Build(() => {
+				crate = Saveable("Crate", MementoBase.Identifier.TransformRoundedPlus);
+				ExampleLevel.Make("Rail").AddComponent<iTweenPath>().pathName = "rail";
+				GameObject.Find("Rail").GetComponent<iTweenPath>().nodes = new System.Collections.Generic.List<Vector3> { new Vector3(0f, 0f, -20f), new Vector3(10f, 0f, -20f) };
+				foreach (MementoBase.Identifier type in new MementoBase.Identifier[] { MementoBase.Identifier.TransfPath, MementoBase.Identifier.TransfPathPlus }) {
+					rider = Saveable(type.ToString(), type, typeof(TriggerBase));
+					rider.AddComponent<BhvrTransfPath>().m_pathName = "rail";
+				}
+				turner = Saveable("Turner", MementoBase.Identifier.TransfRotateBy);
+				turner.AddComponent<BhvrTransfRotateBy>();
+				rotateTo = Saveable("Dial", MementoBase.Identifier.TransfRotateTo).AddComponent<BhvrTransfRotateTo>();
+				rotateTo.m_targetList.targets = new TransformTarget[] { new TransformTarget(), new TransformTarget(), new TransformTarget() };
+			});
+			level.Run(2);
+			crate.transform.position = new Vector3(2.3f, 0f, -1.6f);
+			crate.transform.rotation = Quaternion.Euler(0f, 45f, 0f);
+			GameObject path = GameObject.Find("TransfPath"), pathPlus = GameObject.Find("TransfPathPlus");
+			Vector3[] rail = iTweenPath.GetPath("rail");
+			iTween.PutOnPath(path, rail, 0.5f);
+			iTween.PutOnPath(pathPlus, rail, 0.25f);
+			pathPlus.transform.rotation = Quaternion.Euler(0f, 30f, 0f);
+			float pathPlusX = pathPlus.transform.position.x;
+			turner.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+			rotateTo.m_targetList.Next();
+			rotateTo.transform.rotation = Quaternion.Euler(0f, 60f, 0f);
+
+			SaveChangeRestore(level, () => {
+				foreach (GameObject gob in new GameObject[] { crate, path, pathPlus, turner, rotateTo.gameObject }) {
+					gob.transform.position = new Vector3(9f, 0f, 9f);
+					gob.transform.rotation = Quaternion.identity;
+				}
+				rotateTo.m_targetList.Next();
+			});
+			Assert.Equal(new Vector3(2f, 0f, -2f), crate.transform.position);
+			Assert.Equal(45f, crate.transform.rotation.eulerAngles.y, 2);
+			Assert.Equal(5f, path.transform.position.x, 1);
+			Assert.Equal(pathPlusX, pathPlus.transform.position.x, 1);
+			Assert.Equal(30f, pathPlus.transform.rotation.eulerAngles.y, 2);
+			Assert.Equal(90f, turner.transform.rotation.eulerAngles.y, 2);
+			Assert.Equal(60f, rotateTo.transform.rotation.eulerAngles.y, 2);
+			Assert.Same(rotateTo.m_targetList.targets[1], rotateTo.m_targetList.GetCurrent());
 		}
 	}
 }
