@@ -43,7 +43,7 @@ class PS4GameData
         language = reader.ReadInt32();
 
         var chars = reader.ReadChars(SAVE_DATA_MAX_SIZE);
-        saveables = new string(chars);
+        saveables = new string(chars).TrimEnd('\0');
         reader.Close();
     }
 }

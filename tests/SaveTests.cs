@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -236,6 +237,81 @@ public class SaveTests
 			Assert.Equal(90f, turner.transform.rotation.eulerAngles.y, 2);
 			Assert.Equal(60f, rotateTo.transform.rotation.eulerAngles.y, 2);
 			Assert.Same(rotateTo.m_targetList.targets[1], rotateTo.m_targetList.GetCurrent());
+		}
+	}
+
+	// A restart: the host starts over on the same save folder, and so do the game's statics (a new process).
+	static void Restart(LevelRun level)
+	{
+		string path = Host.PersistentDataPath;
+		Host.Reset();
+		Host.PersistentDataPath = path;
+		Host.Log = level.m_log.Add;
+		MgrCheckpoint.ContinueFromSave = false;
+		SteamSavedGame.readComplete = null;
+		typeof(SteamSavedGame).GetField("initializing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+	}
+
+	static void LevelWithCrate()
+	{
+		ExampleLevel.Build();
+		Saveable("Crate", MementoBase.Identifier.Transform).transform.position = new Vector3(-2f, 0f, -3f);
+	}
+
+	[Fact]
+	public void ACheckpointGoesToTheCloudAndANewerCloudSaveIsTakenAtBootAndContinuedFrom()
+	{
+		using (LevelRun level = new LevelRun()) {
+			Host.Build(() => Saveable("Crate", MementoBase.Identifier.Transform));
+			GameObject.Find("Crate").transform.position = new Vector3(6f, 0f, 3f);
+			level.StartLevel();
+			WalkTo(level, KeyCode.RightArrow, 4f);
+			string saveables = MgrSave.GetSaveablesString();
+			Assert.Contains("Crate", saveables);
+			Assert.True(File.Exists(Path.Combine(Host.PersistentDataPath, "steam_remote", "OUL.dat")));
+
+			// Another machine: no local save, the same cloud
+			Restart(level);
+			File.Delete(Path.Combine(Host.PersistentDataPath, "PlayerPrefs.txt"));
+			Host.Build(() => ExampleLevel.Make("Init").AddComponent<PS4SaveLoadInit>());
+			Host.Step(3);
+			Assert.Equal(MgrLevel.SCREEN_PUBLISHER, Application.loadedLevelName);
+			Assert.Equal(1, MgrSave.LastSavedLevel());
+			Assert.Equal(1, MgrSave.GetLastCheckpoint());
+			Assert.Equal(saveables, MgrSave.GetSaveablesString());
+
+			MgrCheckpoint.ContinueFromSave = true;
+			ExampleLevel.Start();
+			Host.RegisterScene("Level 01", LevelWithCrate);
+			Host.Step(5);
+			Assert.Equal(new Vector3(6f, 0f, 3f), GameObject.Find("Crate").transform.position);
+			Assert.Equal(ExampleLevel.CHECKPOINT_POS, level.Character.transform.position);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void ProgressLoopModeVolumeGraphicsAndLanguageAreReadBackAfterARestart()
+	{
+		using (LevelRun level = new LevelRun()) {
+			MgrSave.SaveLevelProgress(5);
+			MgrSave.SetLoopMode(true);
+			MgrSave.SaveVolume(0.4f);
+			MgrSave.SaveGraphicSettings(2, 1280, 720, false);
+			MgrSave.SaveLanguage((int)Language.German);
+
+			Restart(level);
+			ExampleLevel.Start();
+			Host.Step(5);
+			Assert.Equal(5, MgrSave.GetLevelProgress());
+			Assert.True(MgrSave.IsInLoopMode());
+			Assert.Null(GameObject.Find("Journal"));
+			Assert.NotNull(GameObject.Find("Loop Sign"));
+			Assert.Equal(0.4f, AudioManager.Instance.GetMasterVolume());
+			Assert.Equal(2, MgrSave.GetGraphicsQuality());
+			Assert.Equal(new Vector2(1280f, 720f), MgrSave.GetScreenResolution());
+			Assert.False(MgrSave.GetIsFullScreen());
+			Assert.Equal((int)Language.German, MgrSave.GetLanguage());
 		}
 	}
 }

@@ -40,7 +40,7 @@ public class SteamCloudSaveData
 		language = reader.ReadInt32();
 			
 		char[] buf = reader.ReadChars(SAVE_DATA_MAX_SIZE);
-		saveables = new string(buf);
+		saveables = new string(buf).TrimEnd('\0');
 			
 		reader.Close();
 	}
