@@ -198,8 +198,7 @@ public class SaveTests
 			BhvrTransfRotateTo rotateTo = null;
 			Host.Build(() => {
 				crate = Saveable("Crate", MementoBase.Identifier.TransformRoundedPlus);
-				ExampleLevel.Make("Rail").AddComponent<iTweenPath>().pathName = "rail";
-				GameObject.Find("Rail").GetComponent<iTweenPath>().nodes = new System.Collections.Generic.List<Vector3> { new Vector3(0f, 0f, -20f), new Vector3(10f, 0f, -20f) };
+				Rail("rail", new Vector3(0f, 0f, -20f), new Vector3(10f, 0f, -20f));
 				foreach (MementoBase.Identifier type in new MementoBase.Identifier[] { MementoBase.Identifier.TransfPath, MementoBase.Identifier.TransfPathPlus }) {
 					rider = Saveable(type.ToString(), type, typeof(TriggerBase));
 					rider.AddComponent<BhvrTransfPath>().m_pathName = "rail";
@@ -312,6 +311,135 @@ public class SaveTests
 			Assert.Equal(new Vector2(1280f, 720f), MgrSave.GetScreenResolution());
 			Assert.False(MgrSave.GetIsFullScreen());
 			Assert.Equal((int)Language.German, MgrSave.GetLanguage());
+		}
+	}
+
+	static T Add<T>(string name, Transform parent) where T : Component
+	{
+		return ExampleLevel.Make(name, parent).AddComponent<T>();
+	}
+
+	static FocusGetter Focus(Transform parent)
+	{
+		GameObject gob = ExampleLevel.Make("Focus", parent);
+		gob.AddComponent<BoxCollider>().isTrigger = true;
+		return gob.AddComponent<FocusGetter>();
+	}
+
+	static iTweenPath Rail(string name, Vector3 from, Vector3 to)
+	{
+		iTweenPath path = Add<iTweenPath>(name, null);
+		path.pathName = name;
+		path.nodes = new System.Collections.Generic.List<Vector3> { from, to };
+		return path;
+	}
+
+	// A switch as its prefab holds it: main on the root, the input (focus, animation, audio) and the cooldown bar below
+	static TMain Switch<TMain, TInput, TAnim, TAudio>(GameObject root) where TMain : SwitchMainBase where TInput : SwitchInputBase
+		where TAnim : SwitchAnimBase where TAudio : SwitchAudio
+	{
+		TMain main = root.AddComponent<TMain>();
+		main.m_cooldownBar = Add<SwitchCooldownBar>("Bar", root.transform);
+		TInput input = Focus(root.transform).gameObject.AddComponent<TInput>();
+		GameObject lever = ExampleLevel.Make("Lever", input.transform);
+		lever.AddComponent<MeshRenderer>();
+		lever.AddComponent<ComponentAnimatingTexture>();
+		input.m_switchAnimation = lever.AddComponent<TAnim>();
+		input.m_switchAudio = Add<TAudio>("Sound", input.transform);
+		return main;
+	}
+
+	[Fact]
+	public void DoorCrossroadPushableGrabberAndSwitchStatesArePutBackFromTheSaveString()
+	{
+		using (LevelRun level = new LevelRun()) {
+			DoorMain door = null;
+			CrossroadMechanism crossroad = null;
+			PushableOnPath pushable = null;
+			GrabberMain grabber = null;
+			SwitchMainOnePressTwoState lever = null;
+			SwitchMainOnePressOneUse button = null;
+			SwitchMainHoldOneUse wheel = null;
+			Host.Build(() => {
+				GameObject gob = Saveable("Door", MementoBase.Identifier.Door);
+				door = gob.AddComponent<DoorMain>();
+				door.m_focusGetter = Focus(gob.transform);
+				door.m_animation = Add<DoorAnim>("Frame", gob.transform);
+				door.m_animation.m_doorObj = ExampleLevel.Make("Leaf", door.m_animation.transform);
+				door.m_animation.m_hintBack = Add<MeshRenderer>("Hint Back", gob.transform);
+				door.m_animation.m_hintFront = Add<MeshRenderer>("Hint Front", gob.transform);
+				door.m_audio = Add<DoorAudio>("Sound", gob.transform);
+
+				crossroad = Saveable("Crossroad", MementoBase.Identifier.Crossroad).AddComponent<CrossroadMechanism>();
+				crossroad.m_pointA = new Vector3(-1f, 0f, -20f);
+				crossroad.m_pointB = new Vector3(1f, 0f, -20f);
+				crossroad.m_pointC = new Vector3(0f, 0f, -21f);
+				crossroad.m_pointD = new Vector3(0f, 0f, -19f);
+				crossroad.m_startingMoveAxis = CrossroadMechanism.MoveAxis.None;
+				crossroad.m_movingObject = ExampleLevel.Make("Platform", crossroad.transform).transform;
+
+				gob = Saveable("Pushable", MementoBase.Identifier.PushableOnPath);
+				pushable = gob.AddComponent<PushableOnPath>();
+				pushable.m_focusGetter = Focus(gob.transform);
+				pushable.m_path = Rail("push rail", new Vector3(-4f, 0f, -20f), new Vector3(4f, 0f, -20f));
+
+				lever = Switch<SwitchMainOnePressTwoState, SwitchInputOnePressTwoState, SwitchAnimLeftRight, SwitchAudio>(Saveable("Lever", MementoBase.Identifier.SwitchLR));
+				lever.m_switchInput = lever.GetComponentInChildren<SwitchInputOnePressTwoState>();
+				button = Switch<SwitchMainOnePressOneUse, SwitchInputOnePress, SwitchAnimPressIn, SwitchAudioOneUse>(Saveable("Button", MementoBase.Identifier.SwitchOnePressUsed));
+				wheel = Switch<SwitchMainHoldOneUse, SwitchInputHold, SwitchAnimWheel, SwitchAudioWheel>(Saveable("Wheel", MementoBase.Identifier.SwitchHoldUsed));
+
+				gob = Saveable("Grabber", MementoBase.Identifier.Grabber, typeof(TriggerBase));
+				grabber = gob.AddComponent<GrabberMain>();
+				grabber.m_switchMain = lever;
+				grabber.m_audio = Add<TriggerBase>("Grabber Sound", gob.transform).gameObject;
+				grabber.m_indicatorPanel = Add<IndicatorPanel>("Panel", gob.transform);
+				grabber.m_indicatorPanel.m_ready = Add<MeshRenderer>("Ready", gob.transform).gameObject;
+				grabber.m_indicatorPanel.m_notReady = Add<MeshRenderer>("Not Ready", gob.transform).gameObject;
+				GameObject carrier = ExampleLevel.Make("Carrier", gob.transform);
+				carrier.AddComponent<BoxCollider>().isTrigger = true;
+				grabber.m_carrier = carrier.AddComponent<GrabberCarrier>();
+				grabber.m_pole = ExampleLevel.Make("Pole", gob.transform);
+				grabber.m_clawParent = ExampleLevel.Make("Claws", gob.transform);
+				GameObject detector = ExampleLevel.Make("Detector", gob.transform);
+				detector.AddComponent<BoxCollider>().isTrigger = true;
+				grabber.m_obstacleDetector = detector.AddComponent<ObstacleDetector>();
+				grabber.m_pathGo = Rail("grab go", new Vector3(-6f, 0f, -20f), new Vector3(6f, 0f, -20f));
+				grabber.m_pathReturn = Rail("grab return", new Vector3(6f, 0f, -21f), new Vector3(-6f, 0f, -21f));
+			});
+			level.Run(2);
+			door.InitWithState(DoorMain.State.OpenForward);
+			Quaternion open = door.m_animation.m_doorObj.transform.rotation;
+			crossroad.GetComponent<TriggerBase>().Fire(new TriggerElement(crossroad.m_idToCD));
+			pushable.m_currPointOnPath = 0.5f;
+			pushable.PutOnPath(pushable.m_path.nodes.ToArray());
+			grabber.RestoreToAtOutputState();
+			lever.m_switchInput.Flip(false);
+			button.SetUnusable();
+			wheel.SetUnusable();
+
+			SaveChangeRestore(level, () => {
+				door.InitWithState(DoorMain.State.Closed);
+				crossroad.GetComponent<TriggerBase>().Fire(new TriggerElement(crossroad.m_idToAB));
+				pushable.m_currPointOnPath = 0.9f;
+				pushable.PutOnPath(pushable.m_path.nodes.ToArray());
+				grabber.RestoreToAtInputState();
+				lever.m_switchInput.Flip(false);
+				button.Reset();
+				wheel.Reset();
+			});
+			Assert.Equal(DoorMain.State.OpenForward, door.DoorState);
+			Assert.Equal(open, door.m_animation.m_doorObj.transform.rotation);
+			Assert.Equal(CrossroadMechanism.MoveAxis.CtoD, crossroad.MoveAxisForSaving());
+			Assert.Equal(0.5f, pushable.m_currPointOnPath);
+			Assert.Equal(0f, pushable.transform.position.x, 2);
+			Assert.True(grabber.IsAtOutput);
+			Assert.Equal(grabber.m_pathReturn.nodes[0], grabber.transform.position);
+			Assert.Equal(SwitchLRState.Right, lever.m_switchInput.m_state);
+			Assert.Equal(90f, lever.m_switchInput.m_switchAnimation.transform.localRotation.eulerAngles.y, 2);
+			Assert.True(button.m_bLocked);
+			Assert.False(button.GetComponentInChildren<ComponentAnimatingTexture>().enabled);
+			Assert.True(wheel.m_bLocked);
+			Assert.False(wheel.GetComponentInChildren<ComponentAnimatingTexture>().enabled);
 		}
 	}
 }
