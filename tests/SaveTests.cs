@@ -246,6 +246,11 @@ public class SaveTests
 		Host.Reset();
 		Host.PersistentDataPath = path;
 		Host.Log = level.m_log.Add;
+		NewProcess();
+	}
+
+	static void NewProcess()
+	{
 		MgrCheckpoint.ContinueFromSave = false;
 		SteamSavedGame.readComplete = null;
 		typeof(SteamSavedGame).GetField("initializing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
@@ -286,6 +291,7 @@ public class SaveTests
 			Assert.Equal(new Vector3(6f, 0f, 3f), GameObject.Find("Crate").transform.position);
 			Assert.Equal(ExampleLevel.CHECKPOINT_POS, level.Character.transform.position);
 			Assert.Empty(Host.Exceptions);
+			NewProcess();
 		}
 	}
 
@@ -440,6 +446,19 @@ public class SaveTests
 			Assert.False(button.GetComponentInChildren<ComponentAnimatingTexture>().enabled);
 			Assert.True(wheel.m_bLocked);
 			Assert.False(wheel.GetComponentInChildren<ComponentAnimatingTexture>().enabled);
+		}
+	}
+
+	[Fact]
+	public void ACloudSaveIsNewerOnALaterLevelOrALaterCheckpointOfTheSameLevel()
+	{
+		using (LevelRun level = new LevelRun()) {
+			MgrSave.SaveLevelProgress(3);
+			MgrSave.SaveCheckPoint(3, 2, string.Empty);
+			Assert.True(MgrSave.CompareSaves(4, 0));
+			Assert.True(MgrSave.CompareSaves(3, 3));
+			Assert.False(MgrSave.CompareSaves(3, 2));
+			Assert.False(MgrSave.CompareSaves(2, 5));
 		}
 	}
 }
