@@ -194,10 +194,11 @@ public class SaveTests
 	public void PositionsRotationsAndPathProgressArePutBackFromTheSaveString()
 	{
 		using (LevelRun level = new LevelRun()) {
-			GameObject crate = null, rider = null, turner = null;
+			GameObject crate = null, twin = null, rider = null, turner = null;
 			BhvrTransfRotateTo rotateTo = null;
 			Host.Build(() => {
 				crate = Saveable("Crate", MementoBase.Identifier.TransformRoundedPlus);
+				twin = Saveable("Crate", MementoBase.Identifier.TransformRoundedPlus);
 				Rail("rail", new Vector3(0f, 0f, -20f), new Vector3(10f, 0f, -20f));
 				foreach (MementoBase.Identifier type in new MementoBase.Identifier[] { MementoBase.Identifier.TransfPath, MementoBase.Identifier.TransfPathPlus }) {
 					rider = Saveable(type.ToString(), type, typeof(TriggerBase));
@@ -222,7 +223,7 @@ public class SaveTests
 			rotateTo.transform.rotation = Quaternion.Euler(0f, 60f, 0f);
 
 			SaveChangeRestore(level, () => {
-				foreach (GameObject gob in new GameObject[] { crate, path, pathPlus, turner, rotateTo.gameObject }) {
+				foreach (GameObject gob in new GameObject[] { crate, twin, path, pathPlus, turner, rotateTo.gameObject }) {
 					gob.transform.position = new Vector3(9f, 0f, 9f);
 					gob.transform.rotation = Quaternion.identity;
 				}
@@ -230,6 +231,7 @@ public class SaveTests
 			});
 			Assert.Equal(new Vector3(2f, 0f, -2f), crate.transform.position);
 			Assert.Equal(45f, crate.transform.rotation.eulerAngles.y, 2);
+			Assert.Equal(new Vector3(0f, 0f, -20f), twin.transform.position);
 			Assert.Equal(5f, path.transform.position.x, 1);
 			Assert.Equal(pathPlusX, pathPlus.transform.position.x, 1);
 			Assert.Equal(30f, pathPlus.transform.rotation.eulerAngles.y, 2);
