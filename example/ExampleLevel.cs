@@ -12,17 +12,10 @@ public static class ExampleLevel
 	public static readonly Vector3 LIGHT_POS = new Vector3(8f, 5f, 0f);
 	public static readonly Vector3 EXIT_POS = new Vector3(14f, 0f, 0f);
 
-	// Registers the loading screen and the level under every name of MgrLevel.LEVELS, in their order.
+	// Registers the game's scenes in the build's order (ExampleScenes), the level under every name of MgrLevel.LEVELS.
 	public static void Register()
 	{
-		List<string> scenes = new List<string>();
-		scenes.Add(SCREEN_LOADING);
-		Host.RegisterScene(SCREEN_LOADING, BuildLoadingScreen);
-		foreach (KeyValuePair<string, int> level in MgrLevel.LEVELS) {
-			scenes.Add(level.Key);
-			Host.RegisterScene(level.Key, Build);
-		}
-		Host.SetSceneList(scenes.ToArray());
+		ExampleScenes.Register();
 	}
 
 	// Starts the game at the first level through MgrLevel, as the menu does.
@@ -34,11 +27,6 @@ public static class ExampleLevel
 		MgrLevel.Instance.LoadLevel("Level 01");
 	}
 
-	static void BuildLoadingScreen()
-	{
-		Make("Screen Loading").AddComponent<ScreenLoading>();
-	}
-
 	public static void Build()
 	{
 		Make("Main").AddComponent<Main>();
@@ -47,6 +35,7 @@ public static class ExampleLevel
 		cameraRig.AddComponent<AudioSource>();
 		cameraRig.AddComponent<TriggerBase>();
 		cameraRig.AddComponent<CameraMain>();
+		cameraRig.GetComponent<CameraMain>().m_scenicCamPos = ExampleScenes.SCENIC_CAM_POS;
 		GameObject mainCamera = Make("Main Camera", cameraRig.transform);
 		mainCamera.tag = "MainCamera";
 		mainCamera.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
@@ -57,6 +46,7 @@ public static class ExampleLevel
 		gui.AddComponent<MgrGUI>();
 		Make("GUI Camera", gui.transform).AddComponent<Camera>();
 		Make("Screen Fade", gui.transform).AddComponent<ScreenFadeTransition>().m_fadeDuration = 1f;
+		ExampleScenes.BuildScreens(gui, false);
 
 		BuildAudio();
 
@@ -100,7 +90,7 @@ public static class ExampleLevel
 		Make("Loop Sign").AddComponent<DestroyIfNotLoop>();
 	}
 
-	static void BuildAudio()
+	public static void BuildAudio()
 	{
 		GameObject audio = Make("Audio");
 		foreach (AudioLayerName layerName in Enum.GetValues(typeof(AudioLayerName))) {

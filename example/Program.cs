@@ -1,8 +1,10 @@
-// The start: does Unity's part for the example level. It loads "Level 01" through MgrLevel as the game does,
-// then reads lines from standard input:
+// The start: does Unity's part for the game's scenes (ExampleScenes). With no argument it starts at the first scene
+// (the boot scene, then the splash and the main menu), as the game does; given a scene's name (e.g. "Level 01") it loads
+// that scene through MgrLevel. Then it reads lines from standard input:
 //   KEYS FRAMES   holds those KeyCodes, joined by +, for that many frames (e.g. "Space+RightArrow 30")
 //   wait FRAMES   runs frames with no key held
-// and prints what Debug.Log says, the level and camera each second, and the character's position after each line.
+// and prints what Debug.Log says, the level and camera each second, and after each line the character's position
+// and the GUI screens shown.
 using System;
 using System.IO;
 using UnityEngine;
@@ -14,7 +16,7 @@ public static class Program
 		if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") == null) {
 			Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "shadow-example-" + Environment.ProcessId);
 		}
-		ExampleLevel.Start();
+		ExampleScenes.Start(args.Length > 0 ? args[0] : null);
 		string line;
 		while ((line = Console.ReadLine()) != null) {
 			string[] words = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
@@ -51,6 +53,9 @@ public static class Program
 			Host.SetKeys();
 			GameObject character = MgrCharacter.Instance.activeCharacter;
 			Console.WriteLine(character != null ? "character " + character.transform.position : "no character");
+			if (MgrGUI.Instance != null) {
+				Console.WriteLine("screens: " + string.Join(", ", Array.ConvertAll(MgrGUI.Instance.GetComponentsInChildren<GUIScreen>(), s => s.name)));
+			}
 		}
 		return 0;
 	}

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Resources (Unity is not on this machine): what the host registered under a path,
+// else a text file under a Resources folder beside the program as a TextAsset (Unity packs Assets/Resources so),
 // else a blank placeholder asset of the asked type (the art is missing), kept for later loads.
 using System;
 using System.Reflection;
@@ -22,6 +23,12 @@ namespace UnityEngine
 				if (go != null && typeof(Component).IsAssignableFrom(systemTypeInstance) && go.GetComponent(systemTypeInstance) != null) {
 					return go.GetComponent(systemTypeInstance);
 				}
+			}
+			string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+			if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) && System.IO.File.Exists(file)) {
+				asset = new TextAsset { name = path.Substring(path.LastIndexOf('/') + 1), text = System.IO.File.ReadAllText(file) };
+				Host.s_resources[path] = asset;
+				return asset;
 			}
 			asset = Placeholder(path, systemTypeInstance);
 			Host.s_resources[path] = asset is Component ? ((Component)asset).gameObject : asset;

@@ -162,22 +162,27 @@ public class GUIDialogPopUp : MonoBehaviour
 										{
 											if (selection == GUIDialogPopUp.Generic.Yes.ToString())
 											{
-												Time.timeScale = 1.0f;
-                                                
-												AudioManager.Instance.StopAllSoundsInLayer(AudioLayerName.SFX);
-												AudioManager.Instance.StopAllSoundsInLayer(AudioLayerName.GUI);
-												AudioManager.Instance.StopAllSoundsInLayer(AudioLayerName.BGM);
-												
-												new MessageStartFadeout(delegate
-												{
-													MgrSave.SetLoopMode(false);
-													
-													MgrLevel.Instance.IsFirstLoad = true;
-													MgrCheckpoint.Instance.Reset();
-													MgrLevel.Instance.LoadLevel("Level 00");
-												});
+												StartNewGame();
 											}
 										}, 1);
+	}
+	
+	public static void StartNewGame()
+	{
+		Time.timeScale = 1.0f;
+		
+		AudioManager.Instance.StopAllSoundsInLayer(AudioLayerName.SFX);
+		AudioManager.Instance.StopAllSoundsInLayer(AudioLayerName.GUI);
+		AudioManager.Instance.StopAllSoundsInLayer(AudioLayerName.BGM);
+		
+		new MessageStartFadeout(delegate
+		{
+			MgrSave.SetLoopMode(false);
+			
+			MgrLevel.Instance.IsFirstLoad = true;
+			MgrCheckpoint.Instance.Reset();
+			MgrLevel.Instance.LoadLevel("Level 00");
+		});
 	}
 	
 	public static void SetPopupQuit(GameObject dialogObject)

@@ -2,19 +2,13 @@ using UnityEngine;
 
 /// <summary>
 /// Sets its TextMesh's text to entry m_index of its texts in the current language (MgrLanguage),
-/// each time it is enabled or told to reload.
+/// each time it is enabled or told to reload. The texts are data: the line "m_key=text 0|text 1|..."
+/// of Resources/Texts/(language's short name).txt; a language without them shows English (US)'s.
 /// </summary>
 public class UITextSetter : MonoBehaviour
 {
-	[System.Serializable]
-	public class LanguageTexts
-	{
-		public string[] m_texts = new string[0];
-	}
-
+	public string m_key = string.Empty;
 	public int m_index;
-	// Indexed by Language; a language without texts shows the first one's
-	public LanguageTexts[] m_languages = new LanguageTexts[0];
 
 	void OnEnable()
 	{
@@ -29,10 +23,10 @@ public class UITextSetter : MonoBehaviour
 
 	void Reload()
 	{
-		string[] texts = TextsOf((int)MgrLanguage.currLanguage);
+		string[] texts = TextsOf(MgrLanguage.currLanguageName);
 		if (texts.Length == 0)
 		{
-			texts = TextsOf(0);
+			texts = TextsOf(MgrLanguage.ShortName[(int)Language.EnglishUS]);
 		}
 
 		if (m_index < texts.Length)
@@ -41,8 +35,16 @@ public class UITextSetter : MonoBehaviour
 		}
 	}
 
-	string[] TextsOf(int language)
+	string[] TextsOf(string language)
 	{
-		return (language < m_languages.Length) ? m_languages[language].m_texts : new string[0];
+		TextAsset file = Resources.Load<TextAsset>("Texts/" + language);
+		foreach (string line in file.text.Split('\n'))
+		{
+			if (line.StartsWith(m_key + "="))
+			{
+				return line.Substring(m_key.Length + 1).TrimEnd('\r').Split('|');
+			}
+		}
+		return new string[0];
 	}
 }

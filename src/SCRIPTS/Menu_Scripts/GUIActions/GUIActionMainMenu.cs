@@ -50,6 +50,7 @@ public class GUIActionMainMenu : MonoBehaviour
         if (item == m_objResumeGame) // Resume game
         {
             new MessageGameResumeLast();
+            MgrGUI.Instance.UnloadAllScreens();
         }
         else if (item == m_objNewGame) // Start new game
         {
@@ -58,6 +59,8 @@ public class GUIActionMainMenu : MonoBehaviour
                 GUIDialogPopUp.SetPopupNewGame(m_dialogPopUp.gameObject);
                 MgrGUI.Instance.LoadScreen(m_dialogPopUp);
             }
+            else
+                GUIDialogPopUp.StartNewGame();
         }
         else if (item == m_objLoadChapter) // Load chapter
         {

@@ -51,6 +51,7 @@ public class GUIActionMainMenuPS4 : MonoBehaviour
         if (item == m_objResumeGame) // Resume game
         {
             new MessageGameResumeLast();
+            MgrGUI.Instance.UnloadAllScreens();
         }
         else if (item == m_objNewGame) // Start new game
         {
@@ -59,6 +60,8 @@ public class GUIActionMainMenuPS4 : MonoBehaviour
                 GUIDialogPopUp.SetPopupNewGame(m_dialogPopUp.gameObject);
                 MgrGUI.Instance.LoadScreen(m_dialogPopUp);
             }
+            else
+                GUIDialogPopUp.StartNewGame();
         }
         else if (item == m_objLoadChapter) // Load chapter
         {

@@ -12,6 +12,8 @@ public class MgrGUI : MonoBehaviour {
 	private Camera m_guiCam;
 	// Starting GUI screen
 	public GUIScreen m_startingScreen;
+	// Screen loaded when the game pauses (Main.TogglePause)
+	public GUIScreen m_pauseScreen;
 
 	// GUI objects that made the MgrGUI root
 	private GameObject m_root;

@@ -188,6 +188,9 @@ public sealed class MgrLevel {
 
 	public void LoadMainMenu(){
 		PrepareLoadLevel();
+		// "Screen Main Menu" loads the saved level (else the first) in menu mode, through its ScreenLoading
+		MgrCheckpoint.ContinueFromSave = true;
+		m_levelToLoadName = MgrSave.LastSavedLevel() > 0 ? "Level " + MgrSave.LastSavedLevel().ToString("00") : "Level 01";
 		Application.LoadLevel(SCREEN_MAINMENU);
 	}
 

@@ -181,6 +181,7 @@ public sealed class Main : MonoBehaviour
 		m_isPaused = m_isPaused ? false : true;
 		if( m_isPaused ) {
 			new MessageGamePause();
+			MgrGUI.Instance.LoadScreen(MgrGUI.Instance.m_pauseScreen);
 		}
 		else {
 			new MessageGameUnpause();
