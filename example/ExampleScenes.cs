@@ -291,10 +291,11 @@ public static class ExampleScenes
 		return gob.AddComponent<GUIMenuOption>();
 	}
 
+	// A screen waits inactive until MgrGUI loads it; a frame (the HUD) is always shown.
 	static T Screen<T>(GameObject gui, string name, GUIScreenType type) where T : GUIScreen
 	{
 		GameObject gob = ExampleLevel.Make(name, gui.transform);
-		gob.SetActive(false);
+		gob.SetActive(type == GUIScreenType.Frame);
 		T screen = gob.AddComponent<T>();
 		screen.m_type = type;
 		gob.AddComponent<GUIScale>();

@@ -117,6 +117,7 @@ public class MenuTests
 			Assert.Equal("Resume", TextOf(Option("Main Menu", 0)));
 			Assert.True(Cam.IsInMenu);
 			Assert.Equal(ExampleScenes.SCENIC_CAM_POS, Cam.transform.position);
+			Assert.Equal(ExampleLevel.CHARACTER_START, MgrCharacter.Instance.activeCharacter.transform.position);
 			Assert.Empty(Host.Exceptions);
 		}
 	}
@@ -345,6 +346,7 @@ public class MenuTests
 			level.Run(1, KeyCode.Escape);
 			Assert.Equal(1, level.Count<MessageGamePause>());
 			Assert.True(Shown("Pause"));
+			Assert.True(Shown("HUD"));
 			Assert.Equal("Resume", TextOf(Option("Pause", 0)));
 			level.Run(1, KeyCode.Space);
 			Assert.Equal(1, level.Count<MessageGameUnpause>());
@@ -421,7 +423,14 @@ public class MenuTests
 			Assert.True(Shown("Settings"));
 
 			// Quality: the value shows while selected; Accept sets and saves it, and the light's shadows follow
-			Press(KeyCode.DownArrow, KeyCode.Space, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow);
+			Press(KeyCode.DownArrow, KeyCode.Space, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow);
+			GameObject arrow = Option("Settings", 1).transform.Find("Arrow Left").gameObject;
+			Host.SetKeys(KeyCode.LeftArrow);
+			Host.Step();
+			Assert.Equal(0.5f, arrow.renderer.material.color.a);
+			Host.SetKeys();
+			Host.Step();
+			Assert.Equal(1f, arrow.renderer.material.color.a);
 			Assert.True(Option("Settings", 1).transform.Find("Quality 1").renderer.enabled);
 			Assert.False(Option("Settings", 1).transform.Find("Quality 5").renderer.enabled);
 			Press(KeyCode.Space);
