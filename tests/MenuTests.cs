@@ -52,6 +52,7 @@ public class MenuTests
 		public void Dispose()
 		{
 			Host.Reset();
+			MgrLanguage.currLanguage = Language.EnglishUS;
 			Host.Log = Console.WriteLine;
 			if (m_ownFolder && Directory.Exists(Host.PersistentDataPath)) {
 				Directory.Delete(Host.PersistentDataPath, true);
@@ -169,11 +170,15 @@ public class MenuTests
 			Assert.Equal(1, selects);
 			Assert.True(Shown("Load Chapter"));
 			Assert.False(Shown("Main Menu"));
-			int lastUnlocked = 0;
-			while (MgrLevel.Instance.IsLevelUnlocked(lastUnlocked + 1)) {
-				++lastUnlocked;
+			// Levels are unlocked as the run of tests reached them
+			int lastUnlocked = 20, lastLocked = 20;
+			while (!MgrLevel.Instance.IsLevelUnlocked(lastUnlocked)) {
+				--lastUnlocked;
 			}
-			GameObject locked = GameObject.Find("GUI/Load Chapter/Level 21");
+			while (MgrLevel.Instance.IsLevelUnlocked(lastLocked)) {
+				--lastLocked;
+			}
+			GameObject locked = GameObject.Find("GUI/Load Chapter/Level " + (lastLocked + 1).ToString("00"));
 			Assert.True(locked.GetComponent<GUIMenuOption>().locked);
 			Assert.Equal("?", TextOf(locked));
 			Assert.Equal("Level 1", TextOf(GameObject.Find("GUI/Load Chapter/Level 01")));
