@@ -54,7 +54,8 @@ public static class Program
 			GameObject character = MgrCharacter.Instance.activeCharacter;
 			Console.WriteLine(character != null ? "character " + character.transform.position : "no character");
 			if (MgrGUI.Instance != null) {
-				Console.WriteLine("screens: " + string.Join(", ", Array.ConvertAll(MgrGUI.Instance.GetComponentsInChildren<GUIScreen>(), s => s.name)));
+				GUIScreen[] shown = Array.FindAll(MgrGUI.Instance.GetComponentsInChildren<GUIScreen>(), s => s.transform.parent == MgrGUI.Instance.transform);
+				Console.WriteLine("screens: " + string.Join(", ", Array.ConvertAll(shown, s => s.name)));
 			}
 		}
 		return 0;
