@@ -65,6 +65,7 @@ public class LevelTests
 			Assert.Equal(1, level.Count<MessageGameRetry>());
 			Assert.Equal(0, level.Count<MessageGameNewStart>());
 			Assert.False(Camera.main.transform.parent.GetComponent<CameraMain>().IsPanning);
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 }
