@@ -1,0 +1,142 @@
+// Shadow echoes (echo mode, floor-light echoes, the nullifier) and phasing blocks, run in the example's level in loop mode.
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class EchoTests
+{
+	static readonly Vector3[] CUBE = {
+		new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, -0.5f), new Vector3(-0.5f, 0.5f, -0.5f),
+		new Vector3(-0.5f, -0.5f, 0.5f), new Vector3(0.5f, -0.5f, 0.5f), new Vector3(0.5f, 0.5f, 0.5f), new Vector3(-0.5f, 0.5f, 0.5f) };
+	static readonly int[] CUBE_TRIS = { 0, 2, 1, 0, 3, 2, 4, 5, 6, 4, 6, 7, 0, 1, 5, 0, 5, 4, 3, 7, 6, 3, 6, 2, 0, 4, 7, 0, 7, 3, 1, 2, 6, 1, 6, 5 };
+
+	// The level reloaded in loop mode, so echo mode is on; the test adds its objects, then starts the level.
+	static LevelRun EchoLevel()
+	{
+		LevelRun level = new LevelRun();
+		level.Run(10);
+		MgrSave.SetLoopMode(true);
+		MgrLevel.Instance.LoadLevel("Level 01");
+		Host.Step(2);
+		return level;
+	}
+
+	// The echo's prefab: a mesh that fades in and out, its collider on a child (as ShadowEchoNullerCollision finds it).
+	static GameObject EchoPrefab()
+	{
+		GameObject echo = new GameObject("Echo");
+		echo.AddComponent<MeshFilter>();
+		echo.AddComponent<MeshRenderer>();
+		ShadowEchoMesh echoMesh = echo.AddComponent<ShadowEchoMesh>();
+		echoMesh.m_shadowMat = new Material();
+		echoMesh.m_shadowTransMat = new Material();
+		echoMesh.m_shadowDissolveMat = new Material();
+		GameObject collider = new GameObject("Collider");
+		collider.transform.parent = echo.transform;
+		collider.layer = 8;
+		collider.AddComponent<MeshCollider>();
+		Host.RegisterResource("Echo", echo);
+		return echo;
+	}
+
+	static GameObject OutlinePrefab()
+	{
+		GameObject outline = new GameObject("Outline");
+		outline.tag = "EchoOutline";
+		outline.AddComponent<MeshRenderer>();
+		Host.RegisterResource("Outline", outline);
+		return outline;
+	}
+
+	static GameObject Box(string name, Vector3 position, Vector3 size)
+	{
+		GameObject box = ExampleLevel.Make(name, null, position);
+		box.layer = 8;
+		box.AddComponent<BoxCollider>().size = size;
+		return box;
+	}
+
+	// A one-unit block with ShadowEcho, lit by the given lights.
+	static ShadowEcho Block(string name, Vector3 position, params GameObject[] lights)
+	{
+		GameObject block = Box(name, position, Vector3.one);
+		MeshFilter filter = block.AddComponent<MeshFilter>();
+		filter.mesh.vertices = CUBE;
+		filter.mesh.triangles = CUBE_TRIS;
+		block.AddComponent<MeshRenderer>();
+		ShadowEcho echo = block.AddComponent<ShadowEcho>();
+		echo.m_light = lights;
+		echo.m_gobMesh = filter;
+		echo.m_inLight = ShadowEcho.LightDetection.CENTRE;
+		echo.m_prefabEchoMesh = EchoPrefab();
+		echo.m_prefabEchoOutline = OutlinePrefab();
+		return echo;
+	}
+
+	static GameObject SpotLight(string name, Vector3 position, float spotAngle)
+	{
+		GameObject spot = ExampleLevel.Make(name, null, position);
+		spot.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		Light light = spot.AddComponent<Light>();
+		light.type = LightType.Spot;
+		light.range = 6f;
+		light.spotAngle = spotAngle;
+		spot.AddComponent<LightHitFromPoint>();
+		return spot;
+	}
+
+	static void Cast(LevelRun level)
+	{
+		level.Run(5, KeyCode.LeftControl);
+	}
+
+	[Fact]
+	public void HoldingControlListsTheLitBlocksNearestFirstAndReleasingItCastsTheSelectedShadow()
+	{
+		using (LevelRun level = EchoLevel()) {
+			ShadowEcho far = null, near = null;
+			Host.Build(() => {
+				GameObject spot = GameObject.Find("Spot Light");
+				far = Block("Far", new Vector3(8.5f, 0.5f, 0f), spot);
+				near = Block("Near", new Vector3(7f, 0.5f, 1f), spot);
+			});
+			level.StartLevel();
+			level.Record(typeof(MessageShadowEchoMode), typeof(MessageShadowEchoCreated));
+			CharacterMove move = level.Character.GetComponent<CharacterMove>();
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			Assert.True(MgrShadowEcho.Instance.IsInActiveMode);
+			Assert.Equal(0.2f, Time.timeScale);
+			Assert.False(move.movable);
+			Assert.Equal(1, level.Count<MessageShadowEchoMode>());
+			Assert.Same(near.gameObject, MgrShadowEcho.Instance.CurrentSelection);
+			Host.SetKeys(KeyCode.LeftControl, KeyCode.Space);
+			Host.Step(2);
+			Assert.Same(far.gameObject, MgrShadowEcho.Instance.CurrentSelection);
+			Quaternion facing = move.m_model.rotation;
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(30);
+			Assert.True(Quaternion.Angle(move.m_model.rotation, Quaternion.LookRotation(far.transform.position - level.Character.transform.position))
+				< Quaternion.Angle(facing, Quaternion.LookRotation(far.transform.position - level.Character.transform.position)));
+			level.Run(1);
+
+			Assert.False(MgrShadowEcho.Instance.IsInActiveMode);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.True(move.movable);
+			Assert.Equal(2, level.Count<MessageShadowEchoMode>());
+			MessageShadowEchoCreated created = (MessageShadowEchoCreated)level.m_messages.Find(m => m is MessageShadowEchoCreated);
+			Assert.Same(far.gameObject, created.BlockingObject);
+			GameObject echo = created.EchoObject;
+			Assert.NotNull(echo.GetComponent<ShadowEchoMesh>());
+			// the block (x 8..9, top 1) in the light at (8, 5, 0) throws its shadow on the floor from x 8 to 9.25
+			Bounds shadow = echo.GetComponentInChildren<MeshCollider>().bounds;
+			Assert.Equal(8f, shadow.min.x, 2);
+			Assert.Equal(9.25f, shadow.max.x, 2);
+			Assert.Equal(1.25f, shadow.size.z, 2);
+			Assert.True(shadow.max.y < 0.2f);
+			Assert.Same(echo.GetComponent<MeshFilter>().mesh, echo.GetComponentInChildren<MeshCollider>().sharedMesh);
+			Assert.Equal(6, GameObject.FindGameObjectsWithTag("EchoOutline").Length);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+}
