@@ -139,4 +139,121 @@ public class EchoTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void BeingHurtByLightCastsAndTheNextCastOrARestoreRemovesTheEarlierEcho()
+	{
+		using (LevelRun level = EchoLevel()) {
+			Light lamp = null;
+			Host.Build(() => {
+				Block("Block", new Vector3(8.5f, 0.5f, 0f), GameObject.Find("Spot Light"));
+				lamp = SpotLight("Lamp", new Vector3(0f, 5f, 0f), 40f).light;
+				lamp.enabled = false;
+			});
+			level.StartLevel();
+			level.Record(typeof(MessageShadowEchoCreated), typeof(MessageLevelRestore));
+			Cast(level);
+			GameObject first = MgrShadowEcho.Instance.GobShadowMesh[0];
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			lamp.enabled = true;
+			Host.Step(15);
+			Assert.False(MgrShadowEcho.Instance.IsInActiveMode);
+			Assert.Equal(2, level.Count<MessageShadowEchoCreated>());
+			GameObject second = MgrShadowEcho.Instance.GobShadowMesh[0];
+			level.Run(60);
+			Assert.True(first == null);
+			Assert.False(second == null);
+			level.Run(600);
+			Assert.True(level.Count<MessageLevelRestore>() > 0);
+			Assert.True(second == null);
+			Assert.Empty(MgrShadowEcho.Instance.GobShadowMesh);
+			Assert.Empty(GameObject.FindGameObjectsWithTag("EchoOutline"));
+		}
+	}
+
+	[Fact]
+	public void WithNoBlockInReachNothingIsCast()
+	{
+		using (LevelRun level = EchoLevel()) {
+			Host.Build(() => Block("Block", new Vector3(12f, 0.5f, 0f), GameObject.Find("Spot Light")));
+			level.StartLevel();
+			level.Record(typeof(MessageShadowEchoMode), typeof(MessageShadowEchoCreated));
+			Cast(level);
+			Assert.Equal(2, level.Count<MessageShadowEchoMode>());
+			Assert.Equal(0, level.Count<MessageShadowEchoCreated>());
+			Assert.Empty(MgrShadowEcho.Instance.GobShadowMesh);
+			Assert.True(level.Character.GetComponent<CharacterMove>().movable);
+		}
+	}
+
+	// A lit floor panel with ShadowEchoFloorLight; a ShadowEcho block that no spot light reaches stands on it.
+	[Fact]
+	public void ABlockOnALitFloorPanelCastsASquareEchoAtThePanel()
+	{
+		using (LevelRun level = EchoLevel()) {
+			GameObject panel = null;
+			Host.Build(() => {
+				panel = Box("Floor Light", new Vector3(-2f, 0f, 2f), Vector3.one);
+				panel.collider.isTrigger = true;
+				FloorLightPanel floorLight = panel.AddComponent<FloorLightPanel>();
+				floorLight.m_autoChange = false;
+				floorLight.m_isOnFromStart = true;
+				floorLight.m_panelRenderer = panel.AddComponent<MeshRenderer>();
+				panel.AddComponent<LightHitFromFloor>();
+				ShadowEchoFloorLight echoFloorLight = panel.AddComponent<ShadowEchoFloorLight>();
+				echoFloorLight.m_shadowMeshObj = EchoPrefab();
+				echoFloorLight.m_outlineObj = OutlinePrefab();
+				ShadowEcho block = Block("Block", new Vector3(-2f, 0.5f, 2f));
+				block.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+			});
+			level.StartLevel();
+			level.Record(typeof(MessageShadowEchoCreated));
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			Assert.Equal("Block", MgrShadowEcho.Instance.CurrentSelection.name);
+			level.Run(1);
+			Assert.Equal(1, level.Count<MessageShadowEchoCreated>());
+			MessageShadowEchoCreated created = (MessageShadowEchoCreated)level.m_messages[0];
+			Assert.Same(panel.GetComponent<LightHitFromFloor>(), created.LightHitSource);
+			Assert.Equal("Block", created.BlockingObject.name);
+			Assert.Equal(new Vector3(-2f, 0f, 2f), created.EchoObject.transform.position);
+			GameObject[] outlines = GameObject.FindGameObjectsWithTag("EchoOutline");
+			Assert.Equal(4, outlines.Length);
+			foreach (GameObject outline in outlines) {
+				Vector3 offset = outline.transform.position - panel.transform.position;
+				Assert.Equal(0.5f, Mathf.Abs(offset.x) + Mathf.Abs(offset.z), 3);
+			}
+		}
+	}
+
+	[Fact]
+	public void AnEchoEnteringANullifierIsDissolvedAndRemoved()
+	{
+		using (LevelRun level = EchoLevel()) {
+			int audioFired = 0;
+			Host.Build(() => {
+				Block("Block", new Vector3(8.5f, 0.5f, 0f), GameObject.Find("Spot Light"));
+				GameObject nuller = Box("Nullifier", new Vector3(9f, 0f, 0f), new Vector3(0.5f, 0.5f, 0.5f));
+				nuller.layer = 0;
+				nuller.collider.isTrigger = true;
+				nuller.AddComponent<Rigidbody>().isKinematic = true;
+				nuller.AddComponent<TriggerBase>().AddFireCallBack("audio", () => ++audioFired);
+				nuller.AddComponent<ShadowEchoNullerCollision>();
+			});
+			level.StartLevel();
+			level.Record(typeof(MessageShadowEchoNullify));
+			Cast(level);
+			GameObject echo = MgrShadowEcho.Instance.GobShadowMesh.Count > 0 ? MgrShadowEcho.Instance.GobShadowMesh[0] : null;
+			Assert.NotNull(echo);
+			level.Run(2);
+			Assert.Equal(1, level.Count<MessageShadowEchoNullify>());
+			Assert.Equal(1, audioFired);
+			Assert.True(echo.GetComponent<ShadowEchoMesh>().m_dissolve);
+			Assert.Null(echo.GetComponentInChildren<MeshCollider>());
+			Assert.Empty(MgrShadowEcho.Instance.GobShadowMesh);
+			level.Run(60);
+			Assert.True(echo == null);
+		}
+	}
 }
