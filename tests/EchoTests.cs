@@ -256,4 +256,57 @@ public class EchoTests
 			Assert.True(echo == null);
 		}
 	}
+
+	// A wall with PropertyPhaseable in the character's way, under a narrow lamp that does not reach the character.
+	static PropertyPhaseable PhaseWall(GameObject lamp)
+	{
+		GameObject wall = Box("Phase Wall", new Vector3(2f, 0.5f, 0f), new Vector3(1f, 1f, 4f));
+		wall.AddComponent<TriggerBase>();
+		PropertyPhaseable phaseable = wall.AddComponent<PropertyPhaseable>();
+		phaseable.m_lightObjects.Add(lamp);
+		phaseable.m_phasingOffEffectRenderer = ExampleLevel.Make("Effect", wall.transform).AddComponent<MeshRenderer>();
+		return phaseable;
+	}
+
+	[Fact]
+	public void APhaseableWallIsPassableOnlyWhileTheLightThatReachesItIsBlocked()
+	{
+		using (LevelRun level = EchoLevel()) {
+			PropertyPhaseable wall = null;
+			ObstacleDetectorPlus detector = null;
+			Host.Build(() => {
+				wall = PhaseWall(SpotLight("Lamp", new Vector3(2f, 5f, 0f), 20f));
+				GameObject detectorArea = ExampleLevel.Make("Detector", null, new Vector3(2f, 0.5f, 1f));
+				detectorArea.AddComponent<BoxCollider>().isTrigger = true;
+				detectorArea.AddComponent<Rigidbody>().isKinematic = true;
+				detector = detectorArea.AddComponent<ObstacleDetectorPlus>();
+			});
+			level.StartLevel();
+			level.Record(typeof(MessageShadowPhase));
+			level.Run(60, KeyCode.RightArrow);
+			Assert.False(wall.IsPhaseActive);
+			Assert.True(level.Character.transform.position.x < 1.2f);
+			Assert.Equal(1, detector.ObstacleCount);
+
+			GameObject shade = null;
+			Host.Build(() => shade = Box("Shade", new Vector3(2f, 3f, 0f), new Vector3(3f, 0.2f, 3f)));
+			level.Run(2);
+			Assert.True(wall.IsPhaseActive);
+			Assert.True(wall.collider.isTrigger);
+			Assert.False(wall.m_phasingOffEffectRenderer.enabled);
+			Assert.True(((MessageShadowPhase)level.m_messages[0]).IsPhasingActive);
+			Assert.Equal(0, detector.ObstacleCount);
+			level.Run(90, KeyCode.RightArrow);
+			Assert.True(level.Character.transform.position.x > 3f);
+
+			Object.Destroy(shade);
+			level.Run(2);
+			Assert.False(wall.IsPhaseActive);
+			Assert.True(wall.m_phasingOffEffectRenderer.enabled);
+			Assert.Equal(2, level.Count<MessageShadowPhase>());
+			Assert.False(((MessageShadowPhase)level.m_messages[1]).IsPhasingActive);
+			Assert.Equal(1, detector.ObstacleCount);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
