@@ -176,7 +176,11 @@ public class EchoTests
 	public void WithNoBlockInReachNothingIsCast()
 	{
 		using (LevelRun level = EchoLevel()) {
-			Host.Build(() => Block("Block", new Vector3(12f, 0.5f, 0f), GameObject.Find("Spot Light")));
+			Host.Build(() => {
+				Block("Unlit", new Vector3(12f, 0.5f, 0f), GameObject.Find("Spot Light"));
+				// lit, but out of the camera's view (20 units up, over the character)
+				Block("Unseen", new Vector3(23f, 0.5f, 0f), SpotLight("Far Lamp", new Vector3(23f, 5f, 0f), 40f));
+			});
 			level.StartLevel();
 			level.Record(typeof(MessageShadowEchoMode), typeof(MessageShadowEchoCreated));
 			Cast(level);
@@ -307,6 +311,107 @@ public class EchoTests
 			Assert.False(((MessageShadowPhase)level.m_messages[1]).IsPhasingActive);
 			Assert.Equal(1, detector.ObstacleCount);
 			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void SpacePastTheLastBlockSelectsNoneSoNothingIsCastAndOnceMoreSelectsTheFirst()
+	{
+		using (LevelRun level = EchoLevel()) {
+			ShadowEcho block = null;
+			Host.Build(() => block = Block("Block", new Vector3(8.5f, 0.5f, 0f), GameObject.Find("Spot Light")));
+			level.StartLevel();
+			level.Record(typeof(MessageShadowEchoCreated));
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			Host.SetKeys(KeyCode.LeftControl, KeyCode.Space);
+			Host.Step();
+			Assert.Null(MgrShadowEcho.Instance.CurrentSelection);
+			level.Run(1);
+			Assert.Equal(0, level.Count<MessageShadowEchoCreated>());
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			Host.SetKeys(KeyCode.LeftControl, KeyCode.Space);
+			Host.Step();
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step();
+			Host.SetKeys(KeyCode.LeftControl, KeyCode.Space);
+			Host.Step();
+			Assert.Same(block.gameObject, MgrShadowEcho.Instance.CurrentSelection);
+		}
+	}
+
+	[Fact]
+	public void ABlockThatTheLightStopsReachingInEchoModeLeavesTheListAndComesBackWithIt()
+	{
+		using (LevelRun level = EchoLevel()) {
+			ShadowEcho block = null;
+			Host.Build(() => block = Block("Block", new Vector3(8.5f, 0.5f, 0f), GameObject.Find("Spot Light")));
+			level.StartLevel();
+			Light spot = GameObject.Find("Spot Light").light;
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			Assert.Same(block.gameObject, MgrShadowEcho.Instance.CurrentSelection);
+			spot.enabled = false;
+			Host.Step(2);
+			Assert.Null(MgrShadowEcho.Instance.CurrentSelection);
+			spot.enabled = true;
+			Host.Step(2);
+			Assert.Same(block.gameObject, MgrShadowEcho.Instance.CurrentSelection);
+		}
+	}
+
+	[Fact]
+	public void OutOfLoopModeControlDoesNothingAndAShadowEchoThatCannotBePushedRemovesItself()
+	{
+		using (LevelRun level = new LevelRun()) {
+			ShadowEcho block = null;
+			Host.Build(() => block = Block("Block", new Vector3(8.5f, 0.5f, 0f), GameObject.Find("Spot Light")));
+			level.StartLevel();
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			Assert.False(MgrShadowEcho.Instance.IsInActiveMode);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.True(block == null);
+		}
+	}
+
+	[Fact]
+	public void AnEchoCastOverAPhaseableWallKeepsItPassableUntilTheEchoIsGone()
+	{
+		using (LevelRun level = EchoLevel()) {
+			PropertyPhaseable wall = null;
+			ShadowEcho block = null;
+			Host.Build(() => {
+				GameObject lamp = SpotLight("Lamp", new Vector3(2f, 5f, 0f), 20f);
+				wall = PhaseWall(lamp);
+				block = Block("Block", new Vector3(2f, 3f, 0f), lamp);
+			});
+			level.StartLevel();
+			Assert.True(wall.IsPhaseActive);
+			Cast(level);
+			GameObject echo = MgrShadowEcho.Instance.GobShadowMesh[0];
+			Object.Destroy(block.gameObject);
+			level.Run(30);
+			Assert.True(wall.IsPhaseActive);
+			MgrShadowEcho.Instance.CleanUpEchoes();
+			level.Run(60);
+			Assert.True(echo == null);
+			Assert.False(wall.IsPhaseActive);
+		}
+	}
+
+	[Fact]
+	public void AShadeTaggedLightBlockerLeavesAPhaseableWallSolid()
+	{
+		using (LevelRun level = EchoLevel()) {
+			PropertyPhaseable wall = null;
+			Host.Build(() => {
+				wall = PhaseWall(SpotLight("Lamp", new Vector3(2f, 5f, 0f), 20f));
+				Box("Shade", new Vector3(2f, 3f, 0f), new Vector3(3f, 0.2f, 3f)).tag = "LightBlocker";
+			});
+			level.StartLevel();
+			Assert.False(wall.IsPhaseActive);
 		}
 	}
 }

@@ -19,6 +19,7 @@ public class LevelRun : IDisposable
 		// The game's static managers outlive a level, as in one run of the game: start each test clean.
 		MgrCheckpoint.ContinueFromSave = false;
 		MgrInput.Instance.EnableAllInput();
+		MgrShadowEcho.Instance.Reset();
 		ExampleLevel.Start();
 		Host.Step(2);
 	}
