@@ -414,4 +414,23 @@ public class EchoTests
 			Assert.False(wall.IsPhaseActive);
 		}
 	}
+
+	[Fact]
+	public void AVertexAboveTheLightIsCastToTheEdgeOfItsRangeBeyondTheBlock()
+	{
+		using (LevelRun level = EchoLevel()) {
+			Host.Build(() => {
+				GameObject lamp = SpotLight("Low Lamp", new Vector3(2f, 0.8f, 0f), 60f);
+				lamp.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+				Block("Block", new Vector3(4f, 0.5f, 0f), lamp);
+			});
+			level.StartLevel();
+			Cast(level);
+			// the base stays where it stands; the top corners, higher than the light, go 6 units (its range) from it, on the floor
+			Bounds shadow = MgrShadowEcho.Instance.GobShadowMesh[0].GetComponentInChildren<MeshCollider>().bounds;
+			Assert.Equal(3.5f, shadow.min.x, 2);
+			Assert.Equal(2f + 6f * 2.5f / Mathf.Sqrt(2.5f * 2.5f + 0.04f + 0.25f), shadow.max.x, 2);
+			Assert.Equal(2f * 6f * 0.5f / Mathf.Sqrt(1.5f * 1.5f + 0.04f + 0.25f), shadow.size.z, 2);
+		}
+	}
 }
