@@ -1,5 +1,4 @@
 // Shadow echoes (echo mode, floor-light echoes, the nullifier) and phasing blocks, run in the example's level in loop mode.
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
