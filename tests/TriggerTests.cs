@@ -86,6 +86,7 @@ public class TriggerTests
 
 			trigger.Fire(new TriggerElement("b"));
 			Assert.Equal(3, times.Count);
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 
@@ -129,6 +130,7 @@ public class TriggerTests
 			trigger.Fire(Data(FireMode.AllSequentially, LoopMode.Replayable));
 			level.Run(2);
 			Assert.Empty(fired);
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 
@@ -162,6 +164,7 @@ public class TriggerTests
 			Assert.False(data.IsRunning(trigger.gameObject));
 			trigger.Fire(data);
 			Assert.Equal(new[] { "a", "a" }, fired);
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 
@@ -208,6 +211,7 @@ public class TriggerTests
 			Assert.Equal(1, fired["leave"]);
 			Assert.Equal(1, fired["count"]);
 			Assert.Equal(1, fired["collision"]);
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 
@@ -233,6 +237,7 @@ public class TriggerTests
 			level.Run(120);
 			Assert.Equal(1, crossed);
 			Assert.True(box.position.z > 0f);
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 
@@ -271,6 +276,7 @@ public class TriggerTests
 			crate.transform.position = on;
 			level.Run(2);
 			Assert.Equal(5, fired.Count);
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 
@@ -315,6 +321,7 @@ public class TriggerTests
 			level.Run(5);
 			Assert.Equal(new[] { "specific" }, specificFired);
 			Assert.Equal(new Vector3(-2f, 2f, 3f), box.transform.position);
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 
@@ -334,6 +341,7 @@ public class TriggerTests
 			Assert.Empty(fired);
 			level.Run(45, KeyCode.UpArrow);
 			Assert.Equal(new[] { "seen" }, fired);
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 
@@ -359,6 +367,7 @@ public class TriggerTests
 			}
 			Host.Step();
 			Assert.Equal(new[] { "hurt" }, fired);
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 
@@ -381,6 +390,7 @@ public class TriggerTests
 			Assert.Equal(new[] { "enabled" }, fired);
 			sign.SendMessage("FireFromAnim", "anim", SendMessageOptions.RequireReceiver);
 			Assert.Equal(new[] { "enabled", "anim" }, fired);
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 }

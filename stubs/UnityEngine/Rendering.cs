@@ -121,6 +121,7 @@ namespace UnityEngine
 		public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
 		public Texture GetTexture(string propertyName) { Texture t; return m_textures.TryGetValue(propertyName, out t) ? t : null; }
 		public void SetTexture(string propertyName, Texture texture) { m_textures[propertyName] = texture; }
+		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return m_offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_offsets[propertyName] = offset; }
 		public Vector2 GetTextureScale(string propertyName) { Vector2 v; return m_scales.TryGetValue(propertyName, out v) ? v : Vector2.one; }
 		public void SetTextureScale(string propertyName, Vector2 scale) { m_scales[propertyName] = scale; }
