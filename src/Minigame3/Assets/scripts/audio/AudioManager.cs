@@ -38,6 +38,10 @@ public class AudioManager : MonoBehaviour
         {
             m_layerList.Add(layer.layerName, layer);
         }
+    }
+
+    void Start()    //After the layers' Awake, which keeps their volume
+    {
         SetMasterVolume(MgrSave.GetVolume());
     }
 
