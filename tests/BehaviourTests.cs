@@ -26,7 +26,7 @@ public class BehaviourTests
 		return curve;
 	}
 
-	public static AudioCue Cue(string name, float length)
+	static AudioCue Cue(string name, float length)
 	{
 		AudioCue cue = new AudioCue();
 		cue.name = name;

@@ -37,7 +37,7 @@ public class TriggerTests
 		return elements;
 	}
 
-	// Records each id fired on the trigger base, with the time.
+	// Records each id fired on the trigger base.
 	static List<string> Listen(TriggerBase trigger, params string[] ids)
 	{
 		List<string> fired = new List<string>();
@@ -64,7 +64,7 @@ public class TriggerTests
 		using (LevelRun level = new LevelRun()) {
 			TriggerAreaEnter enter = null;
 			Host.Build(() => {
-				enter = Area("Plate", new Vector3(2f, 0f, -3f), Vector3.one).AddComponent<TriggerAreaEnter>();
+				enter = Area("Plate", new Vector3(2f, 2f, -3f), Vector3.one).AddComponent<TriggerAreaEnter>();
 				enter.m_triggerData.triggers = Elements("a", "b");
 				enter.m_triggerData.triggers[0].delay = 0.5f;
 				enter.m_triggerData.triggers[1].delay = 1f;
@@ -73,8 +73,8 @@ public class TriggerTests
 			TriggerBase trigger = enter.GetComponent<TriggerBase>();
 			trigger.AddFireCallBack("a", delegate() { times.Add(Time.time); });
 			trigger.AddFireCallBack("b", delegate() { times.Add(Time.time); });
-			Rigidbody crate = Mover("Crate", CHARACTER, new Vector3(0f, 0f, -3f), new Vector3(2f, 0f, 0f));
-			while (!enter.m_triggerData.IsRunning(crate.gameObject)) {
+			Rigidbody crate = Mover("Crate", CHARACTER, new Vector3(0f, 2f, -3f), new Vector3(2f, 0f, 0f));
+			for (int i = 0; i < 120 && !enter.m_triggerData.IsRunning(crate.gameObject); ++i) {
 				Host.Step();
 			}
 			float entered = Time.time;
