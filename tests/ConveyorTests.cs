@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class ConveyorTests
+{
+	static readonly Vector3 LOAD_POS = new Vector3(2f, 0f, -3f);
+
+	// A block (layer World, kinematic body) standing at the position.
+	public static GameObject Block(string name, Vector3 position)
+	{
+		GameObject block = ExampleLevel.Make(name, null, position);
+		block.layer = LayerMask.NameToLayer("World");
+		block.AddComponent<BoxCollider>().size = new Vector3(0.9f, 0.9f, 0.9f);
+		block.AddComponent<Rigidbody>().isKinematic = true;
+		return block;
+	}
+
+	public static IndicatorPanel Indicator(Vector3 position)
+	{
+		GameObject gob = ExampleLevel.Make("Indicator", null, position);
+		gob.AddComponent<TriggerBase>();
+		IndicatorPanel panel = gob.AddComponent<IndicatorPanel>();
+		panel.m_ready = ExampleLevel.Make("Ready", gob.transform);
+		panel.m_ready.AddComponent<MeshRenderer>();
+		panel.m_notReady = ExampleLevel.Make("Not Ready", gob.transform);
+		panel.m_notReady.AddComponent<MeshRenderer>();
+		return panel;
+	}
+
+	// Records the ids fired on the TriggerBase.
+	public static List<string> Listen(TriggerBase tb, params string[] ids)
+	{
+		List<string> fired = new List<string>();
+		foreach (string id in ids) {
+			string name = id;
+			tb.AddFireCallBack(id, () => fired.Add(name));
+		}
+		return fired;
+	}
+
+	// The conveyor: its load-in point at LOAD_POS, its action (a T subclass of ConveyorActionBase) on a path from there.
+	static T Conveyor<T, TMain>(out TMain main, out IndicatorPanel panel, params Vector3[] nodes) where T : ConveyorActionBase where TMain : ConveyorMainBase
+	{
+		GameObject conveyor = ExampleLevel.Make("Conveyor", null, LOAD_POS);
+		conveyor.AddComponent<TriggerBase>();
+		main = conveyor.AddComponent<TMain>();
+		main.m_indicator = panel = Indicator(new Vector3(0f, 1f, -4f));
+		GameObject load = ExampleLevel.Make("Load In", conveyor.transform);
+		load.AddComponent<BoxCollider>().isTrigger = true;
+		main.m_loadInPoint = load.AddComponent<ConveyorLoadInPoint>();
+		GameObject path = ExampleLevel.Make("Path", conveyor.transform);
+		path.AddComponent<iTweenPath>().nodes = new List<Vector3>(nodes);
+		T action = path.AddComponent<T>();
+		main.m_conveyorAction = action;
+		return action;
+	}
+
+	[Fact]
+	public void ALoadedBlockUnlocksTheSwitchAndTheSignalSendsItAlongThePath()
+	{
+		using (LevelRun level = new LevelRun()) {
+			ConveyorMainSendOff main = null;
+			IndicatorPanel panel = null;
+			ConveyorActionSendOff action = null;
+			SwitchMainOnePress lever = null;
+			Host.Build(() => {
+				GameObject sw = ExampleLevel.Make("Switch", null, new Vector3(-2f, 0f, -3f));
+				lever = sw.AddComponent<SwitchMainOnePress>();
+				lever.m_cooldown = 1f;
+				ExampleLevel.Make("Input", sw.transform).AddComponent<SwitchInputBase>();
+				lever.m_cooldownBar = ExampleLevel.Make("Bar", sw.transform).AddComponent<SwitchCooldownBar>();
+				action = Conveyor<ConveyorActionSendOff, ConveyorMainSendOff>(out main, out panel, LOAD_POS, new Vector3(6f, 0f, -3f), new Vector3(6f, 0f, 0f));
+				action.m_timeToTravel = 2f;
+				main.m_triggerActionID = "send";
+				main.m_switchMain = lever;
+				main.m_audio = ExampleLevel.Make("Audio", main.transform).AddComponent<ConveyorAudioSendOff>();
+			});
+			List<string> audio = Listen(main.m_audio.GetComponent<TriggerBase>(), "powerUp", "loopStart", "loopStop", "powerDown");
+			TriggerBase tb = main.GetComponent<TriggerBase>();
+			level.Run(5);
+			Assert.True(lever.m_bLocked);
+			tb.Fire(new TriggerElement("notReady"));
+			level.Run(15);
+			Assert.False(panel.m_notReady.renderer.enabled);
+			level.Run(15);
+			Assert.True(panel.m_notReady.renderer.enabled);
+
+			GameObject block = null;
+			Host.Build(() => block = Block("Block", LOAD_POS));
+			level.Run(60);
+			Assert.False(lever.m_bLocked);
+			Assert.Equal(1f, panel.m_ready.renderer.material.color.a, 2);
+			tb.Fire(new TriggerElement("send"));
+			level.Run(60);
+			Assert.Equal(new[] { "powerUp", "loopStart" }, audio);
+			Assert.True(block.transform.position.x > 4f);
+			Assert.True(lever.m_bLocked);
+			level.Run(90);
+			Assert.Equal(new Vector3(6f, 0f, 0f), block.transform.position);
+			Assert.Equal(new Vector3(0f, 0f, 1f), block.transform.forward);
+			Assert.Equal(new[] { "powerUp", "loopStart", "loopStop", "powerDown" }, audio);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+}
