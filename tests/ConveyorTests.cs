@@ -103,4 +103,43 @@ public class ConveyorTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void TheToggleConveyorAcceleratesTheBlockOnStartAndBringsItToAHaltOnStop()
+	{
+		using (LevelRun level = new LevelRun()) {
+			ConveyorMainToggleMove main = null;
+			IndicatorPanel panel;
+			GameObject block = null;
+			Host.Build(() => {
+				ConveyorActionToggleMove action = Conveyor<ConveyorActionToggleMove, ConveyorMainToggleMove>(out main, out panel, LOAD_POS, new Vector3(12f, 0f, -3f));
+				action.m_acceleration = 0.5f;
+				action.m_maxSpeed = 0.2f;
+				main.m_audio = ExampleLevel.Make("Audio", main.transform).AddComponent<ConveyorAudioToggleMove>();
+			});
+			List<string> audio = Listen(main.m_audio.GetComponent<TriggerBase>(), "powerUp", "loopStart", "loopStop", "powerDown", "notReady");
+			TriggerBase tb = main.GetComponent<TriggerBase>();
+			level.Run(5);
+			tb.Fire(new TriggerElement("start"));
+			level.Run(5);
+			Assert.Equal(new[] { "notReady" }, audio);
+			Host.Build(() => block = Block("Block", LOAD_POS));
+			level.Run(5);
+			tb.Fire(new TriggerElement("start"));
+			level.Run(30);
+			float early = block.transform.position.x - LOAD_POS.x;
+			level.Run(30);
+			float late = block.transform.position.x - LOAD_POS.x;
+			Assert.True(early > 0f && late > 3f * early);
+			Assert.True(Vector3.Distance(Vector3.right, block.transform.forward) < 1e-3f);
+			tb.Fire(new TriggerElement("stop"));
+			level.Run(120);
+			float halted = block.transform.position.x;
+			level.Run(30);
+			Assert.Equal(halted, block.transform.position.x);
+			Assert.True(halted < 6f);
+			Assert.Equal(new[] { "notReady", "powerUp", "loopStart", "loopStop", "powerDown" }, audio);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
