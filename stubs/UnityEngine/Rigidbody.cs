@@ -78,7 +78,7 @@ namespace UnityEngine
 			else if (!m_isKinematic && !m_sleeping && m_velocity != Vector3.zero) {
 				t.position = t.position + m_velocity * dt;
 			}
-			else if (!m_isKinematic && !m_sleeping && m_angularVelocity != Vector3.zero) {
+			if (!m_isKinematic && !m_sleeping && m_angularVelocity != Vector3.zero) {
 				float radians = m_angularVelocity.magnitude * dt;
 				t.rotation = Quaternion.AngleAxis(radians * Mathf.Rad2Deg, m_angularVelocity.normalized) * t.rotation;
 			}
