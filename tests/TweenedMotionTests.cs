@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class TweenedMotionTests
+{
+	static readonly Vector3 A = new Vector3(2f, 0f, -3f), B = new Vector3(4f, 0f, -3f), C = new Vector3(4f, 0f, -5f);
+
+	static TransformTarget Target(Vector3 target, float duration)
+	{
+		TransformTarget t = new TransformTarget();
+		t.target = target;
+		t.duration = duration;
+		return t;
+	}
+
+	static T Add<T>(string name, Vector3 position) where T : Component
+	{
+		T component = null;
+		Host.Build(() => component = ExampleLevel.Make(name, null, position).AddComponent<T>());
+		return component;
+	}
+
+	static BhvrTransfMoveTo Mover(iTween.LoopType loop)
+	{
+		BhvrTransfMoveTo mover = Add<BhvrTransfMoveTo>("Mover " + loop, new Vector3(0f, 0f, -4f));
+		mover.m_loopType = loop;
+		mover.m_targetList.targets = new TransformTarget[] { Target(A, 0f), Target(B, 0.5f), Target(C, 0.5f) };
+		return mover;
+	}
+
+	static bool Near(Vector3 a, Vector3 b)
+	{
+		return Vector3.Distance(a, b) < 1e-3f;
+	}
+
+	// The points (as letters) that the positions pass by, in order, each visit once.
+	static string Visits(List<Vector3> positions, params Vector3[] points)
+	{
+		string visits = "";
+		foreach (Vector3 p in positions) {
+			int i = System.Array.FindIndex(points, q => Vector3.Distance(p, q) < 0.1f);
+			if (i >= 0 && (visits.Length == 0 || visits[visits.Length - 1] != (char)('A' + i))) {
+				visits += (char)('A' + i);
+			}
+		}
+		return visits;
+	}
+
+	[Fact]
+	public void MoveToGoesThroughItsTargetsOnceInALoopOrBackAndForthAndResetsOnRestore()
+	{
+		using (LevelRun level = new LevelRun()) {
+			BhvrTransfMoveTo once = Mover(iTween.LoopType.none), loop = Mover(iTween.LoopType.loop), pingPong = Mover(iTween.LoopType.pingPong);
+			BhvrTransfRemoteCamera remote = Add<BhvrTransfRemoteCamera>("Remote", Vector3.zero);
+			remote.gameObject.AddComponent<TriggerBase>();
+			BhvrTransfMoveTo proxy = Add<BhvrTransfMoveTo>("Camera Proxy", new Vector3(0f, 0f, -4f));
+			proxy.m_targetList.targets = new TransformTarget[] { Target(A, 0f) };
+			remote.m_targetObject = proxy.gameObject;
+			remote.m_targetPosition = new Vector3(0f, 0f, -2f);
+			remote.m_duration = 0.5f;
+			level.Run(2);
+			foreach (BhvrTransfMoveTo mover in new[] { once, loop, pingPong }) {
+				mover.GetComponent<TriggerBase>().Fire(new TriggerElement("aniMoveTo"));
+			}
+			List<Vector3> onceTrack = new List<Vector3>(), loopTrack = new List<Vector3>(), pingPongTrack = new List<Vector3>();
+			for (int i = 0; i < 150; i++) {
+				Host.Step();
+				onceTrack.Add(once.transform.position);
+				loopTrack.Add(loop.transform.position);
+				pingPongTrack.Add(pingPong.transform.position);
+			}
+			Assert.Equal("ABC", Visits(onceTrack, A, B, C));
+			Assert.Equal("ABCABCAB", Visits(loopTrack, A, B, C));
+			Assert.Equal("ABCBABC", Visits(pingPongTrack, A, B, C));
+
+			new MessageLevelRestore();
+			level.Run(30);
+			Assert.Equal(new Vector3(0f, 0f, -4f), once.transform.position);
+			Assert.NotEqual(new Vector3(0f, 0f, -4f), loop.transform.position);
+
+			remote.GetComponent<TriggerBase>().Fire(new TriggerElement("aniRemoteMoveTo"));
+			level.Run(14);
+			Assert.Equal(-3f, proxy.transform.position.z, 1);
+			level.Run(30);
+			Assert.Equal(new Vector3(0f, 0f, -2f), proxy.transform.position);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+}
