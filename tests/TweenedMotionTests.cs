@@ -87,4 +87,65 @@ public class TweenedMotionTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void RotateToRotateByAndScaleToTurnAndScaleOnTheirIdsAndTheDoorSetPutsTheDoorBackOnRestore()
+	{
+		using (LevelRun level = new LevelRun()) {
+			BhvrTransfRotateTo door = null;
+			Host.Build(() => {
+				GameObject set = ExampleLevel.Make("Rotating Door Set");
+				door = ExampleLevel.Make("Door", set.transform, A).AddComponent<BhvrTransfRotateTo>();
+				door.m_targetList.targets = new TransformTarget[] { Target(Vector3.zero, 0f), Target(new Vector3(0f, 90f, 0f), 0.5f), Target(new Vector3(0f, 180f, 0f), 0.5f) };
+				set.AddComponent<HelperRotatingDoorSet>().m_rotateTo = door;
+			});
+			BhvrTransfRotateBy turner = Add<BhvrTransfRotateBy>("Turner", B);
+			turner.m_amount = new Vector3(0f, 0.25f, 0f);
+			turner.m_duration = 0.5f;
+			BhvrTransfScaleTo grower = Add<BhvrTransfScaleTo>("Grower", C);
+			grower.m_targetList.targets = new TransformTarget[] { Target(Vector3.one, 0f), Target(new Vector3(2f, 1f, 2f), 0.5f) };
+			level.Run(2);
+			door.GetComponent<TriggerBase>().Fire(new TriggerElement("aniRotateTo"));
+			turner.GetComponent<TriggerBase>().Fire(new TriggerElement("aniRotateBy"));
+			grower.GetComponent<TriggerBase>().Fire(new TriggerElement("aniScale"));
+			level.Run(40);
+			Assert.Equal(90f, turner.transform.rotation.eulerAngles.y, 1);
+			Assert.Equal(new Vector3(2f, 1f, 2f), grower.transform.localScale);
+			turner.GetComponent<TriggerBase>().Fire(new TriggerElement("aniRotateBy"));
+			level.Run(40);
+			Assert.Equal(180f, door.transform.rotation.eulerAngles.y, 1);
+			Assert.Equal(180f, turner.transform.rotation.eulerAngles.y, 1);
+
+			new MessageLevelRestore();
+			Assert.Equal(Quaternion.identity, door.transform.rotation);
+			door.GetComponent<TriggerBase>().Fire(new TriggerElement("aniRotateTo"));
+			level.Run(80);
+			Assert.Equal(180f, door.transform.rotation.eulerAngles.y, 1);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void TheLevel16HackSetsACrateThatEntersItStraightAfterASecondAndAHalf()
+	{
+		using (LevelRun level = new LevelRun()) {
+			GameObject crate = null, other = null;
+			Host.Build(() => {
+				crate = ConveyorTests.Block("Crate One", new Vector3(2f, 0f, -3f));
+				other = ConveyorTests.Block("Crate Two", new Vector3(6f, 0f, -3f));
+				GameObject hack = ExampleLevel.Make("Rotation Hack", null, new Vector3(4f, 0f, -3f));
+				hack.AddComponent<BoxCollider>().isTrigger = true;
+				Level16RotationHack rotationHack = hack.AddComponent<Level16RotationHack>();
+				rotationHack.crateOne = crate;
+				rotationHack.crateTwo = other;
+			});
+			crate.transform.rotation = Quaternion.Euler(0f, 0f, 7f);
+			level.Run(2);
+			crate.transform.position = new Vector3(4f, 0f, -3f);
+			level.Run(80);
+			Assert.Equal(7f, crate.transform.rotation.eulerAngles.z, 1);
+			level.Run(20);
+			Assert.Equal(Quaternion.identity, crate.transform.localRotation);
+		}
+	}
 }
