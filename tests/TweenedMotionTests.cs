@@ -148,4 +148,96 @@ public class TweenedMotionTests
 			Assert.Equal(Quaternion.identity, crate.transform.localRotation);
 		}
 	}
+
+	static iTweenPath Path(string name)
+	{
+		iTweenPath path = null;
+		Host.Build(() => path = ExampleLevel.Make(name).AddComponent<iTweenPath>());
+		path.pathName = name;
+		path.nodes = new List<Vector3> { A, B, C };
+		return path;
+	}
+
+	[Fact]
+	public void PathMovesFromItsStartProgressFacingItsWayPauseHoldsItAndRestorePutsItBack()
+	{
+		using (LevelRun level = new LevelRun()) {
+			Path("Rail");
+			BhvrTransfPath mover = null;
+			Host.Build(() => {
+				GameObject gob = ExampleLevel.Make("Rail Car");
+				gob.AddComponent<TriggerBase>();
+				mover = gob.AddComponent<BhvrTransfPath>();
+				mover.m_pathName = "Rail";
+				mover.m_duration = 2f;
+				mover.m_startingProgress = 0.5f;
+				mover.m_orientToDirection = true;
+				gob.AddComponent<BhvrTransfPause>();
+			});
+			level.Run(2);
+			Assert.Equal(B, mover.transform.position);
+			TriggerBase tb = mover.GetComponent<TriggerBase>();
+			tb.Fire(new TriggerElement("aniMovePath"));
+			level.Run(20);
+			Assert.True(mover.transform.position.z < -3.2f);
+			Assert.True(Vector3.Distance(Vector3.back, mover.transform.forward) < 0.1f);
+
+			tb.Fire(new TriggerElement("aniPause"));
+			Vector3 held = mover.transform.position;
+			level.Run(30);
+			Assert.Equal(held, mover.transform.position);
+			tb.Fire(new TriggerElement("aniPause"));
+			level.Run(60);
+			Assert.Equal(C, mover.transform.position);
+
+			new MessageLevelRestore();
+			Assert.Equal(B, mover.transform.position);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void PathStraightGoesNodeByNodeItsStopSendsItBackAndTransfStopHaltsANamedTween()
+	{
+		using (LevelRun level = new LevelRun()) {
+			Path("Straight");
+			BhvrTransfPathStraightStop stop = null;
+			Host.Build(() => {
+				GameObject gob = ExampleLevel.Make("Shuttle");
+				stop = gob.AddComponent<BhvrTransfPathStraightStop>();
+				stop.m_targetID = "aniMovePathStraight";
+				BhvrTransfPathStraight straight = gob.GetComponent<BhvrTransfPathStraight>();
+				straight.m_pathName = "Straight";
+				straight.m_speed = 4f;
+				straight.m_triggerOnComplete.triggers = new TriggerElement[] { new TriggerElement("arrived") };
+			});
+			BhvrTransfMoveTo mover = Mover(iTween.LoopType.none);
+			mover.gameObject.AddComponent<BhvrTransfStop>().m_targetID = "aniMoveTo";
+			level.Run(2);
+			TriggerBase tb = stop.GetComponent<TriggerBase>();
+			List<string> arrived = ConveyorTests.Listen(tb, "arrived");
+			Assert.Equal(A, stop.transform.position);
+			tb.Fire(new TriggerElement("aniMovePathStraight"));
+			List<Vector3> track = CrossroadTests.Track(stop.transform, 70);
+			Assert.Equal("ABCA", Visits(track, A, B, C));
+			Assert.True(track.TrueForAll(p => p.x == 4f || p.z == -3f));
+			Assert.Equal(A, stop.transform.position);
+			Assert.Equal(new[] { "arrived" }, arrived);
+
+			tb.Fire(new TriggerElement("aniMovePathStraight"));
+			level.Run(10);
+			tb.Fire(new TriggerElement("aniMovePathStraightStop"));
+			level.Run(30);
+			Assert.Equal(A, stop.transform.position);
+
+			mover.GetComponent<TriggerBase>().Fire(new TriggerElement("aniMoveTo"));
+			level.Run(10);
+			mover.GetComponent<TriggerBase>().Fire(new TriggerElement("aniStop"));
+			Vector3 halted = mover.transform.position;
+			level.Run(30);
+			Assert.Equal(halted, mover.transform.position);
+			Assert.True(halted.x > 2f && halted.x < 4f);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
