@@ -240,4 +240,42 @@ public class TweenedMotionTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void MoveCircleGoesRoundItsCentreAndVelocitiesAreSetOnTheirIds()
+	{
+		using (LevelRun level = new LevelRun()) {
+			BhvrTransfMoveCircle circler = Add<BhvrTransfMoveCircle>("Circler", A);
+			circler.m_radius = 1f;
+			circler.m_duration = 1f;
+			circler.m_timesToLoop = 2;
+			BhvrSetVelocity pusher = null;
+			BhvrTransfMoveOneDirection drifter = null;
+			Host.Build(() => {
+				pusher = ExampleLevel.Make("Pusher", null, B).AddComponent<BhvrSetVelocity>();
+				pusher.rigidbody.useGravity = false;
+				pusher.m_velocity = new Vector3(0f, 0f, -1f);
+				GameObject gob = ExampleLevel.Make("Drifter", null, C);
+				gob.AddComponent<Rigidbody>().useGravity = false;
+				drifter = gob.AddComponent<BhvrTransfMoveOneDirection>();
+			});
+			level.Run(2);
+			circler.GetComponent<TriggerBase>().Fire(new TriggerElement("moveCircle"));
+			pusher.GetComponent<TriggerBase>().Fire(new TriggerElement("setVelocity"));
+			drifter.GetComponent<TriggerBase>().Fire(new TriggerElement("moveOneDirection"));
+			List<Vector3> track = CrossroadTests.Track(circler.transform, 150);
+			Assert.True(track.TrueForAll(p => Mathf.Abs(Vector3.Distance(p, A + Vector3.forward) - 1f) < 1e-3f));
+			Assert.Equal(2, track.FindAll(p => Vector3.Distance(p, A + 2f * Vector3.forward) < 0.05f).Count);
+			Assert.Equal(A, circler.transform.position);
+			Assert.Equal(B.z - 2.5f, pusher.transform.position.z, 1);
+			Assert.Equal(C.x + 2.5f, drifter.transform.position.x, 1);
+
+			pusher.m_velocity = Vector3.zero;
+			pusher.GetComponent<TriggerBase>().Fire(new TriggerElement("setVelocity"));
+			Vector3 stopped = pusher.transform.position;
+			level.Run(30);
+			Assert.Equal(stopped, pusher.transform.position);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
