@@ -56,26 +56,45 @@ public class ConveyorTests
 		return action;
 	}
 
+	// The send-off conveyor with its lever (a one-press switch), its audio, and its action T on the path from LOAD_POS.
+	static T SendOff<T>(out ConveyorMainSendOff main, out IndicatorPanel panel, params Vector3[] nodes) where T : ConveyorActionSendOff
+	{
+		ConveyorMainSendOff m = null;
+		IndicatorPanel p = null;
+		T action = null;
+		Host.Build(() => {
+			GameObject sw = ExampleLevel.Make("Switch", null, new Vector3(-2f, 0f, -3f));
+			SwitchMainOnePress lever = sw.AddComponent<SwitchMainOnePress>();
+			lever.m_cooldown = 1f;
+			ExampleLevel.Make("Input", sw.transform).AddComponent<SwitchInputBase>();
+			lever.m_cooldownBar = ExampleLevel.Make("Bar", sw.transform).AddComponent<SwitchCooldownBar>();
+			List<Vector3> path = new List<Vector3>(nodes);
+			path.Insert(0, LOAD_POS);
+			action = Conveyor<T, ConveyorMainSendOff>(out m, out p, path.ToArray());
+			action.m_timeToTravel = 2f;
+			m.m_triggerActionID = "send";
+			m.m_switchMain = lever;
+			m.m_audio = ExampleLevel.Make("Audio", m.transform).AddComponent<ConveyorAudioSendOff>();
+			// the lever's signal reaches the conveyor through its sender and the conveyor's receiver
+			TriggerReceiver receiver = m.gameObject.AddComponent<TriggerReceiver>();
+			receiver.m_triggerData.triggers = new TriggerElement[] { new TriggerElement("send") };
+			ReceiverElement element = new ReceiverElement();
+			element.value = receiver;
+			sw.GetComponent<BhvrSender>().receiverData.receivers = new ReceiverElement[] { element };
+		});
+		main = m;
+		panel = p;
+		return action;
+	}
+
 	[Fact]
 	public void ALoadedBlockUnlocksTheSwitchAndTheSignalSendsItAlongThePath()
 	{
 		using (LevelRun level = new LevelRun()) {
-			ConveyorMainSendOff main = null;
-			IndicatorPanel panel = null;
-			ConveyorActionSendOff action = null;
-			SwitchMainOnePress lever = null;
-			Host.Build(() => {
-				GameObject sw = ExampleLevel.Make("Switch", null, new Vector3(-2f, 0f, -3f));
-				lever = sw.AddComponent<SwitchMainOnePress>();
-				lever.m_cooldown = 1f;
-				ExampleLevel.Make("Input", sw.transform).AddComponent<SwitchInputBase>();
-				lever.m_cooldownBar = ExampleLevel.Make("Bar", sw.transform).AddComponent<SwitchCooldownBar>();
-				action = Conveyor<ConveyorActionSendOff, ConveyorMainSendOff>(out main, out panel, LOAD_POS, new Vector3(6f, 0f, -3f), new Vector3(6f, 0f, 0f));
-				action.m_timeToTravel = 2f;
-				main.m_triggerActionID = "send";
-				main.m_switchMain = lever;
-				main.m_audio = ExampleLevel.Make("Audio", main.transform).AddComponent<ConveyorAudioSendOff>();
-			});
+			ConveyorMainSendOff main;
+			IndicatorPanel panel;
+			ConveyorActionSendOff action = SendOff<ConveyorActionSendOff>(out main, out panel, new Vector3(6f, 0f, -3f), new Vector3(6f, 0f, 0f));
+			SwitchMainOnePress lever = main.m_switchMain;
 			List<string> audio = Listen(main.m_audio.GetComponent<TriggerBase>(), "powerUp", "loopStart", "loopStop", "powerDown");
 			TriggerBase tb = main.GetComponent<TriggerBase>();
 			level.Run(5);
@@ -91,7 +110,7 @@ public class ConveyorTests
 			level.Run(60);
 			Assert.False(lever.m_bLocked);
 			Assert.Equal(1f, panel.m_ready.renderer.material.color.a, 2);
-			tb.Fire(new TriggerElement("send"));
+			lever.GetComponent<TriggerBase>().Fire(new TriggerElement("sender"));
 			level.Run(60);
 			Assert.Equal(new[] { "powerUp", "loopStart" }, audio);
 			Assert.True(block.transform.position.x > 4f);
@@ -140,6 +159,25 @@ public class ConveyorTests
 			Assert.True(halted < 6f);
 			Assert.Equal(new[] { "notReady", "powerUp", "loopStart", "loopStop", "powerDown" }, audio);
 			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void WithoutAPathTheBlockGoesStraightFromNodeToNode()
+	{
+		using (LevelRun level = new LevelRun()) {
+			ConveyorMainSendOff main;
+			IndicatorPanel panel;
+			SendOff<ConveyorActionSendOffNoPath>(out main, out panel, new Vector3(4f, 0f, -3f), new Vector3(4f, 0f, -5f));
+			GameObject block = null;
+			Host.Build(() => block = Block("Block", LOAD_POS));
+			level.Run(5);
+			main.m_switchMain.GetComponent<TriggerBase>().Fire(new TriggerElement("sender"));
+			List<Vector3> track = CrossroadTests.Track(block.transform, 60);
+			Assert.True(track.TrueForAll(p => p.z == -3f || p.x == 4f));
+			Assert.True(track.Exists(p => p == new Vector3(4f, 0f, -3f)));
+			Assert.Equal(new Vector3(4f, 0f, -5f), block.transform.position);
+			Assert.Equal(0.8f, ((ConveyorActionSendOff)main.m_conveyorAction).m_timeToTravel, 3);
 		}
 	}
 }
