@@ -138,4 +138,77 @@ public class PushableTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	// A block on a path from (0, 0, 2) to (0, 0, 4), switched off on "setPushable", on again on "setPushableOn",
+	// moved to the end by itself on "pushableAuto".
+	static PushableOnPath PathBlock()
+	{
+		GameObject block = Block("Path Block", new Vector3(0f, 0f, 2f));
+		iTweenPath path = ExampleLevel.Make("Path").AddComponent<iTweenPath>();
+		path.nodes = new List<Vector3> { new Vector3(0f, 0f, 2f), new Vector3(0f, 0f, 4f) };
+		PushableOnPath pushable = block.AddComponent<PushableOnPath>();
+		pushable.m_focusGetter = block.GetComponentInChildren<FocusGetter>();
+		pushable.m_path = path;
+		block.AddComponent<BhvrPushablePathAuto>();
+		block.AddComponent<BhvrSetPushable>();
+		BhvrSetPushable on = block.AddComponent<BhvrSetPushable>();
+		on.m_id = "setPushableOn";
+		on.m_enable = true;
+		return pushable;
+	}
+
+	[Fact]
+	public void HoldingInteractAndAKeyAlongThePathMovesTheBlockAndTheCharacterAlongIt()
+	{
+		using (LevelRun level = new LevelRun()) {
+			PushableOnPath block = null;
+			Host.Build(() => block = PathBlock());
+			level.StartLevel();
+			List<string> fired = Fired(block.gameObject, "push_startPush", "push_startPull", "push_stop");
+			level.Run(20, KeyCode.UpArrow);
+			Host.SetKeys(KeyCode.Space);
+			Host.Step(60);
+			Assert.Equal(PushableBase.State.Ready, block.CurrState);
+			Host.SetKeys(KeyCode.Space, KeyCode.UpArrow);
+			Host.Step(120);
+			Assert.Equal(PushableBase.State.Pushing, block.CurrState);
+			Assert.InRange(block.m_currPointOnPath, 0.15f, 0.25f);
+			Assert.InRange(block.transform.position.z, 2.1f, 2.5f);
+			Assert.Equal(block.transform.position.z - 1f, level.Character.transform.position.z, 1);
+			Host.SetKeys(KeyCode.Space, KeyCode.DownArrow);
+			Host.Step(60);
+			Assert.Equal(PushableBase.State.Pulling, block.CurrState);
+			Assert.InRange(block.m_currPointOnPath, 0.05f, 0.15f);
+			Assert.Equal(block.transform.position.z - 1f, level.Character.transform.position.z, 1);
+			level.Run(10);
+			Assert.Equal(new string[] { "push_startPush", "push_stop", "push_startPull", "push_stop" }, fired);
+			Assert.True(level.Character.GetComponent<CharacterMove>().movable);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void ThePathBlockMovesByItselfOnItsIdAndCanBeSwitchedOffAndOn()
+	{
+		using (LevelRun level = new LevelRun()) {
+			PushableOnPath block = null;
+			Host.Build(() => block = PathBlock());
+			level.StartLevel();
+			TriggerBase trigger = block.GetComponent<TriggerBase>();
+			trigger.Fire(new TriggerElement("setPushable"));
+			level.Run(20, KeyCode.UpArrow);
+			level.Run(60, KeyCode.Space);
+			Assert.Equal(PushableBase.State.Idle, block.CurrState);
+			Assert.True(level.Character.GetComponent<CharacterMove>().movable);
+
+			trigger.Fire(new TriggerElement("setPushableOn"));
+			level.Run(1);
+			Assert.True(block.m_focusGetter.HasFocus());
+			trigger.Fire(new TriggerElement("pushableAuto"));
+			level.Run(70);
+			Assert.InRange(block.m_currPointOnPath, 1f, 1.05f);
+			Assert.Equal(4f, block.transform.position.z, 1);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
