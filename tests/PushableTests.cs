@@ -4,12 +4,12 @@ using Xunit;
 
 public class PushableTests
 {
-	// A pushable block as a scene holds it: a solid on Pushable with a kinematic body, a child focus area around it
+	// A pushable block as a scene holds it: a solid on World (as its detectors and pressure plates see blocks) with a kinematic body, a child focus area around it
 	// with an interaction point on each side.
 	public static GameObject Block(string name, Vector3 position)
 	{
 		GameObject block = ExampleLevel.Make(name, null, position);
-		block.layer = (int)Layers.Pushable;
+		block.layer = LayerMask.NameToLayer("World");
 		BoxCollider solid = block.AddComponent<BoxCollider>();
 		solid.center = new Vector3(0f, 0.5f, 0f);
 		Rigidbody body = block.AddComponent<Rigidbody>();
