@@ -266,4 +266,46 @@ public class SwitchTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void ASenderRunsItsReceiversInTurnOnePerFireOrAllAtOnceAndCanDisableItselfWhenDone()
+	{
+		using (LevelRun level = new LevelRun()) {
+			TriggerReceiver[] lamps = new TriggerReceiver[3];
+			BhvrSender onePerFire = null, allAtOnce = null;
+			Host.Build(() => {
+				for (int i = 0; i < 3; i++) {
+					lamps[i] = Lamp("Lamp " + i, new Vector3(i, 3f, 3f));
+				}
+				onePerFire = ExampleLevel.Make("One Per Fire").AddComponent<BhvrSender>();
+				onePerFire.receiverData.type = FireMode.OnePerFire;
+				onePerFire.receiverData.receivers = new ReceiverElement[] { new ReceiverElement { value = lamps[0] }, new ReceiverElement { value = lamps[1] } };
+				allAtOnce = ExampleLevel.Make("All At Once").AddComponent<BhvrSender>();
+				allAtOnce.receiverData.type = FireMode.AllAtOnce;
+				allAtOnce.receiverData.loop = LoopMode.DisableWhenDone;
+				allAtOnce.receiverData.receivers = new ReceiverElement[] { new ReceiverElement { value = lamps[0] }, new ReceiverElement { value = lamps[2], delay = 0.5f } };
+			});
+			level.StartLevel();
+			Func<string> lit = () => string.Concat(Array.ConvertAll(lamps, l => l.light.enabled ? "1" : "0"));
+			onePerFire.Send();
+			level.Run(1);
+			Assert.Equal("011", lit());
+			onePerFire.Send();
+			level.Run(1);
+			Assert.Equal("001", lit());
+			onePerFire.Send();
+			level.Run(1);
+			Assert.Equal("101", lit());
+
+			allAtOnce.Send();
+			level.Run(1);
+			Assert.Equal("001", lit());
+			level.Run(30);
+			Assert.Equal("000", lit());
+			allAtOnce.Send();
+			level.Run(40);
+			Assert.Equal("000", lit());
+			Assert.Equal(FireMode.Disabled, allAtOnce.receiverData.type);
+		}
+	}
 }
