@@ -75,4 +75,92 @@ public class CutsceneTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	// Steps frames until the condition holds (at most the given number).
+	static void RunUntil(System.Func<bool> done, int maxFrames)
+	{
+		for (int i = 0; i < maxFrames && !done(); i++) {
+			Host.Step();
+		}
+		Assert.True(done());
+	}
+
+	static GameObject Actor(string name, float clipLength, params string[] clips)
+	{
+		GameObject gob = ExampleLevel.Make(name);
+		Animation anim = gob.AddComponent<Animation>();
+		foreach (string clip in clips) {
+			anim.AddClip(new AnimationClip(clip, clipLength), clip);
+		}
+		return gob;
+	}
+
+	[Fact]
+	public void TheFirstCutsceneTalksHandsTheBagOverAsksForThreeEchoesAndOpensTheDoor()
+	{
+		using (LevelRun level = new LevelRun()) {
+			level.StartLevel();
+			DialoguePanel panel = DialogueTests.MakePanel();
+			CutscenePlayer player = MakeCutscene(6f);
+			GameObject gob = player.gameObject;
+			CutsceneCustom0901 custom = null;
+			Mesh withBag = new Mesh();
+			Camera pickupCam = null;
+			Host.Build(() => {
+				player.m_cameraAnimation.AddClip(new AnimationClip("shot 2", 2f), "shot 2");
+				custom = gob.AddComponent<CutsceneCustom0901>();
+				player.m_custom = custom;
+				custom.m_main = Main.Instance;
+				custom.m_npc = Actor("NPC", 1f, "walking", "idle_01", "dialogue pointing");
+				custom.m_npc.AddComponent<Rigidbody>().useGravity = false;
+				custom.m_charCutsceneNoBag = ExampleLevel.Make("Char No Bag");
+				ExampleLevel.Make("Model", custom.m_charCutsceneNoBag.transform).AddComponent<MeshRenderer>();
+				custom.m_charCutsceneNoBag.SetActive(false);
+				custom.m_charCutsceneWithBag = ExampleLevel.Make("Char With Bag");
+				ExampleLevel.Make("Model", custom.m_charCutsceneWithBag.transform).AddComponent<SkinnedMeshRenderer>().sharedMesh = withBag;
+				custom.m_charCutsceneWithBag.SetActive(false);
+				custom.m_slingbagAndDevice = ExampleLevel.Make("Slingbag");
+				custom.m_slingbagAndDevice.AddComponent<MeshRenderer>();
+				GameObject plate = ExampleLevel.Make("Plate", null, new Vector3(-2f, 0f, 2f));
+				plate.AddComponent<BoxCollider>().isTrigger = true;
+				custom.m_pressurePlateAnim = ExampleLevel.Make("Plate Anim", plate.transform).AddComponent<PressurePlateAnim>();
+				custom.m_camAnimPickup = Actor("Pickup Camera", 6f, "pickup").GetComponent<Animation>();
+				pickupCam = ExampleLevel.Make("Camera", custom.m_camAnimPickup.transform).AddComponent<Camera>();
+				pickupCam.enabled = false;
+				custom.m_camAnimPickup.gameObject.SetActive(false);
+				custom.m_bloomEffect = gob.AddComponent<BloomAndLensFlares>();
+			});
+			string[] ids = { "showDialogue1", "showDialogue2", "showDialogue3" };
+			foreach (string id in ids) {
+				DialogueTests.MakeDialogue(gob, id, DialogueTests.Line(DialogueSettings.Speaker.OtherNpc, id, 0.5f));
+			}
+			DialogueTests.MakeDialogue(gob, "hideDialogue");
+			int doorOpened = 0;
+			gob.GetComponent<TriggerBase>().AddFireCallBack("openDoor", delegate() { ++doorOpened; });
+			level.Run(2);
+
+			gob.GetComponent<TriggerBase>().Fire(new TriggerElement("startScene"));
+			RunUntil(() => panel.IsDisplaying, 900);
+			level.Run(20);
+			Assert.Equal("showDialogue1", panel.m_dialogueText[0].GetComponent<TextMesh>().text);
+			RunUntil(() => pickupCam.enabled, 300);
+			Assert.False(level.Character.activeSelf);
+			RunUntil(() => level.Character.activeSelf, 700);
+			Assert.Same(withBag, level.Character.GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh);
+			RunUntil(() => Main.Instance.enabled, 900);
+			for (int i = 0; i < 3; i++) {
+				Assert.True(Main.Instance.enabled);
+				level.Run(1, KeyCode.LeftControl);
+				level.Run(10);
+			}
+			Assert.False(Main.Instance.enabled);
+			RunUntil(() => custom.hasFinished, 1200);
+			Assert.Equal(custom.m_pressurePlateAnim.transform.position, custom.m_npc.transform.position);
+			level.Run(200);
+			Assert.Equal(1, doorOpened);
+			Assert.True(Main.Instance.enabled);
+			Assert.True(level.Character.GetComponent<CharacterMove>().movable);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
