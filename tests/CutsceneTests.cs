@@ -163,4 +163,109 @@ public class CutsceneTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	// Level 2's teacher: the NPC, the crate it pulls, the switch it throws, a blocker, the dialogue, and the
+	// first checkpoint locked until the cutscene unlocks it through a sender.
+	static CutsceneEgoTeachesPhasing MakeTeacher(out SwitchMainOnePress lever, out Checkpoint cp)
+	{
+		CutsceneEgoTeachesPhasing teacher = null;
+		SwitchMainOnePress main = null;
+		Checkpoint checkpoint = GameObject.Find("Checkpoint 1").GetComponent<Checkpoint>();
+		Host.Build(() => {
+			GameObject npc = Actor("NPC", 1f, "walking_01", "walking_02", "idle_01", "idle_02", "push", "pulling", "switch left right");
+			npc.transform.position = new Vector3(-2f, 0f, -15f);
+			GameObject crate = ExampleLevel.Make("Crate", null, new Vector3(-1f, 0f, -17f));
+			crate.AddComponent<BoxCollider>();
+			crate.AddComponent<FocusGetter>();
+
+			GameObject switchGob = ExampleLevel.Make("Switch", null, new Vector3(4f, 0f, -19f));
+			main = switchGob.AddComponent<SwitchMainOnePress>();
+			main.m_cooldownBar = ExampleLevel.Make("Cooldown", switchGob.transform).AddComponent<SwitchCooldownBar>();
+			GameObject input = ExampleLevel.Make("Input", switchGob.transform);
+			input.AddComponent<BoxCollider>().isTrigger = true;
+			input.AddComponent<FocusGetter>();
+			SwitchInputOnePress switchInput = input.AddComponent<SwitchInputOnePress>();
+			switchInput.m_switchAudio = input.AddComponent<SwitchAudio>();
+			switchInput.m_switchAudio.m_audioSets = new SwitchAudio.Set[] { new SwitchAudio.Set() };
+			switchInput.m_switchAudio.m_audioSets[0].success = new SwitchAudio.BhvrIdWithDelay[0];
+			GameObject anim = ExampleLevel.Make("Anim", switchGob.transform);
+			anim.AddComponent<MeshRenderer>();
+			anim.AddComponent<ComponentAnimatingTexture>();
+			switchInput.m_switchAnimation = anim.AddComponent<SwitchAnimBase>();
+
+			checkpoint.m_locked = true;
+			TriggerReceiver receiver = checkpoint.gameObject.AddComponent<TriggerReceiver>();
+			receiver.m_triggerData.triggers = new TriggerElement[] { new TriggerElement("setCheckpoint") };
+			checkpoint.gameObject.AddComponent<BhvrSetLockCheckpoint>();
+
+			GameObject gob = ExampleLevel.Make("Teacher");
+			gob.AddComponent<TriggerBase>();
+			BhvrSender sender = gob.AddComponent<BhvrSender>();
+			sender.m_id = "unlockCP1";
+			ReceiverElement toCheckpoint = new ReceiverElement();
+			toCheckpoint.value = receiver;
+			sender.receiverData.receivers = new ReceiverElement[] { toCheckpoint };
+			teacher = gob.AddComponent<CutsceneEgoTeachesPhasing>();
+			teacher.m_npc = npc.transform;
+			teacher.m_crate = crate.transform;
+			teacher.m_pathingBlocker = ExampleLevel.Make("Blocker");
+			teacher.m_switch = main;
+		});
+		foreach (string id in new string[] { "showDialogue1", "showDialogue2", "showDialogue3" }) {
+			DialogueTests.MakeDialogue(teacher.gameObject, id, DialogueTests.Line(DialogueSettings.Speaker.Ego, id, 0.5f));
+		}
+		lever = main;
+		cp = checkpoint;
+		return teacher;
+	}
+
+	[Fact]
+	public void TheTeacherPullsTheCrateThrowsTheSwitchAndUnlocksTheFirstCheckpoint()
+	{
+		using (LevelRun level = new LevelRun()) {
+			DialoguePanel panel = DialogueTests.MakePanel();
+			SwitchMainOnePress lever;
+			Checkpoint checkpoint;
+			CutsceneEgoTeachesPhasing teacher = MakeTeacher(out lever, out checkpoint);
+			Transform crate = teacher.m_crate;
+			int thrown = 0;
+			lever.GetComponent<TriggerBase>().AddFireCallBack("sender", delegate() { ++thrown; });
+			level.StartLevel();
+			RunUntil(() => panel.IsDisplaying, 600);
+			RunUntil(() => crate.position.x >= 4f, 600);
+			RunUntil(() => thrown == 1, 900);
+			RunUntil(() => GameObject.Find("Blocker") == null, 60);
+			RunUntil(() => !checkpoint.m_locked, 600);
+			RunUntil(() => GameObject.Find("Teacher") == null, 900);
+			Assert.Null(GameObject.Find("NPC"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void TheTeacherStopsWhenTheCharacterDiesAndStartsOverOnRestore()
+	{
+		using (LevelRun level = new LevelRun()) {
+			DialoguePanel panel = DialogueTests.MakePanel();
+			SwitchMainOnePress lever;
+			Checkpoint checkpoint;
+			CutsceneEgoTeachesPhasing teacher = MakeTeacher(out lever, out checkpoint);
+			Transform npc = teacher.m_npc;
+			Vector3 start = npc.position;
+			level.StartLevel();
+			RunUntil(() => teacher.m_crate.position.x >= 2f, 900);
+			level.Record(typeof(MessageLevelRestore));
+			new MessageCharacterDies(level.Character);
+			Vector3 stopped = npc.position;
+			level.Run(10);
+			Assert.Equal(stopped, npc.position);
+			RunUntil(() => level.Count<MessageLevelRestore>() == 1, 400);
+			level.Run(2);
+			Assert.Equal(start, npc.position);
+			Assert.False(panel.IsDisplaying);
+			level.Run(120);
+			Assert.True(npc.position.x > start.x);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
