@@ -268,4 +268,57 @@ public class CutsceneTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void TheEndingSwapsItsCharactersAtTheirFrames()
+	{
+		using (LevelRun level = new LevelRun()) {
+			Renderer[] chars = new Renderer[4];
+			Host.Build(() => {
+				for (int i = 0; i < 4; i++) {
+					chars[i] = ExampleLevel.Make("Char " + i).AddComponent<MeshRenderer>();
+				}
+				CutsceneEndingCharSwap swap = ExampleLevel.Make("Ending").AddComponent<CutsceneEndingCharSwap>();
+				swap.m_char1 = chars[0];
+				swap.m_char2 = chars[1];
+				swap.m_char3 = chars[2];
+				swap.m_labCoatSpecs = chars[3];
+				swap.m_swapFrame1 = 30;
+				swap.m_swapFrame2 = 90;
+			});
+			level.Run(2);
+			Assert.True(chars[0].enabled);
+			Assert.False(chars[1].enabled || chars[2].enabled);
+			level.Run(60);
+			Assert.Null(GameObject.Find("Char 0"));
+			Assert.True(chars[1].enabled);
+			Assert.False(chars[2].enabled);
+			level.Run(120);
+			Assert.Null(GameObject.Find("Char 1"));
+			Assert.Null(GameObject.Find("Char 3"));
+			Assert.True(chars[2].enabled);
+		}
+	}
+
+	[Fact]
+	public void TheRockDropperHoldsEachRockThenDropsItAfterItsDelay()
+	{
+		using (LevelRun level = new LevelRun()) {
+			Rigidbody rock = null;
+			Host.Build(() => {
+				rock = ExampleLevel.Make("Rock", null, new Vector3(0f, 10f, 0f)).AddComponent<Rigidbody>();
+				CutsceneRockDropper dropper = ExampleLevel.Make("Dropper").AddComponent<CutsceneRockDropper>();
+				CutsceneRockDropper.DropObject drop = new CutsceneRockDropper.DropObject();
+				drop.m_object = rock;
+				drop.m_delayBeforeDrop = 1f;
+				dropper.m_dropObjects = new CutsceneRockDropper.DropObject[] { drop };
+			});
+			level.Run(50);
+			Assert.True(rock.isKinematic);
+			Assert.Equal(10f, rock.position.y);
+			level.Run(40);
+			Assert.False(rock.isKinematic);
+			Assert.True(rock.position.y < 10f);
+		}
+	}
 }
