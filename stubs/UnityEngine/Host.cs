@@ -175,6 +175,10 @@ namespace UnityEngine
 					if (c.m_destroyed || c.m_started) {
 						continue;
 					}
+					// Destroyed before its first frame (as in its Awake): it never starts.
+					if (s_toDestroy.Exists(p => p.Value <= Time.s_time + 1e-6 && (p.Key == (Object)c || p.Key == (Object)c.m_gameObject))) {
+						continue;
+					}
 					if (c.m_onEnabled) {
 						c.m_started = true;
 						any = true;
