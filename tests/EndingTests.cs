@@ -49,4 +49,89 @@ public class EndingTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	// A companion of the limbo: a character that walks with the keys, as the main one does.
+	static CharacterMove Companion(string name, Vector3 position)
+	{
+		GameObject gob = ExampleLevel.Make(name, null, position);
+		gob.layer = LayerMask.NameToLayer("Character");
+		gob.AddComponent<Rigidbody>().useGravity = false;
+		gob.AddComponent<SphereCollider>().radius = 0.4f;
+		GameObject model = ExampleLevel.Make("Model", gob.transform);
+		Animation anim = model.AddComponent<Animation>();
+		foreach (string clipName in CharacterAnimation.ANIMATIONS) {
+			for (int i = 0; i <= 3; ++i) {
+				anim.AddClip(new AnimationClip("clip", 1f), i == 0 ? clipName : clipName + "_" + i.ToString().PadLeft(2, '0'));
+			}
+		}
+		CharacterMove move = gob.AddComponent<CharacterMove>();
+		move.m_model = model.transform;
+		gob.AddComponent<CharacterAnimation>();
+		CharacterLightHandler lightHandler = gob.AddComponent<CharacterLightHandler>();
+		lightHandler.m_particleHurt = gob.AddComponent<ParticleSystem>();
+		lightHandler.m_particleDeath = lightHandler.m_particleHurt;
+		return move;
+	}
+
+	static Renderer Plain(string name, Vector3 position)
+	{
+		return ExampleLevel.Make(name, null, position).AddComponent<MeshRenderer>();
+	}
+
+	[Fact]
+	public void HoldingUpInTheLimboBringsTheCompanionsThenAllWalkIntoTheLightAndTheCreditsFollow()
+	{
+		using (LevelRun level = new LevelRun()) {
+			level.StartLevel();
+			LimboExitControl exit = null;
+			Host.Build(() => {
+				GameObject gob = ExampleLevel.Make("Limbo Exit");
+				gob.AddComponent<TriggerBase>();
+				exit = gob.AddComponent<LimboExitControl>();
+				exit.m_charMoveMain = level.Character.GetComponent<CharacterMove>();
+				exit.m_charMoveLeft = Companion("Left", new Vector3(-2.5f, 0f, -3f));
+				exit.m_charMoveRight = Companion("Right", new Vector3(2.5f, 0f, -3f));
+				exit.m_distantLight = Plain("Distant Light", new Vector3(0f, 0f, 20f));
+				exit.m_maskLeft = ExampleLevel.Make("Mask Left");
+				exit.m_maskRight = ExampleLevel.Make("Mask Right");
+				exit.m_fadeBlackMask = Plain("Black", Vector3.zero);
+				exit.m_spotlightTransform = ExampleLevel.Make("Spotlight", null, new Vector3(0f, 0f, 4f)).transform;
+				ExampleLevel.Make("Dead Body", exit.m_spotlightTransform).AddComponent<Animation>();
+				exit.m_timeBeforeLeftNpcAppears = 0.5f;
+				exit.m_timeBeforeRightNpcAppears = 1f;
+				exit.m_timeToWalkTowardsSpotlight = 1f;
+				exit.m_durationDeath = 1f;
+				exit.m_durationBlack = 1f;
+				exit.m_maskSlideAwayDuration = 0.5f;
+			});
+			int sent = 0;
+			exit.GetComponent<TriggerBase>().AddFireCallBack("sender", delegate() { ++sent; });
+			level.Run(70);
+			Assert.False(exit.m_charMoveLeft.movable);
+			Host.SetKeys(KeyCode.UpArrow);
+			for (int i = 0; i < 300 && sent == 0; i++) {
+				Host.Step();
+			}
+			Assert.Equal(1, sent);
+			Assert.Equal(-4f, exit.m_maskLeft.transform.localPosition.x);
+			Assert.Equal(4f, exit.m_maskRight.transform.localPosition.x);
+			Assert.True(Vector3.Distance(level.Character.transform.position, exit.m_charMoveRight.transform.position) <= 1f);
+			Host.SetKeys();
+			level.Run(60);
+			Assert.False(level.Character.GetComponent<CharacterMove>().movable);
+			Assert.True(exit.m_distantLight.material.color.a < 1f);
+			Vector3 deadBody = GameObject.Find("Dead Body").transform.position;
+			for (int i = 0; i < 200 && level.Character.transform.position != deadBody; i++) {
+				Host.Step();
+			}
+			Assert.False(exit.m_charMoveLeft.gameObject.activeSelf);
+			level.Run(2);
+			Assert.True(level.Character.GetComponentInChildren<Animation>().IsPlaying("dying in light"));
+			level.Run(240);
+			Assert.Equal(Color.black, exit.m_fadeBlackMask.material.color);
+			level.Run(60);
+			Assert.Equal("Screen Credits", Application.loadedLevelName);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
