@@ -134,4 +134,88 @@ public class EndingTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	static Animation LimboActor(string name, Vector3 position, params string[] clips)
+	{
+		Animation anim = ExampleLevel.Make(name, null, position).AddComponent<Animation>();
+		foreach (string clip in clips) {
+			anim.AddClip(new AnimationClip(clip, 1f), clip);
+		}
+		return anim;
+	}
+
+	[Fact]
+	public void TheLimboGoesFromSearchingToTheLightThenSavesTheFirstLevelEndsTheLoopAndRollsTheCredits()
+	{
+		using (LevelRun level = new LevelRun()) {
+			level.StartLevel();
+			MgrSave.SetLoopMode(true);
+			LimboController limbo = null;
+			Host.Build(() => {
+				GameObject gob = ExampleLevel.Make("Limbo");
+				gob.AddComponent<TriggerBase>();
+				limbo = gob.AddComponent<LimboController>();
+				string[] idle = { "idle_01", "idle_02", "idle_03" };
+				limbo.m_charMain = LimboActor("Main", Vector3.zero, "walking_01", "walking_02", "walking_03", "idle_01", "idle_02", "idle_03");
+				limbo.m_charMain.gameObject.AddComponent<TriggerBase>();
+				limbo.m_charLeft = LimboActor("Left", new Vector3(-5f, 0f, -2f), "walking", "idle_01", "idle_02", "idle_03");
+				limbo.m_charRight = LimboActor("Right", new Vector3(5f, 0f, -2f), "walking", "idle_01", "idle_02", "idle_03");
+				limbo.m_charDead = LimboActor("Dead", new Vector3(0f, 0f, 10f), "waking up");
+				limbo.m_rendMainChar = limbo.m_charMain.gameObject.AddComponent<MeshRenderer>();
+				limbo.m_rendLeftChar = limbo.m_charLeft.gameObject.AddComponent<MeshRenderer>();
+				limbo.m_rendRightChar = limbo.m_charRight.gameObject.AddComponent<MeshRenderer>();
+				limbo.m_matMainCharAlpha = new Material();
+				limbo.m_matLeftCharAlpha = new Material();
+				limbo.m_matRightCharAlpha = new Material();
+				limbo.m_exitIndicator = ExampleLevel.Make("Exit Indicator", null, new Vector3(0f, 0f, 20f));
+				limbo.m_exitIndicator.AddComponent<MeshRenderer>();
+				limbo.m_dust = ExampleLevel.Make("Dust");
+				limbo.m_leftBlocker = ExampleLevel.Make("Left Blocker");
+				limbo.m_righttBlocker = ExampleLevel.Make("Right Blocker");
+				limbo.m_spotLight = ExampleLevel.Make("Spot");
+				limbo.m_markerMainChar = ExampleLevel.Make("Marker Main", null, new Vector3(0f, 0f, 2f));
+				limbo.m_markerLeftChar = ExampleLevel.Make("Marker Left", null, new Vector3(-1f, 0f, 3f));
+				limbo.m_markerRightChar = ExampleLevel.Make("Marker Right", null, new Vector3(1f, 0f, 3f));
+				limbo.m_markerSpotLight = ExampleLevel.Make("Marker Spot", null, new Vector3(0f, 0f, 6f));
+				limbo.m_charLeftOffset = new Vector3(-1f, 0f, 0f);
+				limbo.m_charRightOffset = new Vector3(1f, 0f, 0f);
+				limbo.m_indicatorMoveSpeed = 1f;
+				limbo.m_charMainTimeToSearch = 1f;
+				limbo.m_charLeftTimeToOffSet = 1f;
+				limbo.m_charRightTimeToOffSet = 1f;
+				limbo.m_delayRightReveal = 0.2f;
+				limbo.m_charJoinTime = 0.5f;
+				limbo.m_egosTowardsLightDuration = 0.5f;
+				limbo.m_finaleZPos = 3f;
+				limbo.m_timeToFadeAway = 0.5f;
+				limbo.m_rotateTime = 0.2f;
+			});
+			int achieved = 0;
+			limbo.GetComponent<TriggerBase>().AddFireCallBack("senderAchievement", delegate() { ++achieved; });
+			Host.SetKeys(KeyCode.UpArrow);
+			Host.Step(30);
+			Assert.True(limbo.m_charMain.IsPlaying("walking_01") || limbo.m_charMain.IsPlaying("walking_02") || limbo.m_charMain.IsPlaying("walking_03"));
+			Assert.Equal(0f, limbo.m_leftBlocker.transform.position.z);
+			Host.Step(45);
+			Assert.True(limbo.m_leftBlocker.transform.position.z < 0f);
+			Assert.True(limbo.m_charLeft.transform.position.x > -5f);
+			Host.Step(40);
+			Host.SetKeys();
+			Host.Step(150);
+			Assert.Equal(limbo.m_markerMainChar.transform.position, limbo.m_charMain.transform.position);
+			Assert.Equal(limbo.m_markerRightChar.transform.position, limbo.m_charRight.transform.position);
+			level.Run(90, KeyCode.UpArrow);
+			Assert.True(limbo.m_charMain.transform.position.z > 3f);
+			level.Run(60);
+			Assert.True(limbo.m_rendMainChar.material.color.a < 0.1f);
+			level.Run(120);
+			Assert.Equal(1, achieved);
+			level.Run(130);
+			Assert.Equal("Screen Credits", Application.loadedLevelName);
+			Assert.Equal(1, MgrSave.LastSavedLevel());
+			Assert.Equal(0, MgrSave.GetLastCheckpoint());
+			Assert.False(MgrSave.IsInLoopMode());
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
