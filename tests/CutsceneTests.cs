@@ -95,46 +95,61 @@ public class CutsceneTests
 		return gob;
 	}
 
+	// The first level's cutscene: the player with two shots and its custom part, the NPC, the cutscene's models of the
+	// character without and with the bag, the pickup camera, the pressure plate, and the dialogue on its ids.
+	static CutsceneCustom0901 MakeFirstCutscene(out Camera pickupCam)
+	{
+		CutscenePlayer player = MakeCutscene(6f);
+		GameObject gob = player.gameObject;
+		CutsceneCustom0901 custom = null;
+		Camera cam = null;
+		Host.Build(() => {
+			player.m_cameraAnimation.AddClip(new AnimationClip("shot 2", 2f), "shot 2");
+			custom = gob.AddComponent<CutsceneCustom0901>();
+			player.m_custom = custom;
+			custom.m_main = Main.Instance;
+			custom.m_npc = Actor("NPC", 1f, "walking", "idle_01", "dialogue pointing");
+			custom.m_npc.AddComponent<Rigidbody>().useGravity = false;
+			custom.m_charCutsceneNoBag = ExampleLevel.Make("Char No Bag");
+			ExampleLevel.Make("Model", custom.m_charCutsceneNoBag.transform).AddComponent<MeshRenderer>();
+			custom.m_charCutsceneNoBag.SetActive(false);
+			custom.m_charCutsceneWithBag = ExampleLevel.Make("Char With Bag");
+			ExampleLevel.Make("Model", custom.m_charCutsceneWithBag.transform).AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+			custom.m_charCutsceneWithBag.SetActive(false);
+			custom.m_slingbagAndDevice = ExampleLevel.Make("Slingbag");
+			custom.m_slingbagAndDevice.AddComponent<MeshRenderer>();
+			GameObject plate = ExampleLevel.Make("Plate", null, new Vector3(-2f, 0f, 2f));
+			plate.AddComponent<BoxCollider>().isTrigger = true;
+			custom.m_pressurePlateAnim = ExampleLevel.Make("Plate Anim", plate.transform).AddComponent<PressurePlateAnim>();
+			custom.m_camAnimPickup = Actor("Pickup Camera", 6f, "pickup").GetComponent<Animation>();
+			cam = ExampleLevel.Make("Camera", custom.m_camAnimPickup.transform).AddComponent<Camera>();
+			cam.enabled = false;
+			custom.m_camAnimPickup.gameObject.SetActive(false);
+			custom.m_bloomEffect = gob.AddComponent<BloomAndLensFlares>();
+		});
+		foreach (string id in new string[] { "showDialogue1", "showDialogue2", "showDialogue3" }) {
+			DialogueTests.MakeDialogue(gob, id, DialogueTests.Line(DialogueSettings.Speaker.OtherNpc, id, 0.5f));
+		}
+		DialogueTests.MakeDialogue(gob, "hideDialogue");
+		pickupCam = cam;
+		return custom;
+	}
+
+	static Mesh WithBag(CutsceneCustom0901 custom)
+	{
+		return custom.m_charCutsceneWithBag.transform.Find("Model").GetComponent<SkinnedMeshRenderer>().sharedMesh;
+	}
+
 	[Fact]
 	public void TheFirstCutsceneTalksHandsTheBagOverAsksForThreeEchoesAndOpensTheDoor()
 	{
 		using (LevelRun level = new LevelRun()) {
 			level.StartLevel();
 			DialoguePanel panel = DialogueTests.MakePanel();
-			CutscenePlayer player = MakeCutscene(6f);
-			GameObject gob = player.gameObject;
-			CutsceneCustom0901 custom = null;
-			Mesh withBag = new Mesh();
-			Camera pickupCam = null;
-			Host.Build(() => {
-				player.m_cameraAnimation.AddClip(new AnimationClip("shot 2", 2f), "shot 2");
-				custom = gob.AddComponent<CutsceneCustom0901>();
-				player.m_custom = custom;
-				custom.m_main = Main.Instance;
-				custom.m_npc = Actor("NPC", 1f, "walking", "idle_01", "dialogue pointing");
-				custom.m_npc.AddComponent<Rigidbody>().useGravity = false;
-				custom.m_charCutsceneNoBag = ExampleLevel.Make("Char No Bag");
-				ExampleLevel.Make("Model", custom.m_charCutsceneNoBag.transform).AddComponent<MeshRenderer>();
-				custom.m_charCutsceneNoBag.SetActive(false);
-				custom.m_charCutsceneWithBag = ExampleLevel.Make("Char With Bag");
-				ExampleLevel.Make("Model", custom.m_charCutsceneWithBag.transform).AddComponent<SkinnedMeshRenderer>().sharedMesh = withBag;
-				custom.m_charCutsceneWithBag.SetActive(false);
-				custom.m_slingbagAndDevice = ExampleLevel.Make("Slingbag");
-				custom.m_slingbagAndDevice.AddComponent<MeshRenderer>();
-				GameObject plate = ExampleLevel.Make("Plate", null, new Vector3(-2f, 0f, 2f));
-				plate.AddComponent<BoxCollider>().isTrigger = true;
-				custom.m_pressurePlateAnim = ExampleLevel.Make("Plate Anim", plate.transform).AddComponent<PressurePlateAnim>();
-				custom.m_camAnimPickup = Actor("Pickup Camera", 6f, "pickup").GetComponent<Animation>();
-				pickupCam = ExampleLevel.Make("Camera", custom.m_camAnimPickup.transform).AddComponent<Camera>();
-				pickupCam.enabled = false;
-				custom.m_camAnimPickup.gameObject.SetActive(false);
-				custom.m_bloomEffect = gob.AddComponent<BloomAndLensFlares>();
-			});
-			string[] ids = { "showDialogue1", "showDialogue2", "showDialogue3" };
-			foreach (string id in ids) {
-				DialogueTests.MakeDialogue(gob, id, DialogueTests.Line(DialogueSettings.Speaker.OtherNpc, id, 0.5f));
-			}
-			DialogueTests.MakeDialogue(gob, "hideDialogue");
+			Camera pickupCam;
+			CutsceneCustom0901 custom = MakeFirstCutscene(out pickupCam);
+			GameObject gob = custom.gameObject;
+			Mesh withBag = WithBag(custom);
 			int doorOpened = 0;
 			gob.GetComponent<TriggerBase>().AddFireCallBack("openDoor", delegate() { ++doorOpened; });
 			level.Run(2);
@@ -160,6 +175,51 @@ public class CutsceneTests
 			Assert.Equal(1, doorOpened);
 			Assert.True(Main.Instance.enabled);
 			Assert.True(level.Character.GetComponent<CharacterMove>().movable);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void CancelSkipsTheFirstCutsceneToItsEnd()
+	{
+		using (LevelRun level = new LevelRun()) {
+			level.StartLevel();
+			DialoguePanel panel = DialogueTests.MakePanel();
+			Camera pickupCam;
+			CutsceneCustom0901 custom = MakeFirstCutscene(out pickupCam);
+			int doorOpened = 0;
+			custom.GetComponent<TriggerBase>().AddFireCallBack("openDoor", delegate() { ++doorOpened; });
+			level.Run(2);
+			custom.GetComponent<TriggerBase>().Fire(new TriggerElement("startScene"));
+			RunUntil(() => panel.IsDisplaying, 900);
+			level.Run(1, KeyCode.Escape);
+			level.Run(65);
+			Assert.Equal(1, doorOpened);
+			Assert.Equal(custom.m_pressurePlateAnim.transform.position, custom.m_npc.transform.position);
+			Assert.Same(WithBag(custom), level.Character.GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh);
+			Assert.Equal(custom.m_charDialogPos, level.Character.transform.position);
+			level.Run(100);
+			Assert.False(panel.IsDisplaying);
+			Assert.Equal(0f, panel.transform.localPosition.z);
+			Assert.True(Main.Instance.enabled);
+			Assert.True(level.Character.GetComponent<CharacterMove>().movable);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AfterTheFirstLoadTheFirstCutsceneIsGoneAndTheCharacterHasTheBag()
+	{
+		using (LevelRun level = new LevelRun()) {
+			level.StartLevel();
+			MgrLevel.Instance.IsFirstLoad = false;
+			Camera pickupCam;
+			CutsceneCustom0901 custom = MakeFirstCutscene(out pickupCam);
+			Mesh withBag = WithBag(custom);
+			level.Run(2);
+			Assert.Null(GameObject.Find("Cutscene"));
+			Assert.Null(GameObject.Find("NPC"));
+			Assert.Same(withBag, level.Character.GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh);
 			Assert.Empty(Host.Exceptions);
 		}
 	}

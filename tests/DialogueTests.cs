@@ -77,4 +77,56 @@ public class DialogueTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void TheHideIdOrTheCharactersDeathHidesThePanelAndDropsWhatIsLeft()
+	{
+		using (LevelRun level = new LevelRun()) {
+			level.StartLevel();
+			DialoguePanel panel = MakePanel();
+			GameObject gob = ExampleLevel.Make("Cutscene");
+			MakeDialogue(gob, "showDialogue1", Line(DialogueSettings.Speaker.Id, "One\nTwo\nThree", 0f));
+			MakeDialogue(gob, "hideDialogue");
+			level.Run(2);
+			TriggerBase trigger = gob.GetComponent<TriggerBase>();
+			trigger.Fire(new TriggerElement("showDialogue1"));
+			level.Run(50);
+			Assert.True(panel.IsDisplaying);
+			trigger.Fire(new TriggerElement("hideDialogue"));
+			level.Run(40);
+			Assert.False(panel.IsDisplaying);
+			Assert.Equal(0f, panel.transform.localPosition.z);
+			Assert.Equal(0, panel.QueueCount);
+
+			trigger.Fire(new TriggerElement("showDialogue1"));
+			level.Run(50);
+			Assert.True(panel.IsDisplaying);
+			new MessageCharacterDies(level.Character);
+			Assert.False(panel.IsDisplaying);
+			level.Run(40);
+			Assert.Equal(0f, panel.transform.localPosition.z);
+			Assert.Equal(0, panel.QueueCount);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void LinesBeyondThePanelsScrollUpAndReuseTheFirstLine()
+	{
+		using (LevelRun level = new LevelRun()) {
+			level.StartLevel();
+			DialoguePanel panel = MakePanel();
+			GameObject gob = ExampleLevel.Make("Cutscene");
+			MakeDialogue(gob, "showDialogue1", Line(DialogueSettings.Speaker.Scientist, "A\nB\nC\nD", 5f));
+			level.Run(2);
+			gob.GetComponent<TriggerBase>().Fire(new TriggerElement("showDialogue1"));
+			level.Run(60);
+			Assert.Equal("D", Text(panel, 0));
+			Assert.Equal("B", Text(panel, 1));
+			Assert.Equal("C", Text(panel, 2));
+			Assert.Equal(panel.m_startLinePos + 2 * panel.m_verticalSpacing, panel.m_dialogueText[1].transform.localPosition.z);
+			Assert.Equal(panel.m_startLinePos + panel.m_verticalSpacing, panel.m_dialogueText[2].transform.localPosition.z);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
