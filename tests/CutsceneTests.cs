@@ -43,7 +43,6 @@ public class CutsceneTests
 			Camera cutsceneCam = GameObject.Find("Cutscene Camera").GetComponent<Camera>();
 			Assert.Same(cutsceneCam, Camera.main);
 			Assert.True(GameObject.Find("Actor").GetComponent<Animation>().isPlaying);
-			Assert.False(MgrInput.Instance.GetInputDown(InputKey.Pause));
 			level.Run(240);
 			Assert.Null(GameObject.Find("Actor"));
 			Assert.Same(main, Camera.main);
@@ -67,7 +66,9 @@ public class CutsceneTests
 			player.GetComponent<TriggerBase>().Fire(new TriggerElement("startScene"));
 			level.Run(180);
 			Assert.False(level.Character.activeSelf);
+			level.Record(typeof(MessageGamePause));
 			level.Run(1, KeyCode.Escape);
+			Assert.Equal(0, level.Count<MessageGamePause>());
 			level.Run(65);
 			Assert.True(level.Character.activeSelf);
 			Assert.Null(GameObject.Find("Cutscene Rig"));
