@@ -36,8 +36,10 @@ public class CutsceneTests
 			CutscenePlayer player = MakeCutscene(4f);
 			Camera main = Camera.main;
 			level.Run(2);
+			level.Record(typeof(MessageStartFadeout), typeof(MessageStartFadein));
 			player.GetComponent<TriggerBase>().Fire(new TriggerElement("startScene"));
 			level.Run(65);
+			Assert.Equal(1, level.Count<MessageStartFadein>());
 			Assert.False(main.enabled);
 			Assert.False(level.Character.activeSelf);
 			Camera cutsceneCam = GameObject.Find("Cutscene Camera").GetComponent<Camera>();
@@ -49,6 +51,8 @@ public class CutsceneTests
 			Assert.True(level.Character.activeSelf);
 			Assert.True(level.Character.GetComponent<CharacterMove>().movable);
 			level.Run(100);
+			Assert.Equal(2, level.Count<MessageStartFadeout>());
+			Assert.Equal(2, level.Count<MessageStartFadein>());
 			Host.SetKeys(KeyCode.Escape);
 			Host.Step();
 			Assert.True(MgrInput.Instance.GetInputDown(InputKey.Pause));
