@@ -370,6 +370,7 @@ public class CutsceneTests
 	{
 		using (LevelRun level = new LevelRun()) {
 			Rigidbody rock = null;
+			Host.Step();	// the level has started (ScreenLoading.hasFinished)
 			Host.Build(() => {
 				rock = ExampleLevel.Make("Rock", null, new Vector3(0f, 10f, 0f)).AddComponent<Rigidbody>();
 				CutsceneRockDropper dropper = ExampleLevel.Make("Dropper").AddComponent<CutsceneRockDropper>();
