@@ -11,6 +11,7 @@ public static class ExampleScenes
 	public const string LEVEL_00 = "Level 00";
 	public const string CREDITS = "Screen Credits";
 	public const string EMPTY = "Screen Empty";
+	public const string FAKE_ENDING = "Cutscene Ending (Fake)";
 	public static readonly Vector3 SCENIC_CAM_POS = new Vector3(4f, 12f, -10f);
 
 	// Registers every scene in the build's order: the boot scenes, the main menu, the loading screen, the levels, then the rest.
@@ -26,6 +27,7 @@ public static class ExampleScenes
 		foreach (KeyValuePair<string, int> level in MgrLevel.LEVELS) {
 			Add(scenes, level.Key, ExampleLevel.Build);
 		}
+		Add(scenes, FAKE_ENDING, BuildFakeEnding);
 		Add(scenes, CREDITS, BuildCredits);
 		Add(scenes, EMPTY, BuildEmpty);
 		Host.SetSceneList(scenes.ToArray());
@@ -67,6 +69,23 @@ public static class ExampleScenes
 		GameObject credits = Text("Credits", null, Vector3.zero, null, 0);
 		credits.GetComponent<TextMesh>().text = "Light and shadow";
 		LoadMainMenuAfter(credits, 5f);
+	}
+
+	// The fake ending that Load Chapter's last level loads: the cutscene, ended by its "endlevel" or by Cancel, over a fading GUI.
+	static void BuildFakeEnding()
+	{
+		ExampleLevel.BuildAudio();
+		GameObject cam = ExampleLevel.Make("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		GameObject gui = ExampleLevel.Make("GUI");
+		gui.AddComponent<TriggerBase>();
+		gui.AddComponent<MgrGUI>();
+		ExampleLevel.Make("GUI Camera", gui.transform).AddComponent<Camera>();
+		ExampleLevel.Make("Screen Fade", gui.transform).AddComponent<ScreenFadeTransition>().m_fadeDuration = 1f;
+		GameObject ending = ExampleLevel.Make("Fake Ending");
+		ending.AddComponent<TriggerBase>();
+		ending.AddComponent<CutsceneFakeEnding>();
 	}
 
 	static void BuildEmpty()
