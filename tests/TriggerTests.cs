@@ -332,15 +332,20 @@ public class TriggerTests
 			TriggerFocus focus = null;
 			Host.Build(() => {
 				focus = Area("Sign", new Vector3(0f, 0f, 2.5f), new Vector3(1f, 2f, 2f)).AddComponent<TriggerFocus>();
-				focus.m_triggerData.triggers = Elements("seen");
+				focus.m_triggerData.triggers = Elements("seen", "seenAgain");
+				focus.m_triggerData.type = FireMode.OnePerFire;
 			});
-			List<string> fired = Listen(focus.GetComponent<TriggerBase>(), "seen");
+			List<string> fired = Listen(focus.GetComponent<TriggerBase>(), "seen", "seenAgain");
 			level.StartLevel();
 			Mover("Box", 0, new Vector3(0f, 0f, 2.5f), Vector3.zero);
 			level.Run(10);
 			Assert.Empty(fired);
 			level.Run(45, KeyCode.UpArrow);
 			Assert.Equal(new[] { "seen" }, fired);
+			// a level restore resets its data, as it does the other triggers' (registered on the TriggerBase)
+			new MessageLevelRestore();
+			level.Run(60, KeyCode.UpArrow);
+			Assert.Equal("seen", fired[1]);
 			Assert.Empty(Host.Exceptions);
 		}
 	}

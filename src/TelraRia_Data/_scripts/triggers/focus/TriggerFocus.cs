@@ -19,6 +19,7 @@ public class TriggerFocus : MonoBehaviour
     void Start()
     {
         m_triggerBase = GetComponent<TriggerBase>();
+        m_triggerBase.RegisterTriggerData(m_triggerData);
         BoxCollider col = gameObject.GetComponent<BoxCollider>();
         col.isTrigger = true;
     }
