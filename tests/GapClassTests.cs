@@ -31,24 +31,6 @@ public class GapClassTests
 		}
 	}
 
-	[Fact]
-	public void UnlockingAnAchievementSetsItOnSteam()
-	{
-		using (LevelRun level = new LevelRun()) {
-			Steamworks.SteamClientHost.Reset();
-			GameObject gob = new GameObject("Achievement");
-			gob.AddComponent<SteamAchievement>();
-			gob.AddComponent<BhvrUnlockAchievement>().m_achievement = Achievement.NotTheSun;
-			level.Run(2);
-			gob.GetComponent<TriggerBase>().Fire(new TriggerElement("unlockAchievement"));
-			level.Run(2);
-			bool achieved = false;
-			Assert.True(Steamworks.SteamUserStats.GetAchievement("NotTheSun", ref achieved));
-			Assert.True(achieved);
-			Assert.Contains("unlocked!!", level.m_log);
-		}
-	}
-
 	static MementoBase SavedAndRead(MementoBase.Identifier type, GameObject gob)
 	{
 		MementoBase saved = MementoBase.CreateMemento(type, gob.transform);

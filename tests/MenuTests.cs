@@ -211,11 +211,19 @@ public class MenuTests
 		}
 	}
 
+	static GameObject Crate()
+	{
+		GameObject crate = new GameObject("Crate");
+		crate.AddComponent<SaveableFromCheckpoint>().m_type = MementoBase.Identifier.Transform;
+		return crate;
+	}
+
 	[Fact]
 	public void ContinuingAfterARestartLoadsTheSavedLevelAtItsCheckpointBehindTheMenu()
 	{
 		string folder;
 		using (LevelRun level = new LevelRun()) {
+			Crate().transform.position = new Vector3(6f, 0f, 3f);
 			level.StartLevel();
 			level.Run(120, KeyCode.RightArrow);
 			Assert.Equal(1, MgrSave.GetLastCheckpoint());
@@ -224,9 +232,12 @@ public class MenuTests
 		}
 		try {
 			using (new MenuRun(false, folder)) {
-				Host.Step(3);
+				Host.RegisterScene("Level 01", () => { ExampleLevel.Build(); Crate(); });
+				MgrLevel.Instance.LoadMainMenu();
+				Host.Step(6);
 				Assert.Equal("Level 01", Application.loadedLevelName);
 				Assert.Equal(1, MgrCheckpoint.Instance.CurrCheckPointIndex);
+				Assert.Equal(new Vector3(6f, 0f, 3f), GameObject.Find("Crate").transform.position);
 				Assert.Equal(ExampleLevel.CHECKPOINT_POS.x, MgrCharacter.Instance.activeCharacter.transform.position.x, 2);
 				Wait(2f);
 				Assert.True(Cam.IsInMenu);
@@ -521,7 +532,12 @@ public class MenuTests
 			Assert.True(Shown("Load Chapter"));
 			Press(KeyCode.Escape);
 			Assert.True(Shown("Main Menu"));
-			Press(KeyCode.UpArrow, KeyCode.Space);
+			Press(KeyCode.DownArrow, KeyCode.Space);
+			Wait(1.2f);
+			Assert.Equal(ExampleScenes.CREDITS, Application.loadedLevelName);
+			Wait(6f);
+			Assert.NotNull(GameObject.Find("GUI").GetComponentInChildren<GUIActionMainMenuPS4>());
+			Press(KeyCode.DownArrow, KeyCode.Space);
 			Wait(1.2f);
 			Assert.Equal("Level 00", Application.loadedLevelName);
 			Assert.Empty(Host.Exceptions);

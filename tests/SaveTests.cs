@@ -81,6 +81,15 @@ public class SaveTests
 			level.Run(5);
 			Assert.Equal(3, level.Count<MessageCheckpointReached>());
 			Assert.Equal(3, MgrSave.GetLastCheckpoint());
+
+			// Unlocked again, passed: nothing; then locked on its id
+			locked.GetComponent<TriggerBase>().Fire(new TriggerElement("setCheckpoint"));
+			level.Run(5);
+			Assert.False(locked.m_locked);
+			Assert.Equal(3, level.Count<MessageCheckpointReached>());
+			locked.GetComponent<BhvrSetLockCheckpoint>().m_setTo = BhvrSetLockCheckpoint.Action.Lock;
+			locked.GetComponent<TriggerBase>().Fire(new TriggerElement("setCheckpoint"));
+			Assert.True(locked.m_locked);
 			Assert.Empty(Host.Exceptions);
 		}
 	}
@@ -308,9 +317,13 @@ public class SaveTests
 			MgrSave.SaveLanguage((int)Language.German);
 
 			Restart(level);
+			// MgrLevel reads the progress when the process first uses it
+			typeof(MgrLevel).GetMethod("Awake", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(MgrLevel.Instance, null);
 			ExampleLevel.Start();
 			Host.Step(5);
 			Assert.Equal(5, MgrSave.GetLevelProgress());
+			Assert.True(MgrLevel.Instance.IsLevelUnlocked(4));
+			Assert.False(MgrLevel.Instance.IsLevelUnlocked(5));
 			Assert.True(MgrSave.IsInLoopMode());
 			Assert.Null(GameObject.Find("Journal"));
 			Assert.NotNull(GameObject.Find("Loop Sign"));
