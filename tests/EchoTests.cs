@@ -107,7 +107,7 @@ public class EchoTests
 			Assert.True(MgrShadowEcho.Instance.IsInActiveMode);
 			Assert.Equal(0.2f, Time.timeScale);
 			Assert.False(move.movable);
-			Assert.Equal(1, level.Count<MessageShadowEchoMode>());
+			Assert.True(((MessageShadowEchoMode)level.m_messages[0]).shadowEchoMode);
 			Assert.Same(near.gameObject, MgrShadowEcho.Instance.CurrentSelection);
 			Host.SetKeys(KeyCode.LeftControl, KeyCode.Space);
 			Host.Step(2);
@@ -123,6 +123,7 @@ public class EchoTests
 			Assert.Equal(1f, Time.timeScale);
 			Assert.True(move.movable);
 			Assert.Equal(2, level.Count<MessageShadowEchoMode>());
+			Assert.False(((MessageShadowEchoMode)level.m_messages.FindLast(m => m is MessageShadowEchoMode)).shadowEchoMode);
 			MessageShadowEchoCreated created = (MessageShadowEchoCreated)level.m_messages.Find(m => m is MessageShadowEchoCreated);
 			Assert.Same(far.gameObject, created.BlockingObject);
 			GameObject echo = created.EchoObject;
@@ -153,11 +154,13 @@ public class EchoTests
 			level.Record(typeof(MessageShadowEchoCreated), typeof(MessageLevelRestore));
 			Cast(level);
 			GameObject first = MgrShadowEcho.Instance.GobShadowMesh[0];
-			Host.SetKeys(KeyCode.LeftControl);
+			Host.SetKeys(KeyCode.RightControl);
 			Host.Step(3);
+			Assert.True(MgrShadowEcho.Instance.IsInActiveMode);
 			lamp.enabled = true;
 			Host.Step(15);
 			Assert.False(MgrShadowEcho.Instance.IsInActiveMode);
+			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal(2, level.Count<MessageShadowEchoCreated>());
 			GameObject second = MgrShadowEcho.Instance.GobShadowMesh[0];
 			level.Run(60);
