@@ -426,6 +426,10 @@ public class MenuTests
 			Press(KeyCode.Escape);
 			Assert.Equal(lowered, AudioManager.Instance.GetMasterVolume());
 			Assert.True(Shown("Settings"));
+			// Right raises, from the saved value
+			Press(KeyCode.Space, KeyCode.RightArrow);
+			Assert.Equal(0.9f, AudioManager.Instance.GetMasterVolume(), 3);
+			Press(KeyCode.Escape);
 
 			// Quality: the value shows while selected; Accept sets and saves it, and the light's shadows follow
 			Press(KeyCode.DownArrow, KeyCode.Space, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow);

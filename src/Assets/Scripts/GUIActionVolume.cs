@@ -42,7 +42,8 @@ public class GUIActionVolume : MonoBehaviour {
 		}
 		else if (MgrInput.Instance.GetInputDown(InputKey.GUI_Cancel)) {
 			// Reset value
-			OnValueUpdate(MgrSave.GetVolume());
+			m_menuSlider.m_sliderValue = MgrSave.GetVolume();
+			OnValueUpdate(m_menuSlider.m_sliderValue);
 			MgrGUI.Instance.Back();
 		}
 	}
