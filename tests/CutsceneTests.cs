@@ -42,6 +42,7 @@ public class CutsceneTests
 			Assert.Equal(1, level.Count<MessageStartFadein>());
 			Assert.False(main.enabled);
 			Assert.False(level.Character.activeSelf);
+			Assert.False(level.Character.GetComponent<CharacterMove>().movable);
 			Camera cutsceneCam = GameObject.Find("Cutscene Camera").GetComponent<Camera>();
 			Assert.Same(cutsceneCam, Camera.main);
 			Assert.True(GameObject.Find("Actor").GetComponent<Animation>().isPlaying);
@@ -163,6 +164,12 @@ public class CutsceneTests
 			RunUntil(() => panel.IsDisplaying, 900);
 			level.Run(20);
 			Assert.Equal("showDialogue1", panel.m_dialogueText[0].GetComponent<TextMesh>().text);
+			// the cutscene waits on the panel: a line that waits for Interact holds it
+			panel.Show(DialogueTests.Line(DialogueSettings.Speaker.OtherNpc, "more", 0f));
+			level.Run(120);
+			Assert.True(panel.IsDisplaying);
+			Assert.False(pickupCam.enabled);
+			level.Run(1, KeyCode.Space);
 			RunUntil(() => pickupCam.enabled, 300);
 			Assert.False(level.Character.activeSelf);
 			RunUntil(() => level.Character.activeSelf, 700);
