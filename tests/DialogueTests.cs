@@ -56,7 +56,9 @@ public class DialogueTests
 			MakeDialogue(gob, "showDialogue1", Line(DialogueSettings.Speaker.Scientist, "Hello\nThere", 0f), Line(DialogueSettings.Speaker.Ego, "Bye", 1f));
 			level.Run(2);
 			gob.GetComponent<TriggerBase>().Fire(new TriggerElement("showDialogue1"));
-			level.Run(40);
+			Host.Step(30);
+			Assert.Equal("He", Text(panel, 0));	// typed a letter a frame
+			level.Run(10);
 			Assert.Equal(290f, panel.transform.localPosition.z);
 			Assert.True(panel.IsDisplaying);
 			Assert.Equal("Hello", Text(panel, 0));
