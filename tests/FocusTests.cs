@@ -42,13 +42,19 @@ public class FocusTests
 		using (LevelRun level = new LevelRun()) {
 			GameObject outline = null;
 			FocusGetter getter = null;
-			Host.Build(() => getter = Outlined("Crate", new Vector3(0f, 0f, 3f), out outline));
+			FocusGetter behind = null;
+			Host.Build(() => {
+				// A taller one in line behind it, whose deep area the character enters first: at the same angle the nearer wins.
+				behind = Interactables.Getter(ExampleLevel.Make("Tall Crate", null, new Vector3(0f, 0f, 5f)), new Vector3(3f, 4f, 8f), new Vector3(1f, 3f, 1f), Vector3.back);
+				getter = Outlined("Crate", new Vector3(0f, 0f, 3f), out outline);
+			});
 			level.StartLevel();
 			Assert.False(outline.activeSelf);
 			level.Run(50, KeyCode.UpArrow);
 			Assert.True(getter.HasFocus());
 			Assert.Same(getter, level.Character.GetComponent<CharacterFocus>().GetCurrentFocus());
 			Assert.True(outline.activeSelf);
+			Assert.True(behind.DistanceFromCharacter > getter.DistanceFromCharacter && behind.AngleFromCharacter == getter.AngleFromCharacter);
 			level.Run(60, KeyCode.DownArrow);
 			Assert.False(getter.HasFocus());
 			Assert.False(outline.activeSelf);

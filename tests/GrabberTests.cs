@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -71,7 +72,9 @@ public class GrabberTests
 			Assert.Equal(1f, grabber.m_indicatorPanel.m_ready.renderer.material.color.a, 2);
 
 			tb.Fire(new TriggerElement("grabAndGo"));
-			level.Run(330);
+			List<Vector3> claw = CrossroadTests.Track(grabber.m_clawParent.transform, 331);
+			Assert.Equal(grabber.m_heightClawDown, claw.Min(p => p.y), 3);
+			Assert.Same(grabber.m_carrier.transform, block.transform.parent);
 			Assert.Equal(OUTPUT, grabber.transform.position);
 			Assert.Equal(OUTPUT, block.transform.position);
 			level.Run(120);
