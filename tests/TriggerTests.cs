@@ -196,6 +196,7 @@ public class TriggerTests
 				Rigidbody box = Mover("Box", 0, new Vector3(-4f, 2f, -3.5f), new Vector3(4f, 0f, 0f));
 				specific.m_specificEnteringObject = box.gameObject;
 				Mover("Crate", CHARACTER, new Vector3(-3f, 2f, -2f), new Vector3(4f, 0f, 0f));
+				Mover("Stray", WORLD, new Vector3(-3f, 2f, -2.5f), new Vector3(4f, 0f, 0f));
 			});
 			foreach (string name in new[] { "Enter", "Specific", "Leave", "Count", "Wall" }) {
 				string id = name == "Wall" ? "collision" : name.ToLower();
@@ -255,8 +256,11 @@ public class TriggerTests
 				wait.m_stepOnDurationToActivate = 1f;
 				wait.m_cooldown = 1f;
 				crate = Mover("Crate", CHARACTER, new Vector3(-4f, 2f, -3f), Vector3.zero);
+				Mover("Box", 0, new Vector3(-2f, 2f, -3f), Vector3.zero);
 			});
 			List<string> fired = Listen(wait.GetComponent<TriggerBase>(), "on", "off", "complete");
+			level.Run(70);
+			Assert.Empty(fired);
 			Vector3 on = new Vector3(-2f, 2f, -3f), off = new Vector3(-4f, 2f, -3f);
 			crate.transform.position = on;
 			level.Run(30);
@@ -312,6 +316,10 @@ public class TriggerTests
 			Assert.Equal(new Vector3(-2f, 2f, -3f), crate.transform.position);
 			Assert.True(passing.position.x > -1f);
 			Assert.Empty(specificFired);
+			crate.transform.position = new Vector3(-2f, 2f, -6f);
+			Mover("Stray", 0, new Vector3(-2f, 2f, -3f), Vector3.zero);
+			level.Run(40);
+			Assert.Single(fired);
 
 			box.velocity = new Vector3(0.5f, 0f, 0f);
 			while (box.position.x < -2.004f) {
