@@ -131,7 +131,9 @@ public class EffectTests
 				doorSet.AddComponent<HelperRotatingDoorSet>().m_rotateTo = door.gameObject.AddComponent<BhvrTransfRotateTo>();
 			});
 			level.StartLevel();
+			Assert.False(sparks.IsPlaying());
 			sparks.Run();
+			Assert.True(sparks.IsPlaying());
 			float alpha = glow.material.color.a;
 			Assert.InRange(alpha, 0.5f, 1f);
 			level.Run(30);
@@ -152,6 +154,7 @@ public class EffectTests
 			Host.SetKeys();
 			Assert.True(overlay.enabled);
 			sparks.Stop();
+			Assert.False(sparks.IsPlaying());
 			door.rotation = Quaternion.Euler(0f, 90f, 0f);
 			spot.enabled = false;
 			level.Run(1);
