@@ -345,7 +345,7 @@ public class TriggerTests
 			});
 			List<string> fired = Listen(focus.GetComponent<TriggerBase>(), "seen", "seenAgain");
 			level.StartLevel();
-			Mover("Box", 0, new Vector3(0f, 0f, 2.5f), Vector3.zero);
+			Mover("Box", 0, new Vector3(0f, 0f, 2f), Vector3.zero);
 			level.Run(10);
 			Assert.Empty(fired);
 			level.Run(45, KeyCode.UpArrow);
