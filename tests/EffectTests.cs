@@ -146,8 +146,12 @@ public class EffectTests
 				Host.Step();
 			}
 			float shown = overlay.material.color.a;
-			Host.Step(60);
+			Host.Step(10);
 			Assert.True(overlay.material.color.a > shown);
+			Host.SetKeys(KeyCode.LeftArrow);
+			Host.Step(20);
+			Assert.False(overlay.enabled);
+			Host.SetKeys(KeyCode.RightArrow);
 			while (level.Count<MessageCharacterDies>() == 0) {
 				Host.Step();
 			}
