@@ -131,7 +131,9 @@ public class EffectTests
 				doorSet.AddComponent<HelperRotatingDoorSet>().m_rotateTo = door.gameObject.AddComponent<BhvrTransfRotateTo>();
 			});
 			level.StartLevel();
+			Assert.False(sparks.IsPlaying());
 			sparks.Run();
+			Assert.True(sparks.IsPlaying());
 			float alpha = glow.material.color.a;
 			Assert.InRange(alpha, 0.5f, 1f);
 			level.Run(30);
@@ -144,14 +146,19 @@ public class EffectTests
 				Host.Step();
 			}
 			float shown = overlay.material.color.a;
-			Host.Step(60);
+			Host.Step(10);
 			Assert.True(overlay.material.color.a > shown);
+			Host.SetKeys(KeyCode.LeftArrow);
+			Host.Step(20);
+			Assert.False(overlay.enabled);
+			Host.SetKeys(KeyCode.RightArrow);
 			while (level.Count<MessageCharacterDies>() == 0) {
 				Host.Step();
 			}
 			Host.SetKeys();
 			Assert.True(overlay.enabled);
 			sparks.Stop();
+			Assert.False(sparks.IsPlaying());
 			door.rotation = Quaternion.Euler(0f, 90f, 0f);
 			spot.enabled = false;
 			level.Run(1);
