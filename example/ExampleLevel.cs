@@ -41,11 +41,7 @@ public static class ExampleLevel
 		mainCamera.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
 		mainCamera.AddComponent<Camera>();
 
-		GameObject gui = Make("GUI");
-		gui.AddComponent<TriggerBase>();
-		gui.AddComponent<MgrGUI>();
-		Make("GUI Camera", gui.transform).AddComponent<Camera>();
-		Make("Screen Fade", gui.transform).AddComponent<ScreenFadeTransition>().m_fadeDuration = 1f;
+		GameObject gui = BuildGUI();
 		ExampleScenes.BuildScreens(gui, false);
 
 		BuildAudio();
@@ -88,6 +84,17 @@ public static class ExampleLevel
 
 		Make("Journal").AddComponent<DestroyIfLoop>();
 		Make("Loop Sign").AddComponent<DestroyIfNotLoop>();
+	}
+
+	// The GUI as every scene holds it: MgrGUI with its camera and the screen fade.
+	public static GameObject BuildGUI()
+	{
+		GameObject gui = Make("GUI");
+		gui.AddComponent<TriggerBase>();
+		gui.AddComponent<MgrGUI>();
+		Make("GUI Camera", gui.transform).AddComponent<Camera>();
+		Make("Screen Fade", gui.transform).AddComponent<ScreenFadeTransition>().m_fadeDuration = 1f;
+		return gui;
 	}
 
 	public static void BuildAudio()

@@ -74,15 +74,7 @@ public static class ExampleScenes
 	// The fake ending that Load Chapter's last level loads: the cutscene, ended by its "endlevel" or by Cancel, over a fading GUI.
 	static void BuildFakeEnding()
 	{
-		ExampleLevel.BuildAudio();
-		GameObject cam = ExampleLevel.Make("Main Camera");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>();
-		GameObject gui = ExampleLevel.Make("GUI");
-		gui.AddComponent<TriggerBase>();
-		gui.AddComponent<MgrGUI>();
-		ExampleLevel.Make("GUI Camera", gui.transform).AddComponent<Camera>();
-		ExampleLevel.Make("Screen Fade", gui.transform).AddComponent<ScreenFadeTransition>().m_fadeDuration = 1f;
+		BuildAudioCameraAndGUI();
 		GameObject ending = ExampleLevel.Make("Fake Ending");
 		ending.AddComponent<TriggerBase>();
 		ending.AddComponent<CutsceneFakeEnding>();
@@ -120,19 +112,21 @@ public static class ExampleScenes
 	// The main menu: its GUI, kept into the level that its ScreenLoading then loads (MgrLevel.LoadMainMenu stored it).
 	public static void BuildMainMenu(bool ps4)
 	{
+		GameObject gui = BuildAudioCameraAndGUI();
+		gui.GetComponent<MgrGUI>().m_persistToNextScreen = true;
+		BuildScreens(gui, true, ps4);
+
+		ExampleLevel.Make("Screen Loading").AddComponent<ScreenLoading>();
+	}
+
+	// A scene without a level: the audio, a main camera and the GUI.
+	static GameObject BuildAudioCameraAndGUI()
+	{
 		ExampleLevel.BuildAudio();
 		GameObject cam = ExampleLevel.Make("Main Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
-
-		GameObject gui = ExampleLevel.Make("GUI");
-		gui.AddComponent<TriggerBase>();
-		gui.AddComponent<MgrGUI>().m_persistToNextScreen = true;
-		ExampleLevel.Make("GUI Camera", gui.transform).AddComponent<Camera>();
-		ExampleLevel.Make("Screen Fade", gui.transform).AddComponent<ScreenFadeTransition>().m_fadeDuration = 1f;
-		BuildScreens(gui, true, ps4);
-
-		ExampleLevel.Make("Screen Loading").AddComponent<ScreenLoading>();
+		return ExampleLevel.BuildGUI();
 	}
 
 	// The GUI's screens: a level's HUD, or the main menu's screens; both with the pause screen, its screens and the dialog.

@@ -190,7 +190,8 @@ public sealed class MgrLevel {
 		PrepareLoadLevel();
 		// "Screen Main Menu" loads the saved level (else the first) in menu mode, through its ScreenLoading
 		MgrCheckpoint.ContinueFromSave = true;
-		m_levelToLoadName = MgrSave.LastSavedLevel() > 0 ? "Level " + MgrSave.LastSavedLevel().ToString("00") : "Level 01";
+		int lastLevel = MgrSave.LastSavedLevel();
+		m_levelToLoadName = lastLevel > 0 ? "Level " + lastLevel.ToString("00") : "Level 01";
 		Application.LoadLevel(SCREEN_MAINMENU);
 	}
 
