@@ -86,7 +86,7 @@ public static class ExampleLevel
 		Make("Loop Sign").AddComponent<DestroyIfNotLoop>();
 	}
 
-	// The GUI as every scene holds it: MgrGUI with its camera and the screen fade.
+	// The GUI as every scene holds it: MgrGUI with its camera, the screen fade and the dialogue panel (three lines).
 	public static GameObject BuildGUI()
 	{
 		GameObject gui = Make("GUI");
@@ -94,6 +94,14 @@ public static class ExampleLevel
 		gui.AddComponent<MgrGUI>();
 		Make("GUI Camera", gui.transform).AddComponent<Camera>();
 		Make("Screen Fade", gui.transform).AddComponent<ScreenFadeTransition>().m_fadeDuration = 1f;
+		GameObject dialogue = Make("Dialogue Panel", gui.transform);
+		DialoguePanel panel = dialogue.AddComponent<DialoguePanel>();
+		panel.m_continueIndicator = Make("Continue", dialogue.transform).AddComponent<MeshRenderer>();
+		for (int i = 0; i < 3; i++) {
+			GameObject line = Make("Line " + i, dialogue.transform);
+			line.AddComponent<MeshRenderer>();
+			panel.m_dialogueText.Add(line.AddComponent<DialogueText>());
+		}
 		return gui;
 	}
 

@@ -4,7 +4,7 @@
 //   KEYS FRAMES   holds those KeyCodes, joined by +, for that many frames (e.g. "Space+RightArrow 30")
 //   wait FRAMES   runs frames with no key held
 // and prints what Debug.Log says, the level and camera each second, and after each line the character's position
-// and the GUI screens shown.
+// and the GUI screens shown. It ends when the game quits.
 using System;
 using System.IO;
 using UnityEngine;
@@ -44,7 +44,7 @@ public static class Program
 				}
 			}
 			Host.SetKeys(keys);
-			for (int i = 1; i <= frames; ++i) {
+			for (int i = 1; i <= frames && !Host.HasQuit; ++i) {
 				Host.Step();
 				if (Time.frameCount % 60 == 0 && Camera.main != null) {
 					Console.WriteLine("[" + Time.time.ToString("0.0") + "s] " + Application.loadedLevelName + ", camera " + Camera.main.transform.position);
@@ -56,6 +56,9 @@ public static class Program
 			if (MgrGUI.Instance != null) {
 				GUIScreen[] shown = Array.FindAll(MgrGUI.Instance.GetComponentsInChildren<GUIScreen>(), s => s.transform.parent == MgrGUI.Instance.transform);
 				Console.WriteLine("screens: " + string.Join(", ", Array.ConvertAll(shown, s => s.name)));
+			}
+			if (Host.HasQuit) {
+				break;
 			}
 		}
 		return 0;

@@ -151,7 +151,7 @@ public class CutsceneTests
 	{
 		using (LevelRun level = new LevelRun()) {
 			level.StartLevel();
-			DialoguePanel panel = DialogueTests.MakePanel();
+			DialoguePanel panel = DialogueTests.GUIPanel();
 			Camera pickupCam;
 			CutsceneCustom0901 custom = MakeFirstCutscene(out pickupCam);
 			GameObject gob = custom.gameObject;
@@ -196,7 +196,7 @@ public class CutsceneTests
 	{
 		using (LevelRun level = new LevelRun()) {
 			level.StartLevel();
-			DialoguePanel panel = DialogueTests.MakePanel();
+			DialoguePanel panel = DialogueTests.GUIPanel();
 			Camera pickupCam;
 			CutsceneCustom0901 custom = MakeFirstCutscene(out pickupCam);
 			int doorOpened = 0;
@@ -295,7 +295,7 @@ public class CutsceneTests
 	public void TheTeacherPullsTheCrateThrowsTheSwitchAndUnlocksTheFirstCheckpoint()
 	{
 		using (LevelRun level = new LevelRun()) {
-			DialoguePanel panel = DialogueTests.MakePanel();
+			DialoguePanel panel = DialogueTests.GUIPanel();
 			SwitchMainOnePress lever;
 			Checkpoint checkpoint;
 			CutsceneEgoTeachesPhasing teacher = MakeTeacher(out lever, out checkpoint);
@@ -318,7 +318,7 @@ public class CutsceneTests
 	public void TheTeacherStopsWhenTheCharacterDiesAndStartsOverOnRestore()
 	{
 		using (LevelRun level = new LevelRun()) {
-			DialoguePanel panel = DialogueTests.MakePanel();
+			DialoguePanel panel = DialogueTests.GUIPanel();
 			SwitchMainOnePress lever;
 			Checkpoint checkpoint;
 			CutsceneEgoTeachesPhasing teacher = MakeTeacher(out lever, out checkpoint);

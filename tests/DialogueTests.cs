@@ -4,20 +4,9 @@ using Xunit;
 public class DialogueTests
 {
 	// The GUI's dialogue panel with three lines, as the level's GUI holds it.
-	public static DialoguePanel MakePanel()
+	public static DialoguePanel GUIPanel()
 	{
-		DialoguePanel panel = null;
-		Host.Build(() => {
-			GameObject gob = ExampleLevel.Make("Dialogue Panel", GameObject.Find("GUI").transform);
-			panel = gob.AddComponent<DialoguePanel>();
-			panel.m_continueIndicator = ExampleLevel.Make("Continue", gob.transform).AddComponent<MeshRenderer>();
-			for (int i = 0; i < 3; i++) {
-				GameObject line = ExampleLevel.Make("Line " + i, gob.transform);
-				line.AddComponent<MeshRenderer>();
-				panel.m_dialogueText.Add(line.AddComponent<DialogueText>());
-			}
-		});
-		return panel;
+		return MgrGUI.Instance.GetComponentInChildren<DialoguePanel>();
 	}
 
 	public static DialogueData Line(DialogueSettings.Speaker speaker, string text, float delayBeforeNext)
@@ -51,7 +40,7 @@ public class DialogueTests
 	{
 		using (LevelRun level = new LevelRun()) {
 			level.StartLevel();
-			DialoguePanel panel = MakePanel();
+			DialoguePanel panel = GUIPanel();
 			GameObject gob = ExampleLevel.Make("Cutscene");
 			MakeDialogue(gob, "showDialogue1", Line(DialogueSettings.Speaker.Scientist, "Hello\nThere", 0f), Line(DialogueSettings.Speaker.Ego, "Bye", 1f));
 			level.Run(2);
@@ -85,7 +74,7 @@ public class DialogueTests
 	{
 		using (LevelRun level = new LevelRun()) {
 			level.StartLevel();
-			DialoguePanel panel = MakePanel();
+			DialoguePanel panel = GUIPanel();
 			GameObject gob = ExampleLevel.Make("Cutscene");
 			MakeDialogue(gob, "showDialogue1", Line(DialogueSettings.Speaker.Id, "One\nTwo\nThree", 0f));
 			MakeDialogue(gob, "hideDialogue");
@@ -117,7 +106,7 @@ public class DialogueTests
 	{
 		using (LevelRun level = new LevelRun()) {
 			level.StartLevel();
-			DialoguePanel panel = MakePanel();
+			DialoguePanel panel = GUIPanel();
 			GameObject gob = ExampleLevel.Make("Cutscene");
 			MakeDialogue(gob, "showDialogue1", Line(DialogueSettings.Speaker.Scientist, "A\nB\nC\nD", 5f));
 			level.Run(2);

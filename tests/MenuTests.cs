@@ -130,6 +130,9 @@ public class MenuTests
 			Host.Step(3);
 			Assert.Equal(MgrLevel.SCREEN_PUBLISHER, Application.loadedLevelName);
 			Assert.Equal(Language.German, MgrLanguage.currLanguage);
+			Wait(6f);
+			Assert.Equal("Resume", TextOf(Option("Main Menu", 0)));	// no German texts ship: English US's
+			Assert.Empty(Host.Exceptions);
 		}
 		using (new MenuRun(true)) {
 			Host.Step(3);
@@ -308,6 +311,43 @@ public class MenuTests
 		}
 	}
 
+	// Runs the example's program on these input lines, with these arguments; gives what it printed.
+	static string RunExample(string input, params string[] args)
+	{
+		TextReader stdin = Console.In;
+		TextWriter stdout = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetIn(new StringReader(input));
+		Console.SetOut(output);
+		Host.Log = Console.WriteLine;
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Host.PersistentDataPath);
+		try {
+			Assert.Equal(0, Program.Main(args));
+		} finally {
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+			Console.SetIn(stdin);
+			Console.SetOut(stdout);
+		}
+		return output.ToString();
+	}
+
+	[Fact]
+	public void TheExampleEndsWhenTheGameQuitsAndLoadsNoSceneTheBuildLacks()
+	{
+		// the program starts the game as the run's boot does
+		using (new MenuRun(true)) {
+			string output = RunExample("wait 300\nEscape 1\nwait 1\nUpArrow 1\nwait 1\nSpace 1\nwait 1\nnot a line\n");
+			Assert.True(Host.HasQuit);
+			Assert.EndsWith("screens: Main Menu" + Environment.NewLine, output);
+			Assert.DoesNotContain("not a line", output);
+		}
+		using (new MenuRun(true)) {
+			string output = RunExample("wait 5\n", "Level 99");
+			Assert.Contains("Level 'Level 99' couldn't be loaded", output);
+			Assert.Equal(ExampleLevel.SCREEN_LOADING, Application.loadedLevelName);
+		}
+	}
+
 	[Fact]
 	public void CreditsFadeOutToTheirSceneThenTheMainMenuComesBack()
 	{
@@ -343,6 +383,12 @@ public class MenuTests
 			GameObject journal = GameObject.Find("Journal 2(Clone)") ?? GameObject.Find("Journal 2");
 			Assert.NotNull(journal);
 			Assert.Equal(2, journal.GetComponent<LoadJournalTexture>().m_journalIndex);
+			// Back, and the page again: it waits for Accept
+			level.Run(1, KeyCode.Escape);
+			Assert.False(Shown("Pause Journal Page"));
+			level.Run(1, KeyCode.Space);
+			level.Run(70);
+			Assert.True(Shown("Pause Journal Page"));
 			level.Run(1, KeyCode.Space);
 			level.Run(70);
 			Assert.Equal("Level 02", Application.loadedLevelName);
@@ -425,21 +471,22 @@ public class MenuTests
 			GameObject volume = Option("Settings", 0);
 			Press(KeyCode.Space);
 			Assert.True(volume.transform.Find("Arrow Left").renderer.enabled);
-			Press(KeyCode.DownArrow, KeyCode.LeftArrow);
+			Press(KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.DownArrow);
 			float lowered = AudioManager.Instance.GetMasterVolume();
-			Assert.Equal(0.8f, lowered, 3);
-			Assert.Equal(((int)(lowered * 100)).ToString(), TextOf(volume.transform.Find("Value").gameObject));
+			Assert.Equal(0.7f, lowered, 3);
+			Assert.Equal("70", TextOf(volume.transform.Find("Value").gameObject));
 			Press(KeyCode.Space);
 			Assert.False(volume.transform.Find("Arrow Left").renderer.enabled);
 			Assert.Equal(lowered, MgrSave.GetVolume());
 			Press(KeyCode.Space, KeyCode.UpArrow);
-			Assert.Equal(0.9f, AudioManager.Instance.GetMasterVolume(), 3);
+			Assert.Equal(0.8f, AudioManager.Instance.GetMasterVolume(), 3);
 			Press(KeyCode.Escape);
 			Assert.Equal(lowered, AudioManager.Instance.GetMasterVolume());
+			Assert.Equal("70", TextOf(volume.transform.Find("Value").gameObject));
 			Assert.True(Shown("Settings"));
 			// Right raises, from the saved value
 			Press(KeyCode.Space, KeyCode.RightArrow);
-			Assert.Equal(0.9f, AudioManager.Instance.GetMasterVolume(), 3);
+			Assert.Equal(0.8f, AudioManager.Instance.GetMasterVolume(), 3);
 			Press(KeyCode.Escape);
 
 			// Quality: the value shows while selected; Accept sets and saves it, and the light's shadows follow
@@ -486,10 +533,20 @@ public class MenuTests
 		using (new MenuRun()) {
 			Texture logo = new Texture2D(4, 4);
 			Host.RegisterResource("Title/fr/Logo", logo);
+			// The language in use goes back to the main menu, as Cancel does
 			Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Space);
 			Assert.True(Shown("Language"));
 			Host.Step();
 			Assert.True(Selected(Option("Language", 0)));
+			Press(KeyCode.Space);
+			Assert.False(Shown("Language"));
+			Stack<GUIScreen> stack = (Stack<GUIScreen>)typeof(MgrGUI).GetField("m_guiStack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MgrGUI.Instance);
+			Assert.Equal(new[] { "Main Menu" }, Array.ConvertAll(stack.ToArray(), screen => screen.name));
+			Assert.Equal(Language.EnglishUS, MgrLanguage.currLanguage);
+
+			Press(KeyCode.Space);
+			Assert.True(Shown("Language"));
+			Host.Step();
 			Press(KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Space);
 			Assert.Equal(Language.French, MgrLanguage.currLanguage);
 			Assert.Equal((int)Language.French, MgrSave.GetLanguage());

@@ -258,6 +258,7 @@ public class SaveTests
 		Host.PersistentDataPath = path;
 		Host.Log = level.m_log.Add;
 		NewProcess();
+		ExampleLevel.Register();
 	}
 
 	static void NewProcess()

@@ -17,7 +17,14 @@ namespace UnityEngine
 		public static string streamingAssetsPath { get { return Path.Combine(Host.PersistentDataPath, "StreamingAssets"); } }
 
 		// Takes effect at the end of the frame.
-		public static void LoadLevel(string name) { Host.s_pendingLevel = name; }
+		public static void LoadLevel(string name)
+		{
+			if (System.Array.IndexOf(Host.s_scenes, name) < 0) {
+				Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+				return;
+			}
+			Host.s_pendingLevel = name;
+		}
 
 		public static void LoadLevel(int index)
 		{

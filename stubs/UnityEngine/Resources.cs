@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources (Unity is not on this machine): what the host registered under a path,
 // else a text file under a Resources folder beside the program as a TextAsset (Unity packs Assets/Resources so),
-// else a blank placeholder asset of the asked type (the art is missing), kept for later loads.
+// else null for a text the program does not ship, else a blank placeholder asset of the asked type (the art is missing),
+// kept for later loads.
 using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -29,6 +30,9 @@ namespace UnityEngine
 				asset = new TextAsset { name = path.Substring(path.LastIndexOf('/') + 1), text = System.IO.File.ReadAllText(file) };
 				Host.s_resources[path] = asset;
 				return asset;
+			}
+			if (systemTypeInstance == typeof(TextAsset)) {
+				return null;
 			}
 			asset = Placeholder(path, systemTypeInstance);
 			Host.s_resources[path] = asset is Component ? ((Component)asset).gameObject : asset;

@@ -27,7 +27,7 @@ public class GUIActionVolume : MonoBehaviour {
 	}
 	
 	private string ValToString (float val) {
-		return ((int)(val*100)).ToString();
+		return Mathf.RoundToInt(val*100).ToString();
 	}
 	
 	private void OnValueUpdate (float val) {

@@ -38,6 +38,10 @@ public class UITextSetter : MonoBehaviour
 	string[] TextsOf(string language)
 	{
 		TextAsset file = Resources.Load<TextAsset>("Texts/" + language);
+		if (file == null)
+		{
+			return new string[0];
+		}
 		foreach (string line in file.text.Split('\n'))
 		{
 			if (line.StartsWith(m_key + "="))

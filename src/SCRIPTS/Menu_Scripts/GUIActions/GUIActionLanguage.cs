@@ -52,7 +52,7 @@ public class GUIActionLanguage : MonoBehaviour
                 }
                 else // Same language, just go back
                 {
-                    MgrGUI.Instance.Back();
+                    Back();
                 }
             }
         }
