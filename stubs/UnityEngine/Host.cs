@@ -193,7 +193,7 @@ namespace UnityEngine
 		// A behaviour enabled during the pass gets the message from the next frame, as in Unity.
 		static void Broadcast(Msg msg)
 		{
-			Component[] all = s_updaters.FindAll(c => c.m_onEnabled).ToArray();
+			List<Component> all = s_updaters.FindAll(c => c.m_onEnabled);
 			foreach (Component c in all) {
 				if (c.m_started && c.m_onEnabled && !c.m_destroyed && c.m_msgs.Lifecycle[(int)msg] != null) {
 					Send(c, msg, null);
