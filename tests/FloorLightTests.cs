@@ -52,6 +52,35 @@ public class FloorLightTests
 	}
 
 	[Fact]
+	public void ALightTurnedOnBeforeTheEventDelayFiresItsEventsOnceTheDelayIsOver()
+	{
+		using (LevelRun level = new LevelRun()) {
+			FloorLightPanel panel = null;
+			Host.Build(() => {
+				GameObject gob = ExampleLevel.Make("Floor Light", null, new Vector3(2f, 0f, -3f));
+				gob.AddComponent<TriggerBase>();
+				panel = gob.AddComponent<FloorLightPanel>();
+				panel.m_autoChange = false;
+				panel.m_panelRenderer = gob.AddComponent<MeshRenderer>();
+				panel.m_curveIntro = Curve(0f, 1f);
+				panel.m_curveOutro = Curve(1f, 0f);
+			});
+			TriggerBase tb = panel.GetComponent<TriggerBase>();
+			List<string> events = ConveyorTests.Listen(tb, "on_light_on", "on_light_off");
+			level.Run(10);
+			tb.Fire(new TriggerElement("light_on"));
+			level.Run(60);
+			Assert.True(panel.IsOn());
+			Assert.Empty(events);
+			level.Run(90);
+			tb.Fire(new TriggerElement("light_off"));
+			level.Run(60);
+			Assert.False(panel.IsOn());
+			Assert.Equal(new[] { "on_light_off" }, events);
+		}
+	}
+
+	[Fact]
 	public void TheMultiLightToggleStepsItsLightsThroughItsPatternsAndRestoreTakesTheFirst()
 	{
 		using (LevelRun level = new LevelRun()) {

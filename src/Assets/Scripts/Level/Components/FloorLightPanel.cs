@@ -110,6 +110,11 @@ public class FloorLightPanel : MonoBehaviour
     /// </summary>
     bool m_bOnLightEventsEnabled;
 
+    /// <summary>
+    /// Time at which on-light events are enabled, counted from when the light is enabled.
+    /// </summary>
+    float m_onLightEventsEnabledTime;
+
     #endregion
 
 
@@ -157,6 +162,7 @@ public class FloorLightPanel : MonoBehaviour
         
         // by default, don't fire on-light events when the light is turned on or off manually...
         // ...give the player a chance to explore and form their conclusions before firing the events
+        m_onLightEventsEnabledTime = Time.time + m_delayBeforeOnLightEventsAreEnabled;
         StartCoroutine(WaitBeforeEnablingOnLightEvents());
     }
 
@@ -181,7 +187,7 @@ public class FloorLightPanel : MonoBehaviour
     /// </summary>
     IEnumerator WaitBeforeEnablingOnLightEvents()
     {
-        yield return new WaitForSeconds(m_delayBeforeOnLightEventsAreEnabled);
+        yield return new WaitForSeconds(m_onLightEventsEnabledTime - Time.time);
         m_bOnLightEventsEnabled = true;
     }
 
@@ -280,6 +286,12 @@ public class FloorLightPanel : MonoBehaviour
     {
         StopAllCoroutines();
         StartCoroutine(AnimateToCurve(m_curveIntro));
+
+        // a wait before enabling on-light events goes on to its end
+        if (!m_bOnLightEventsEnabled)
+        {
+            StartCoroutine(WaitBeforeEnablingOnLightEvents());
+        }
     }
 
     /// <summary>
@@ -289,6 +301,12 @@ public class FloorLightPanel : MonoBehaviour
     {
         StopAllCoroutines();
         StartCoroutine(AnimateToCurve(m_curveOutro));
+
+        // a wait before enabling on-light events goes on to its end
+        if (!m_bOnLightEventsEnabled)
+        {
+            StartCoroutine(WaitBeforeEnablingOnLightEvents());
+        }
     }
 
     /// <summary>
