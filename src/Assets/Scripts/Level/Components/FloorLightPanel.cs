@@ -315,6 +315,7 @@ public class FloorLightPanel : MonoBehaviour
     void OnLevelRestore(Message m)
     {
         StopAllCoroutines();
+        m_bOnLightEventsEnabled = false;
         OnEnable();
     }
 
