@@ -140,6 +140,7 @@ public class IndicatorPanel : MonoBehaviour {
 		Color color = m_ready.renderer.material.color;
 		color.a = 1f;
 		m_ready.renderer.material.color = color;
+		color = m_notReady.renderer.material.color;
 		color.a = 0f;
 		m_notReady.renderer.material.color = color;
 		m_notReady.renderer.enabled = false;
@@ -151,6 +152,7 @@ public class IndicatorPanel : MonoBehaviour {
 		Color color = m_notReady.renderer.material.color;
 		color.a = 1f;
 		m_notReady.renderer.material.color = color;
+		color = m_ready.renderer.material.color;
 		color.a = 0f;
 		m_ready.renderer.material.color = color;
 		m_ready.renderer.enabled = false;
