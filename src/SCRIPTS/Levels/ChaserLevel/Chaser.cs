@@ -113,7 +113,7 @@ public class Chaser : MonoBehaviour
         // hacky, need it to start moving after blackout
         transform.position = m_startPos;
         m_bIsReady = false;
-        m_targetVelocity = m_startVelocity;
+        m_currVelocity = m_targetVelocity = m_startVelocity;
         m_startingLightBlocker.isKinematic = true;
         m_startingLightBlocker.transform.localPosition = m_lightBlockerStartPos;
         m_lightOverlay.material.color = Color.clear;
