@@ -116,6 +116,7 @@ public class Chaser : MonoBehaviour
         m_currVelocity = m_targetVelocity = m_startVelocity;
         m_startingLightBlocker.isKinematic = true;
         m_startingLightBlocker.transform.localPosition = m_lightBlockerStartPos;
+        StopCoroutine("FadeInLightOverlay");
         m_lightOverlay.material.color = Color.clear;
         StartCoroutine(WaitForBlackoutAndStart());
     }
@@ -135,7 +136,7 @@ public class Chaser : MonoBehaviour
         hash.Add("islocal", true);
         iTween.MoveTo(m_camMain.gameObject, hash);
 
-        StartCoroutine(FadeInLightOverlay());
+        StartCoroutine("FadeInLightOverlay");
     }
 
     IEnumerator WaitForBlackoutAndStart()
