@@ -87,11 +87,15 @@ public class CrossroadMechanism : MonoBehaviour
 		m_triggerBase.AddFireCallBack(m_idToAB, ToAB);
 		m_triggerBase.AddFireCallBack(m_idToCD, ToCD);
 		
+		if (m_bhvrAudioStop != null)
+		{
+			m_triggerBaseAudio = m_bhvrAudioStop.GetComponent<TriggerBase>();
+			m_triggerElementAudioStop = new TriggerElement(m_bhvrAudioStop.m_id);
+		}
 		if (m_bhvrAudioLoop != null)
 		{
 			m_triggerBaseAudio = m_bhvrAudioLoop.GetComponent<TriggerBase>();
 			m_triggerElementAudioLoop = new TriggerElement(m_bhvrAudioLoop.m_id);
-			m_triggerElementAudioStop = new TriggerElement(m_bhvrAudioStop.m_id);
 		}
 		
 		Reset();
