@@ -76,11 +76,15 @@ public class PathExtensionMechanism : MonoBehaviour {
     m_triggerBase.AddFireCallBack(m_idExtendOff, Retract);
 
     m_triggerElementAudio = new TriggerElement(m_idSenderAudio);
+    if (m_bhvrAudioStop != null)
+    {
+      m_triggerBaseAudio = m_bhvrAudioStop.GetComponent<TriggerBase>();
+      m_triggerElementAudioStop = new TriggerElement(m_bhvrAudioStop.m_id);
+    }
     if (m_bhvrAudioLoop != null)
     {
       m_triggerBaseAudio = m_bhvrAudioLoop.GetComponent<TriggerBase>();
       m_triggerElementAudioLoop = new TriggerElement(m_bhvrAudioLoop.m_id);
-      m_triggerElementAudioStop = new TriggerElement(m_bhvrAudioStop.m_id);
     }
 
     if (m_startDelay > 0)
