@@ -225,9 +225,9 @@ public class PathExtensionMechanism : MonoBehaviour {
   }
 
   void Extend () {
-    if (m_bIsWaitingToRetract && !m_bIsWaitingForDelay)
+    if (m_bIsWaitingToRetract)
     {
-      StopAllCoroutines();
+      StopCoroutine("WaitToRetract");
       m_bIsWaitingToRetract = false;
     }
     
@@ -254,7 +254,7 @@ public class PathExtensionMechanism : MonoBehaviour {
     }
 
     m_bIsWaitingToRetract = true;
-    StartCoroutine(WaitToRetract());
+    StartCoroutine("WaitToRetract");
   }
 
   IEnumerator WaitToRetract () {
