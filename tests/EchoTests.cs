@@ -230,6 +230,16 @@ public class EchoTests
 				Vector3 offset = outline.transform.position - panel.transform.position;
 				Assert.Equal(0.5f, Mathf.Abs(offset.x) + Mathf.Abs(offset.z), 3);
 			}
+
+			// pushed off the panel in echo mode, the block leaves the list, and echo mode ends with no echo and no error
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			GameObject.Find("Block").transform.position = new Vector3(-4f, 0.5f, 2f);
+			Host.Step(2);
+			Assert.Null(MgrShadowEcho.Instance.CurrentSelection);
+			level.Run(1);
+			Assert.Equal(1, level.Count<MessageShadowEchoCreated>());
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 

@@ -39,7 +39,7 @@ public class ShadowEchoFloorLight : MonoBehaviour
 			{
 				// find it's shadow echo script
 				ShadowEcho echo = other.GetComponent<ShadowEcho>();
-				if (echo != null)
+				if (echo != null && m_currEchoable == null)
 				{
 					m_currEchoable = echo;
 					StartCoroutine(TrackShadowEcho(echo));
@@ -56,8 +56,15 @@ public class ShadowEchoFloorLight : MonoBehaviour
 			{
 				// find it's shadow echo script
 				ShadowEcho echo = other.GetComponent<ShadowEcho>();
-				if (echo != null)
+				if (echo != null && echo == m_currEchoable)
 				{
+					// it leaves the mgr's list with the trigger
+					if (m_bIsAdded)
+					{
+						MgrShadowEcho.Instance.RemoveShadowEchoable(echo.gameObject);
+						m_bIsAdded = false;
+						echo.DecreaseHitByAltLight();
+					}
 					m_currEchoable = null;
 				}
 			}
@@ -91,7 +98,7 @@ public class ShadowEchoFloorLight : MonoBehaviour
 	{
 		m_bIsAdded = false;
 
-		while (m_currEchoable != null)
+		while (m_currEchoable != null && m_currEchoable == echo)
 		{
 			#region DO SHADOW ECHO STUFF BELOW
 			// if it's visible and hit by the light, and it's echo mode and floor light is on
