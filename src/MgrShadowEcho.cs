@@ -181,6 +181,8 @@ public sealed class MgrShadowEcho {
 			if ((m_index >= m_echoableObjs.Count) || (m_index < 0) || (m_echoableObjs[m_index] == gob)) {
 				m_bIsSelected = false;
 				m_index = -1;
+			} else if (m_echoableObjs.IndexOf(gob) < m_index) {
+				m_index--;
 			}
 			m_echoableObjs.Remove(gob);
 			gob.GetComponent<ShadowEcho>().SetUnselectedFlash();

@@ -374,6 +374,30 @@ public class EchoTests
 	}
 
 	[Fact]
+	public void ABlockLeavingTheListBeforeTheSelectedOneLeavesThatOneSelected()
+	{
+		using (LevelRun level = EchoLevel()) {
+			ShadowEcho far = null;
+			Light lamp = null;
+			Host.Build(() => {
+				lamp = SpotLight("Lamp", new Vector3(5f, 5f, 0f), 20f).light;
+				Block("Near", new Vector3(5f, 0.5f, 0f), lamp.gameObject);
+				far = Block("Far", new Vector3(8.5f, 0.5f, 0f), GameObject.Find("Spot Light"));
+			});
+			level.StartLevel();
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			Host.SetKeys(KeyCode.LeftControl, KeyCode.Space);
+			Host.Step();
+			Assert.Same(far.gameObject, MgrShadowEcho.Instance.CurrentSelection);
+			lamp.enabled = false;
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(2);
+			Assert.Same(far.gameObject, MgrShadowEcho.Instance.CurrentSelection);
+		}
+	}
+
+	[Fact]
 	public void OutOfLoopModeControlDoesNothingAndAShadowEchoThatCannotBePushedRemovesItself()
 	{
 		using (LevelRun level = new LevelRun()) {
