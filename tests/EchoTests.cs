@@ -398,6 +398,20 @@ public class EchoTests
 	}
 
 	[Fact]
+	public void ALightObjectWithNoLightIsPassedOverAndTheOtherLightListsTheBlock()
+	{
+		using (LevelRun level = EchoLevel()) {
+			ShadowEcho block = null;
+			Host.Build(() => block = Block("Block", new Vector3(8.5f, 0.5f, 0f), ExampleLevel.Make("No Light", null, Vector3.up), GameObject.Find("Spot Light")));
+			level.StartLevel();
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			Assert.Same(block.gameObject, MgrShadowEcho.Instance.CurrentSelection);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void OutOfLoopModeControlDoesNothingAndAShadowEchoThatCannotBePushedRemovesItself()
 	{
 		using (LevelRun level = new LevelRun()) {

@@ -108,6 +108,10 @@ public class ShadowEcho : MonoBehaviour
 			bool bIsIn = false;
 			foreach (Light light in m_lightSrc)
 			{
+				if (light == null)
+				{
+					continue;	// its object has no Light (warned at Start)
+				}
 				Debug.Log(light.transform.position);
 				if (light.enabled)
 				{
