@@ -452,6 +452,29 @@ public class EchoTests
 	}
 
 	[Fact]
+	public void APhaseableWallDeactivatedWhileTrackingAnEchoIsSolidAgainOnceTheEchoIsGone()
+	{
+		using (LevelRun level = EchoLevel()) {
+			PropertyPhaseable wall = null;
+			ShadowEcho block = null;
+			Host.Build(() => {
+				GameObject lamp = SpotLight("Lamp", new Vector3(2f, 5f, 0f), 20f);
+				wall = PhaseWall(lamp);
+				block = Block("Block", new Vector3(2f, 3f, 0f), lamp);
+			});
+			level.StartLevel();
+			Cast(level);
+			Object.Destroy(block.gameObject);
+			wall.gameObject.SetActive(false);
+			level.Run(1);
+			wall.gameObject.SetActive(true);
+			MgrShadowEcho.Instance.CleanUpEchoes();
+			level.Run(60);
+			Assert.False(wall.IsPhaseActive);
+		}
+	}
+
+	[Fact]
 	public void AShadeTaggedLightBlockerLeavesAPhaseableWallSolid()
 	{
 		using (LevelRun level = EchoLevel()) {

@@ -38,6 +38,8 @@ public class PropertyPhaseable : MonoBehaviour {
 	void OnDisable ()
 	{
 		Messenger.Remove(typeof(MessageShadowEchoCreated), OnShadowEchoCreate);
+		// the echoes' tracking stops with the object
+		m_echoesTracked = 0;
 	}
 
 	void Start ()
