@@ -323,6 +323,13 @@ public class EchoTests
 			Assert.False(((MessageShadowPhase)level.m_messages[1]).IsPhasingActive);
 			Assert.Equal(1, detector.ObstacleCount);
 			Assert.Empty(Host.Exceptions);
+
+			// cleared (as a grabber does), the count follows the wall from nought
+			detector.ClearObstacles();
+			Host.Build(() => shade = Box("Shade", new Vector3(2f, 3f, 0f), new Vector3(3f, 0.2f, 3f)));
+			level.Run(2);
+			Assert.True(wall.IsPhaseActive);
+			Assert.Equal(0, detector.ObstacleCount);
 		}
 	}
 

@@ -50,10 +50,12 @@ public class ObstacleDetectorPlus : ObstacleDetector {
 			{
 				if(phaseable.IsPhaseActive)
 				{
-					m_obstacles.Remove(phaseable.collider);
-					m_inColliderCount -= 1;
+					if(m_obstacles.Remove(phaseable.collider))
+					{
+						m_inColliderCount -= 1;
+					}
 				}
-				else
+				else if(!m_obstacles.Contains(phaseable.collider))
 				{
 					m_obstacles.Add(phaseable.collider);
 					m_inColliderCount++;
