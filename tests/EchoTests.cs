@@ -128,6 +128,7 @@ public class EchoTests
 			Assert.Same(far.gameObject, created.BlockingObject);
 			GameObject echo = created.EchoObject;
 			Assert.NotNull(echo.GetComponent<ShadowEchoMesh>());
+			Assert.True(echo.renderer.material.color.a < 0.5f);	// fading in
 			// the block (x 8..9, top 1) in the light at (8, 5, 0) throws its shadow on the floor from x 8 to 9.25
 			Bounds shadow = echo.GetComponentInChildren<MeshCollider>().bounds;
 			Assert.Equal(8f, shadow.min.x, 2);

@@ -24,7 +24,7 @@ public class ShadowEchoMesh : MonoBehaviour
 		m_colour = m_meshRenderer.material.color;
 
 		m_htIn = new Hashtable();
-		m_htIn.Add("alpha", 0f);
+		m_htIn.Add("alpha", 1f);
 		m_htIn.Add("time", m_transTime);
 		m_htIn.Add("oncomplete", "TransitionInComplete");
 		
@@ -33,7 +33,7 @@ public class ShadowEchoMesh : MonoBehaviour
 		m_htOut.Add("time", m_transTime);
 		m_htOut.Add("oncomplete", "TransitionOutComplete");
 
-		m_colour.a = 1f;
+		m_colour.a = 0f;
 		m_meshRenderer.material.color = m_colour;
 
 		iTween.FadeTo(gameObject, m_htIn);
