@@ -194,26 +194,31 @@ public class EchoTests
 		}
 	}
 
-	// A lit floor panel with ShadowEchoFloorLight; a ShadowEcho block that no spot light reaches stands on it.
+	// A lit floor panel with ShadowEchoFloorLight; a ShadowEcho block lit by the given lights stands on it.
+	static GameObject LitPanel(params GameObject[] lights)
+	{
+		GameObject panel = Box("Floor Light", new Vector3(-2f, 0f, 2f), Vector3.one);
+		panel.collider.isTrigger = true;
+		FloorLightPanel floorLight = panel.AddComponent<FloorLightPanel>();
+		floorLight.m_autoChange = false;
+		floorLight.m_isOnFromStart = true;
+		floorLight.m_panelRenderer = panel.AddComponent<MeshRenderer>();
+		panel.AddComponent<LightHitFromFloor>();
+		ShadowEchoFloorLight echoFloorLight = panel.AddComponent<ShadowEchoFloorLight>();
+		echoFloorLight.m_shadowMeshObj = EchoPrefab();
+		echoFloorLight.m_outlineObj = OutlinePrefab();
+		ShadowEcho block = Block("Block", new Vector3(-2f, 0.5f, 2f), lights);
+		block.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		return panel;
+	}
+
+	// No spot light reaches the block.
 	[Fact]
 	public void ABlockOnALitFloorPanelCastsASquareEchoAtThePanel()
 	{
 		using (LevelRun level = EchoLevel()) {
 			GameObject panel = null;
-			Host.Build(() => {
-				panel = Box("Floor Light", new Vector3(-2f, 0f, 2f), Vector3.one);
-				panel.collider.isTrigger = true;
-				FloorLightPanel floorLight = panel.AddComponent<FloorLightPanel>();
-				floorLight.m_autoChange = false;
-				floorLight.m_isOnFromStart = true;
-				floorLight.m_panelRenderer = panel.AddComponent<MeshRenderer>();
-				panel.AddComponent<LightHitFromFloor>();
-				ShadowEchoFloorLight echoFloorLight = panel.AddComponent<ShadowEchoFloorLight>();
-				echoFloorLight.m_shadowMeshObj = EchoPrefab();
-				echoFloorLight.m_outlineObj = OutlinePrefab();
-				ShadowEcho block = Block("Block", new Vector3(-2f, 0.5f, 2f));
-				block.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-			});
+			Host.Build(() => panel = LitPanel());
 			level.StartLevel();
 			level.Record(typeof(MessageShadowEchoCreated));
 			Host.SetKeys(KeyCode.LeftControl);
@@ -241,6 +246,21 @@ public class EchoTests
 			level.Run(1);
 			Assert.Equal(1, level.Count<MessageShadowEchoCreated>());
 			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	// The block's lamp casts its echo first, and the panel's echo replaces it in the same frame.
+	[Fact]
+	public void TheFloorPanelsEchoReplacesTheEchoCastInTheSameFrame()
+	{
+		using (LevelRun level = EchoLevel()) {
+			Host.Build(() => LitPanel(SpotLight("Lamp", new Vector3(-2f, 5f, 2f), 40f)));
+			level.StartLevel();
+			level.Record(typeof(MessageShadowEchoCreated));
+			Cast(level);
+			level.Run(1);
+			Assert.Equal(2, level.Count<MessageShadowEchoCreated>());
+			Assert.True(((MessageShadowEchoCreated)level.m_messages[0]).EchoObject == null);
 		}
 	}
 

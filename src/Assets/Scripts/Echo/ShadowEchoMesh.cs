@@ -63,6 +63,8 @@ public class ShadowEchoMesh : MonoBehaviour
 		else
 		{
 			Debug.LogWarning("[ShadowEchoMesh] MeshRenderer is null.");
+			// not started, so never shown: it goes at once
+			RemoveFast();
 		}
 	}
 
