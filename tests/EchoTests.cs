@@ -128,6 +128,7 @@ public class EchoTests
 			Assert.Same(far.gameObject, created.BlockingObject);
 			GameObject echo = created.EchoObject;
 			Assert.NotNull(echo.GetComponent<ShadowEchoMesh>());
+			Assert.True(echo.renderer.material.color.a < 0.5f);	// fading in
 			// the block (x 8..9, top 1) in the light at (8, 5, 0) throws its shadow on the floor from x 8 to 9.25
 			Bounds shadow = echo.GetComponentInChildren<MeshCollider>().bounds;
 			Assert.Equal(8f, shadow.min.x, 2);
@@ -193,26 +194,31 @@ public class EchoTests
 		}
 	}
 
-	// A lit floor panel with ShadowEchoFloorLight; a ShadowEcho block that no spot light reaches stands on it.
+	// A lit floor panel with ShadowEchoFloorLight; a ShadowEcho block lit by the given lights stands on it.
+	static GameObject LitPanel(params GameObject[] lights)
+	{
+		GameObject panel = Box("Floor Light", new Vector3(-2f, 0f, 2f), Vector3.one);
+		panel.collider.isTrigger = true;
+		FloorLightPanel floorLight = panel.AddComponent<FloorLightPanel>();
+		floorLight.m_autoChange = false;
+		floorLight.m_isOnFromStart = true;
+		floorLight.m_panelRenderer = panel.AddComponent<MeshRenderer>();
+		panel.AddComponent<LightHitFromFloor>();
+		ShadowEchoFloorLight echoFloorLight = panel.AddComponent<ShadowEchoFloorLight>();
+		echoFloorLight.m_shadowMeshObj = EchoPrefab();
+		echoFloorLight.m_outlineObj = OutlinePrefab();
+		ShadowEcho block = Block("Block", new Vector3(-2f, 0.5f, 2f), lights);
+		block.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		return panel;
+	}
+
+	// No spot light reaches the block.
 	[Fact]
 	public void ABlockOnALitFloorPanelCastsASquareEchoAtThePanel()
 	{
 		using (LevelRun level = EchoLevel()) {
 			GameObject panel = null;
-			Host.Build(() => {
-				panel = Box("Floor Light", new Vector3(-2f, 0f, 2f), Vector3.one);
-				panel.collider.isTrigger = true;
-				FloorLightPanel floorLight = panel.AddComponent<FloorLightPanel>();
-				floorLight.m_autoChange = false;
-				floorLight.m_isOnFromStart = true;
-				floorLight.m_panelRenderer = panel.AddComponent<MeshRenderer>();
-				panel.AddComponent<LightHitFromFloor>();
-				ShadowEchoFloorLight echoFloorLight = panel.AddComponent<ShadowEchoFloorLight>();
-				echoFloorLight.m_shadowMeshObj = EchoPrefab();
-				echoFloorLight.m_outlineObj = OutlinePrefab();
-				ShadowEcho block = Block("Block", new Vector3(-2f, 0.5f, 2f));
-				block.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-			});
+			Host.Build(() => panel = LitPanel());
 			level.StartLevel();
 			level.Record(typeof(MessageShadowEchoCreated));
 			Host.SetKeys(KeyCode.LeftControl);
@@ -230,6 +236,31 @@ public class EchoTests
 				Vector3 offset = outline.transform.position - panel.transform.position;
 				Assert.Equal(0.5f, Mathf.Abs(offset.x) + Mathf.Abs(offset.z), 3);
 			}
+
+			// pushed off the panel in echo mode, the block leaves the list, and echo mode ends with no echo and no error
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			GameObject.Find("Block").transform.position = new Vector3(-4f, 0.5f, 2f);
+			Host.Step(2);
+			Assert.Null(MgrShadowEcho.Instance.CurrentSelection);
+			level.Run(1);
+			Assert.Equal(1, level.Count<MessageShadowEchoCreated>());
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	// The block's lamp casts its echo first, and the panel's echo replaces it in the same frame.
+	[Fact]
+	public void TheFloorPanelsEchoReplacesTheEchoCastInTheSameFrame()
+	{
+		using (LevelRun level = EchoLevel()) {
+			Host.Build(() => LitPanel(SpotLight("Lamp", new Vector3(-2f, 5f, 2f), 40f)));
+			level.StartLevel();
+			level.Record(typeof(MessageShadowEchoCreated));
+			Cast(level);
+			level.Run(1);
+			Assert.Equal(2, level.Count<MessageShadowEchoCreated>());
+			Assert.True(((MessageShadowEchoCreated)level.m_messages[0]).EchoObject == null);
 		}
 	}
 
@@ -313,6 +344,13 @@ public class EchoTests
 			Assert.False(((MessageShadowPhase)level.m_messages[1]).IsPhasingActive);
 			Assert.Equal(1, detector.ObstacleCount);
 			Assert.Empty(Host.Exceptions);
+
+			// cleared (as a grabber does), the count follows the wall from nought
+			detector.ClearObstacles();
+			Host.Build(() => shade = Box("Shade", new Vector3(2f, 3f, 0f), new Vector3(3f, 0.2f, 3f)));
+			level.Run(2);
+			Assert.True(wall.IsPhaseActive);
+			Assert.Equal(0, detector.ObstacleCount);
 		}
 	}
 
@@ -364,6 +402,44 @@ public class EchoTests
 	}
 
 	[Fact]
+	public void ABlockLeavingTheListBeforeTheSelectedOneLeavesThatOneSelected()
+	{
+		using (LevelRun level = EchoLevel()) {
+			ShadowEcho far = null;
+			Light lamp = null;
+			Host.Build(() => {
+				lamp = SpotLight("Lamp", new Vector3(5f, 5f, 0f), 20f).light;
+				Block("Near", new Vector3(5f, 0.5f, 0f), lamp.gameObject);
+				far = Block("Far", new Vector3(8.5f, 0.5f, 0f), GameObject.Find("Spot Light"));
+			});
+			level.StartLevel();
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			Host.SetKeys(KeyCode.LeftControl, KeyCode.Space);
+			Host.Step();
+			Assert.Same(far.gameObject, MgrShadowEcho.Instance.CurrentSelection);
+			lamp.enabled = false;
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(2);
+			Assert.Same(far.gameObject, MgrShadowEcho.Instance.CurrentSelection);
+		}
+	}
+
+	[Fact]
+	public void ALightObjectWithNoLightIsPassedOverAndTheOtherLightListsTheBlock()
+	{
+		using (LevelRun level = EchoLevel()) {
+			ShadowEcho block = null;
+			Host.Build(() => block = Block("Block", new Vector3(8.5f, 0.5f, 0f), ExampleLevel.Make("No Light", null, Vector3.up), GameObject.Find("Spot Light")));
+			level.StartLevel();
+			Host.SetKeys(KeyCode.LeftControl);
+			Host.Step(3);
+			Assert.Same(block.gameObject, MgrShadowEcho.Instance.CurrentSelection);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void OutOfLoopModeControlDoesNothingAndAShadowEchoThatCannotBePushedRemovesItself()
 	{
 		using (LevelRun level = new LevelRun()) {
@@ -399,6 +475,29 @@ public class EchoTests
 			MgrShadowEcho.Instance.CleanUpEchoes();
 			level.Run(60);
 			Assert.True(echo == null);
+			Assert.False(wall.IsPhaseActive);
+		}
+	}
+
+	[Fact]
+	public void APhaseableWallDeactivatedWhileTrackingAnEchoIsSolidAgainOnceTheEchoIsGone()
+	{
+		using (LevelRun level = EchoLevel()) {
+			PropertyPhaseable wall = null;
+			ShadowEcho block = null;
+			Host.Build(() => {
+				GameObject lamp = SpotLight("Lamp", new Vector3(2f, 5f, 0f), 20f);
+				wall = PhaseWall(lamp);
+				block = Block("Block", new Vector3(2f, 3f, 0f), lamp);
+			});
+			level.StartLevel();
+			Cast(level);
+			Object.Destroy(block.gameObject);
+			wall.gameObject.SetActive(false);
+			level.Run(1);
+			wall.gameObject.SetActive(true);
+			MgrShadowEcho.Instance.CleanUpEchoes();
+			level.Run(60);
 			Assert.False(wall.IsPhaseActive);
 		}
 	}
