@@ -89,6 +89,27 @@ public class TweenedMotionTests
 	}
 
 	[Fact]
+	public void MoveToAndRotateToRunOnTheTriggererTakeItThroughAllTheirTargets()
+	{
+		using (LevelRun level = new LevelRun()) {
+			BhvrTransfMoveTo mover = Mover(iTween.LoopType.none);
+			BhvrTransfRotateTo turner = mover.gameObject.AddComponent<BhvrTransfRotateTo>();
+			turner.m_targetList.targets = new TransformTarget[] { Target(Vector3.zero, 0f), Target(new Vector3(0f, 90f, 0f), 0.5f), Target(new Vector3(0f, 180f, 0f), 0.5f) };
+			mover.m_runOnTriggerer = turner.m_runOnTriggerer = true;
+			GameObject rider = ExampleLevel.Make("Rider");
+			level.Run(2);
+			TriggerData data = new TriggerData();
+			data.triggers = new TriggerElement[] { new TriggerElement("aniMoveTo"), new TriggerElement("aniRotateTo") };
+			mover.GetComponent<TriggerBase>().Fire(data, rider);
+			level.Run(80);
+			Assert.Equal(C, rider.transform.position);
+			Assert.Equal(180f, rider.transform.rotation.eulerAngles.y, 1);
+			Assert.Equal(new Vector3(0f, 0f, -4f), mover.transform.position);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void RotateToRotateByAndScaleToTurnAndScaleOnTheirIdsAndTheDoorSetPutsTheDoorBackOnRestore()
 	{
 		using (LevelRun level = new LevelRun()) {

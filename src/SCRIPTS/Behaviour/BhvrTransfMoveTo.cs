@@ -91,6 +91,7 @@ public class BhvrTransfMoveTo : MonoBehaviour
                                         "looptype", iTween.LoopType.none,
                                         "islocal", m_inLocalSpace,
                                         "oncomplete", "OnMoveComplete",
+                                        "oncompletetarget", gameObject,
                                         "oncompleteparams", table );
 
         }
@@ -106,6 +107,7 @@ public class BhvrTransfMoveTo : MonoBehaviour
                                         "looptype", iTween.LoopType.none, 
                                         "islocal", m_inLocalSpace,
                                         "oncomplete", "OnMoveComplete",
+                                        "oncompletetarget", gameObject,
                                         "oncompleteparams", table );
         }
 

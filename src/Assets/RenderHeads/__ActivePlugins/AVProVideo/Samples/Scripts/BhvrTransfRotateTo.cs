@@ -78,6 +78,7 @@ public class BhvrTransfRotateTo : MonoBehaviour
 			    "looptype", 		iTween.LoopType.none,
 				"islocal",			m_inLocalSpace,
 			    "oncomplete",		"OnRotateComplete",
+			    "oncompletetarget",	gameObject,
 			    "oncompleteparams", paramsTable 
 			    ) );
 		}
@@ -92,6 +93,7 @@ public class BhvrTransfRotateTo : MonoBehaviour
 			    "looptype", 		iTween.LoopType.none,
 				"islocal",			m_inLocalSpace,
 			    "oncomplete",		"OnRotateComplete",
+			    "oncompletetarget",	gameObject,
 			    "oncompleteparams", paramsTable 
 			    ) );
 		}
