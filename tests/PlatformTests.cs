@@ -47,6 +47,20 @@ public class PlatformTests
 	}
 
 	[Fact]
+	public void AnAchievementUnlocksOnAnObjectWithoutTheSteamComponent()
+	{
+		using (LevelRun level = new LevelRun()) {
+			GameObject gob = null;
+			Host.Build(() => (gob = ExampleLevel.Make("Trophyless")).AddComponent<BhvrUnlockAchievement>().m_achievement = Achievement.NotTheSun);
+			level.Run(2);
+			gob.GetComponent<TriggerBase>().Fire(new TriggerElement("unlockAchievement"));
+			level.Run(2);
+			Assert.True(IsAchieved(Achievement.NotTheSun));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void OnPS4TheUserSignsInAnAchievementAwardsItsTrophyAndUnlockedTrophiesComeBackAsAchieved()
 	{
 		using (LevelRun level = new LevelRun()) {

@@ -26,6 +26,7 @@ public class BhvrUnlockAchievement : MonoBehaviour
     {
         Debug.Log("unlocked!!");
         MgrAchievement.Instance.Achieve( m_achievement );
-        m_steamAchievement.AwardTrophy(m_achievement);
+        if( m_steamAchievement != null )
+            m_steamAchievement.AwardTrophy(m_achievement);
     }
 }
