@@ -280,6 +280,19 @@ public class TriggerTests
 			crate.transform.position = on;
 			level.Run(2);
 			Assert.Equal(5, fired.Count);
+			// stepped back on while decaying, it goes on from there; a death during the cooldown ends it all the same
+			level.Run(30);
+			crate.transform.position = off;
+			level.Run(10);
+			crate.transform.position = on;
+			level.Run(50);
+			Assert.Equal("complete", fired[7]);
+			new MessageCharacterDies(level.Character);
+			crate.transform.position = off;
+			level.Run(70);
+			crate.transform.position = on;
+			level.Run(70);
+			Assert.Equal(new[] { "on", "complete" }, fired.GetRange(8, fired.Count - 8));
 			Assert.Empty(Host.Exceptions);
 		}
 	}

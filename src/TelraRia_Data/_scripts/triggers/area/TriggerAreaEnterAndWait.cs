@@ -106,7 +106,7 @@ public class TriggerAreaEnterAndWait : MonoBehaviour
 
     IEnumerator Decay()
     {
-        while (m_progressTime > 0.0f) {
+        while (m_progressTime > 0.0f && !m_bIsInArea) {
             m_progressTime -= Time.deltaTime;
             if (m_progressTime < 0.0f) {
                 m_progressTime = 0.0f;                
@@ -132,6 +132,9 @@ public class TriggerAreaEnterAndWait : MonoBehaviour
     void OnCharacterDeath(Message msg)
     {
         StopAllCoroutines();
+        if (m_bIsCoolingDown) {
+            StartCoroutine(Cooldown());
+        }
         if (m_stopType == ReleaseBhvr.Decay) {
             StartCoroutine(Decay());
         }
