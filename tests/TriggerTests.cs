@@ -333,6 +333,10 @@ public class TriggerTests
 			Mover("Stray", 0, new Vector3(-2f, 2f, -3f), Vector3.zero);
 			level.Run(40);
 			Assert.Single(fired);
+			// one that passes the centre slowly is not held there
+			Mover("Slow", WORLD, new Vector3(-3f, 2f, -3f), new Vector3(0.5f, 0f, 0f));
+			level.Run(150);
+			Assert.Single(fired);
 
 			box.velocity = new Vector3(0.5f, 0f, 0f);
 			while (box.position.x < -2.004f) {

@@ -54,6 +54,12 @@ public class TriggerAreaArriveExactly : MonoBehaviour
             }
         }
 
+        // moved off the center before the confirmation: wait for it to come back
+        if (ctr < m_confirmationDuration) {
+            StartCoroutine(OnEnterUpdate(gob));
+            yield break;
+        }
+
         gob.transform.position = collider.bounds.center;
         m_triggerBase.Fire(m_triggerData, gob);
     }
