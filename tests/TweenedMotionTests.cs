@@ -218,6 +218,34 @@ public class TweenedMotionTests
 	}
 
 	[Fact]
+	public void PathRotationCorrectionTurnsToTheLastLegOverTheEndNotAtOnce()
+	{
+		using (LevelRun level = new LevelRun()) {
+			Path("Bend").nodes[2] = new Vector3(5f, 0f, -5f);
+			BhvrTransfPath mover = null;
+			Host.Build(() => {
+				GameObject gob = ExampleLevel.Make("Bender");
+				gob.AddComponent<TriggerBase>();
+				mover = gob.AddComponent<BhvrTransfPath>();
+				mover.m_pathName = "Bend";
+				mover.m_duration = 2f;
+				mover.m_orientToDirection = mover.m_doRotationCorrection = true;
+			});
+			level.Run(2);
+			mover.GetComponent<TriggerBase>().Fire(new TriggerElement("aniMovePath"));
+			List<Vector3> forwards = new List<Vector3>();
+			for (int i = 0; i < 150; i++) {
+				Host.Step();
+				forwards.Add(mover.transform.forward);
+			}
+			int end = forwards.FindIndex(f => Vector3.Angle(f, Vector3.back) < 0.01f);
+			Assert.True(end > 100);
+			Assert.True(Vector3.Angle(forwards[end - 1], Vector3.back) < 1f);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void PathStraightGoesNodeByNodeItsStopSendsItBackAndTransfStopHaltsANamedTween()
 	{
 		using (LevelRun level = new LevelRun()) {

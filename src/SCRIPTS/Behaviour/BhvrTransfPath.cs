@@ -159,7 +159,7 @@ public class BhvrTransfPath : MonoBehaviour
                 {
                     if( m_doRotationCorrection && ctr < m_rotationCorrectionDuration )
                     {
-                        dirForward = Vector3.Lerp( lastDirectionBeforeCorrection, finalDirection, m_rotationCorrectionDuration - ctr );
+                        dirForward = Vector3.Lerp( lastDirectionBeforeCorrection, finalDirection, ( m_rotationCorrectionDuration - ctr ) / m_rotationCorrectionDuration );
                     }
                     else
                     {
