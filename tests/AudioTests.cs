@@ -243,6 +243,12 @@ public class AudioTests
 			Assert.True(wind[0].isPlaying && wind[1].isPlaying && leavesSources[1].isPlaying);
 			Fire(ambience, "audioStop");
 			Assert.False(wind[0].isPlaying || wind[1].isPlaying || leavesSources[0].isPlaying);
+			// a clip no longer than the cross duration plays out before the next channel starts
+			ambience.GetComponent<BhvrAudioLayeredAmbience>().m_crossDuration = 1f;
+			Fire(ambience, "audio");
+			level.Run(30);
+			Assert.True(wind[0].isPlaying ^ wind[1].isPlaying);
+			Fire(ambience, "audioStop");
 			level.Run(30);
 			Assert.True(bird.GetComponent<AudioSource>().isPlaying);
 			Assert.Equal(0f, bird.transform.position.y);

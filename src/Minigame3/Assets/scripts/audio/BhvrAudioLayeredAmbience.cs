@@ -119,7 +119,9 @@ public class BhvrAudioLayeredAmbience : MonoBehaviour
             yield return 0;
 
             float currClipLength = m_mainLayerSet.CurrentClipLength();
-            while (currClipLength > m_crossDuration)
+            // a clip no longer than the cross duration plays out before the next starts
+            float crossDuration = currClipLength > m_crossDuration ? m_crossDuration : 0f;
+            while (currClipLength > crossDuration)
             {
                 yield return 0;
                 currClipLength -= Time.deltaTime;
