@@ -204,6 +204,9 @@ public class AudioTests
 			Assert.Equal(2, next);
 			Fire(radio, "audioStop");
 			Assert.False(source.isPlaying);
+			Fire(radio, "audio");
+			Assert.Equal("one", source.clip.name);
+			Assert.False(source.loop);
 			Assert.Empty(Host.Exceptions);
 		}
 	}

@@ -76,6 +76,7 @@ public class BhvrAudioPlayList : MonoBehaviour
 
         m_primaryIndex = (m_primaryIndex + 1) % m_audioPlayers.Length;
         PrimaryPlayer.m_cue = m_cues[m_curPlayingCue];
+        PrimaryPlayer.m_action = AudioAction.Play;
     }
 
     void Run()
