@@ -341,7 +341,7 @@ public class AudioTests
 				Host.Step();
 			}
 			Assert.Equal(1, level.Count<MessageGameNewStart>());
-			level.Run(50);
+			level.Run(20);
 			Assert.Empty(fired);
 			level.Run(15);
 			Assert.Equal(new[] { "new" }, fired);

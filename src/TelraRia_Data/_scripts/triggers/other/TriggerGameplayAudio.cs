@@ -33,12 +33,12 @@ public class TriggerGameplayAudio : MonoBehaviour
 
     void OnNewStart(Message m)
     {
-        StartCoroutine(Fire(m_newLevel, m_newLevel.delay));
+        StartCoroutine(Fire(m_newLevel, 0.0f));
     }
 
     void OnReload(Message m)
     {
-        StartCoroutine(Fire(m_reloadedLevel, m_reloadedLevel.delay));        
+        StartCoroutine(Fire(m_reloadedLevel, 0.0f));        
     }
 
     void OnRestore(Message m)
