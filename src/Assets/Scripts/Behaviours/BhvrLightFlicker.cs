@@ -53,6 +53,7 @@ public class BhvrLightFlicker : MonoBehaviour
 	// Start animation flicker
 	public void StartFlicker()
 	{
+		StopAllCoroutines();
 		StartCoroutine(Flicker());
 	}
 
