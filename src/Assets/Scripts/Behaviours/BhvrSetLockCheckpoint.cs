@@ -57,20 +57,24 @@ public class BhvrSetLockCheckpoint : MonoBehaviour
 		}
 	}
 
-	// Briefly gives the checkpoint a kinematic rigidbody for one frame, then removes it
+	// Briefly gives the checkpoint a kinematic rigidbody for one frame (unless it has its own), then removes it
 	private IEnumerator DoUnlock()
 	{
-		if (m_checkpointToModify.rigidbody == null)
+		bool bTemporary = m_checkpointToModify.rigidbody == null;
+		if (bTemporary)
 		{
 			m_checkpointToModify.gameObject.AddComponent<Rigidbody>();
+			m_checkpointToModify.rigidbody.isKinematic = true;
 		}
 
-		m_checkpointToModify.rigidbody.isKinematic = true;
 		m_checkpointToModify.rigidbody.position += Vector3.zero;
 		
 		yield return 0;
 		
-		Destroy(m_checkpointToModify.rigidbody);
+		if (bTemporary)
+		{
+			Destroy(m_checkpointToModify.rigidbody);
+		}
 	}
 	#endregion
 }
