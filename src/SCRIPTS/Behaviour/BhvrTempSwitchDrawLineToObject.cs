@@ -30,6 +30,7 @@ public class BhvrTempSwitchDrawLineToObject : MonoBehaviour
 
         float lineHeight = 4;
 
+        RemoveLine();
         m_lineObj = Instantiate( m_outlineObj ) as GameObject;
         m_lineObj.transform.position = gameObject.transform.position + Vector3.down * 5;
 
