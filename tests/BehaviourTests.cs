@@ -184,7 +184,7 @@ public class BehaviourTests
 			Assert.True(plate.particleSystem.isPlaying);
 			Assert.False(plate.collider.enabled);
 			Assert.True(crate.rigidbody.isKinematic);
-			Assert.Contains("Crate says \"Hello World!!\"", level.m_log);
+			Assert.Contains("Crate says \"Hello World!\"", level.m_log);
 			GameObject spawned = plate.transform.Find("Spark(Clone)").gameObject;
 			Assert.True(spawned.activeSelf);
 			Assert.Equal(0f, spawned.transform.position.y);

@@ -49,7 +49,7 @@ public class BhvrDebugLog : MonoBehaviour
 	
 	private void DoOutput(string objName)
 	{
-		Debug.Log(objName + " says \"" + m_textToPrint + "!\"");
+		Debug.Log(objName + " says \"" + m_textToPrint + "\"");
 	}
 	#endregion
 }
