@@ -23,6 +23,7 @@ public class BhvrTextMeshAlphaCurve : MonoBehaviour
 
     private void StartCurve()
     {
+        StopAllCoroutines();
         StartCoroutine( DoCurve() );
     }
 
