@@ -204,6 +204,9 @@ public class AudioTests
 			Assert.Equal(2, next);
 			Fire(radio, "audioStop");
 			Assert.False(source.isPlaying);
+			Fire(radio, "audio");
+			Assert.Equal("one", source.clip.name);
+			Assert.False(source.loop);
 			Assert.Empty(Host.Exceptions);
 		}
 	}
@@ -243,6 +246,12 @@ public class AudioTests
 			Assert.True(wind[0].isPlaying && wind[1].isPlaying && leavesSources[1].isPlaying);
 			Fire(ambience, "audioStop");
 			Assert.False(wind[0].isPlaying || wind[1].isPlaying || leavesSources[0].isPlaying);
+			// a clip no longer than the cross duration plays out before the next channel starts
+			ambience.GetComponent<BhvrAudioLayeredAmbience>().m_crossDuration = 1f;
+			Fire(ambience, "audio");
+			level.Run(30);
+			Assert.True(wind[0].isPlaying ^ wind[1].isPlaying);
+			Fire(ambience, "audioStop");
 			level.Run(30);
 			Assert.True(bird.GetComponent<AudioSource>().isPlaying);
 			Assert.Equal(0f, bird.transform.position.y);
@@ -332,7 +341,7 @@ public class AudioTests
 				Host.Step();
 			}
 			Assert.Equal(1, level.Count<MessageGameNewStart>());
-			level.Run(50);
+			level.Run(20);
 			Assert.Empty(fired);
 			level.Run(15);
 			Assert.Equal(new[] { "new" }, fired);

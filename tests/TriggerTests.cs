@@ -280,6 +280,19 @@ public class TriggerTests
 			crate.transform.position = on;
 			level.Run(2);
 			Assert.Equal(5, fired.Count);
+			// stepped back on while decaying, it goes on from there; a death during the cooldown ends it all the same
+			level.Run(30);
+			crate.transform.position = off;
+			level.Run(10);
+			crate.transform.position = on;
+			level.Run(50);
+			Assert.Equal("complete", fired[7]);
+			new MessageCharacterDies(level.Character);
+			crate.transform.position = off;
+			level.Run(70);
+			crate.transform.position = on;
+			level.Run(70);
+			Assert.Equal(new[] { "on", "complete" }, fired.GetRange(8, fired.Count - 8));
 			Assert.Empty(Host.Exceptions);
 		}
 	}
@@ -319,6 +332,10 @@ public class TriggerTests
 			crate.transform.position = new Vector3(-2f, 2f, -6f);
 			Mover("Stray", 0, new Vector3(-2f, 2f, -3f), Vector3.zero);
 			level.Run(40);
+			Assert.Single(fired);
+			// one that passes the centre slowly is not held there
+			Mover("Slow", WORLD, new Vector3(-3f, 2f, -3f), new Vector3(0.5f, 0f, 0f));
+			level.Run(150);
 			Assert.Single(fired);
 
 			box.velocity = new Vector3(0.5f, 0f, 0f);

@@ -89,6 +89,27 @@ public class TweenedMotionTests
 	}
 
 	[Fact]
+	public void MoveToAndRotateToRunOnTheTriggererTakeItThroughAllTheirTargets()
+	{
+		using (LevelRun level = new LevelRun()) {
+			BhvrTransfMoveTo mover = Mover(iTween.LoopType.none);
+			BhvrTransfRotateTo turner = mover.gameObject.AddComponent<BhvrTransfRotateTo>();
+			turner.m_targetList.targets = new TransformTarget[] { Target(Vector3.zero, 0f), Target(new Vector3(0f, 90f, 0f), 0.5f), Target(new Vector3(0f, 180f, 0f), 0.5f) };
+			mover.m_runOnTriggerer = turner.m_runOnTriggerer = true;
+			GameObject rider = ExampleLevel.Make("Rider");
+			level.Run(2);
+			TriggerData data = new TriggerData();
+			data.triggers = new TriggerElement[] { new TriggerElement("aniMoveTo"), new TriggerElement("aniRotateTo") };
+			mover.GetComponent<TriggerBase>().Fire(data, rider);
+			level.Run(80);
+			Assert.Equal(C, rider.transform.position);
+			Assert.Equal(180f, rider.transform.rotation.eulerAngles.y, 1);
+			Assert.Equal(new Vector3(0f, 0f, -4f), mover.transform.position);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void RotateToRotateByAndScaleToTurnAndScaleOnTheirIdsAndTheDoorSetPutsTheDoorBackOnRestore()
 	{
 		using (LevelRun level = new LevelRun()) {
@@ -192,6 +213,34 @@ public class TweenedMotionTests
 
 			new MessageLevelRestore();
 			Assert.Equal(B, mover.transform.position);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void PathRotationCorrectionTurnsToTheLastLegOverTheEndNotAtOnce()
+	{
+		using (LevelRun level = new LevelRun()) {
+			Path("Bend").nodes[2] = new Vector3(5f, 0f, -5f);
+			BhvrTransfPath mover = null;
+			Host.Build(() => {
+				GameObject gob = ExampleLevel.Make("Bender");
+				gob.AddComponent<TriggerBase>();
+				mover = gob.AddComponent<BhvrTransfPath>();
+				mover.m_pathName = "Bend";
+				mover.m_duration = 2f;
+				mover.m_orientToDirection = mover.m_doRotationCorrection = true;
+			});
+			level.Run(2);
+			mover.GetComponent<TriggerBase>().Fire(new TriggerElement("aniMovePath"));
+			List<Vector3> forwards = new List<Vector3>();
+			for (int i = 0; i < 150; i++) {
+				Host.Step();
+				forwards.Add(mover.transform.forward);
+			}
+			int end = forwards.FindIndex(f => Vector3.Angle(f, Vector3.back) < 0.01f);
+			Assert.True(end > 100);
+			Assert.True(Vector3.Angle(forwards[end - 1], Vector3.back) < 1f);
 			Assert.Empty(Host.Exceptions);
 		}
 	}
