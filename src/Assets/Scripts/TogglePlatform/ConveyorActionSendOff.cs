@@ -61,7 +61,7 @@ public class ConveyorActionSendOff : ConveyorActionBase {
 					lastDirectionBeforeCorrection = dirForward;
 					finalDirection = Utility.AlignVectorToXorZAxes(m_pathNodes[m_pathNodes.Length-1] - t.transform.position);
 				}
-				dirForward = Vector3.Lerp(lastDirectionBeforeCorrection, finalDirection, m_rotationCorrectionDuration - ctr);
+				dirForward = Vector3.Lerp(lastDirectionBeforeCorrection, finalDirection, (m_rotationCorrectionDuration - ctr) / m_rotationCorrectionDuration);
 			}
 			else
 				dirForward = t.position - prevPos;
