@@ -85,6 +85,13 @@ public class FocusTests
 			level.Run(6, KeyCode.LeftArrow);
 			Assert.True(left.HasFocus());
 			Assert.False(outlineRight.activeSelf);
+			// Carried off while the character can't move, the focused one leaves no focus behind.
+			CharacterMove move = level.Character.GetComponent<CharacterMove>();
+			move.movable = false;
+			left.transform.position += Vector3.up * 5f;
+			Host.Step(2);
+			Assert.Null(level.Character.GetComponent<CharacterFocus>().GetCurrentFocus());
+			move.movable = true;
 			level.Run(100, KeyCode.DownArrow);
 			Assert.True(walled.DistanceFromCharacter < 3f);
 			Assert.Null(level.Character.GetComponent<CharacterFocus>().GetCurrentFocus());

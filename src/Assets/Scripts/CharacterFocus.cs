@@ -56,6 +56,7 @@ public class CharacterFocus : MonoBehaviour
 			
 			if (m_currFocusIndex == currFocusIndex)
 			{
+				m_currFocusIndex = -1;
 				SetCurrentFocus();
 			}
 			else if (m_currFocusIndex > currFocusIndex)
