@@ -70,7 +70,12 @@ public class DoorTests
 			Assert.Equal(CharacterAnimation.State.OpenDoorL, anim.CurrState);
 			Assert.True(anim.m_anim.IsPlaying("open door left"));
 			Assert.False(move.movable);
+			// Carried out of its area while it opens, the character leaves the door without hints.
+			level.Character.transform.position = new Vector3(0f, 0f, -1f);
 			level.Run(90);
+			Assert.False(door.IsInteractorInBack);
+			Assert.Equal(0f, door.m_animation.m_hintFront.material.color.a);
+			level.Character.transform.position = new Vector3(0f, 0f, 2f);
 			Assert.Equal(DoorMain.State.OpenForward, door.DoorState);
 			Assert.Equal(new string[] { "door_open" }, fired);
 			Assert.Equal(CharacterAnimation.State.Idle, anim.CurrState);

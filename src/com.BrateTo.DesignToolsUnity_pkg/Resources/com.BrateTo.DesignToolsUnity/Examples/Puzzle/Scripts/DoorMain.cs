@@ -221,7 +221,8 @@ public class DoorMain : MonoBehaviour
 
 			}	// end input interact
 			
-			DecideFrontOrBack(interactor.transform.position);
+			// only while still in focus: a focus lost meanwhile ends this loop (a new focus starts another)
+			if (IsInteractorInBack || IsInteractorInFront) DecideFrontOrBack(interactor.transform.position);
 			
 			yield return new WaitForFixedUpdate();
 		}
