@@ -124,4 +124,22 @@ public class DoorTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void ACharacterThatDiesInLightWhileWalkingUpToTheDoorStaysStill()
+	{
+		using (LevelRun level = new LevelRun()) {
+			Host.Build(() => Door(new Vector3(6.8f, 0f, 2f)));
+			level.StartLevel();
+			CharacterLightHandler lightHandler = level.Character.GetComponent<CharacterLightHandler>();
+			Host.SetKeys(KeyCode.RightArrow);
+			while (!lightHandler.IsHurtByLight) {
+				Host.Step();
+			}
+			level.Run(1, KeyCode.Space);
+			level.Run(90);
+			Assert.True(lightHandler.isDead);
+			Assert.False(level.Character.GetComponent<CharacterMove>().movable);
+		}
+	}
 }

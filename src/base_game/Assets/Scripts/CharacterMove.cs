@@ -370,13 +370,13 @@ public class CharacterMove : MonoBehaviour
         {
             if( bAllowCancelling && !MgrInput.Instance.GetInput( InputKey.Interact ) )
             {
-                m_bMovable = true;
+                m_bMovable = !m_bHasEnded;
                 yield break;
             }
 
             if( timer > LOCKON_DURATION_MAX ) 
             {
-                m_bMovable = true;
+                m_bMovable = !m_bHasEnded;
                 m_bLockOnTimedOut = true;
                 Debug.LogWarning( "CharacterMove::LockOn is taking longer than necessary." );
                 yield break;
