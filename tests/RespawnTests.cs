@@ -20,6 +20,10 @@ public class RespawnTests
 	public void FourSecondsAfterADeathTheLevelFadesOutAndTheCharacterStandsAtTheCheckpoint()
 	{
 		using (LevelRun level = new LevelRun()) {
+			// The level's first light pattern, put back by a restore, has the spot light off.
+			MultiLightToggle lights = new GameObject("Lights").AddComponent<MultiLightToggle>();
+			lights.m_lightObjects = new GameObject[] { GameObject.Find("Spot Light") };
+			lights.m_lightPatterns = new string[] { "0", "1" };
 			DieInTheSpotLight(level);
 			Assert.Equal(1, MgrCheckpoint.Instance.CurrCheckPointIndex);
 			level.Run(230);
@@ -30,12 +34,14 @@ public class RespawnTests
 			Assert.Equal(1, level.Count<MessageLevelRestore>());
 			Assert.Equal(ExampleLevel.CHECKPOINT_POS, level.Character.transform.position);
 			Assert.Equal(90f, level.Character.transform.rotation.eulerAngles.y, 1);
+			CharacterLightHandler lightHandler = level.Character.GetComponent<CharacterLightHandler>();
+			Assert.Same(lightHandler.m_matInDark, level.Character.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial);
 			level.Run(150);
 			Assert.Equal(1, level.Count<MessageStartFadein>());
 			Assert.Equal(1f, AudioListener.volume);
 			level.Run(60, KeyCode.UpArrow);
 			Assert.True(level.Character.transform.position.z > 1f);
-			Assert.False(level.Character.GetComponent<CharacterLightHandler>().isDead);
+			Assert.False(lightHandler.isDead);
 			Assert.Empty(Host.Exceptions);
 		}
 	}

@@ -153,8 +153,9 @@ public class CharacterLightHandler : MonoBehaviour
                 // Reset to living state.
 		m_bIsDead = false;
 
-                // Reset on light counter to 0.
+                // Reset on light counter to 0, and the speed and material to the dark's.
 		m_lightOnCharacterCount = 0;
+		CharInDark();
 
                 // Stop all particle effects for burn or death.
 		m_particleHurt.Stop();
