@@ -139,6 +139,31 @@ public class PushableTests
 		}
 	}
 
+	[Fact]
+	public void OnARaisedFloorABlockUnderAnOverhangIsPushedOnCellByCell()
+	{
+		using (LevelRun level = new LevelRun()) {
+			PushableOnGrid block = null;
+			Host.Build(() => {
+				block = GridBlock("Block", new Vector3(0f, 2f, 2f));
+				GameObject overhang = ExampleLevel.Make("Overhang", null, new Vector3(0f, 53.5f, 3f));
+				overhang.layer = LayerMask.NameToLayer("World");
+				overhang.AddComponent<BoxCollider>().size = new Vector3(1f, 100f, 4f);
+			});
+			level.Character.GetComponent<CharacterMove>().m_fixedY = 2f;
+			level.StartLevel();
+			level.Run(20, KeyCode.UpArrow);
+			Host.SetKeys(KeyCode.Space);
+			Host.Step(60);
+			Host.SetKeys(KeyCode.Space, KeyCode.UpArrow);
+			Host.Step(90);
+			Host.SetKeys(KeyCode.Space);
+			Host.Step(40);
+			Assert.Equal(new Vector3(0f, 2f, 5f), block.transform.position);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
 	// A block on a path from (0, 0, 2) to (0, 0, 4), switched off on "setPushable", on again on "setPushableOn",
 	// moved to the end by itself on "pushableAuto".
 	static PushableOnPath PathBlock()

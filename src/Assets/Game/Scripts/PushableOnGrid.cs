@@ -107,7 +107,7 @@ public class PushableOnGrid : PushableBase
 			
 			// Move back detector to its center
 			detectorPos = Vector3.zero;
-			detectorPos.y = m_obstDetectorBack.transform.position.y;
+			detectorPos.y = m_obstDetectorBack.transform.localPosition.y;
 			m_obstDetectorBack.transform.localPosition = detectorPos;
 		}
 		else if (keyDirection == -m_forward)
