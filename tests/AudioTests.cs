@@ -277,6 +277,29 @@ public class AudioTests
 	}
 
 	[Fact]
+	public void LeavingAFootstepZoneInsideAnotherGoesBackToTheOuterOnesSteps()
+	{
+		using (LevelRun level = new LevelRun()) {
+			AudioCue grass = Cue(0.2f, "grass"), gravel = Cue(0.2f, "gravel");
+			Host.Build(() => {
+				foreach (AudioCue cue in new AudioCue[] { grass, gravel }) {
+					GameObject zone = ExampleLevel.Make(cue.name, null, new Vector3(0f, 0f, 2.5f));
+					BoxCollider box = zone.AddComponent<BoxCollider>();
+					box.isTrigger = true;
+					box.size = new Vector3(3f, 2f, cue == grass ? 4f : 2f);
+					zone.AddComponent<AudioFootstepZone>().m_soundSet = cue;
+				}
+			});
+			level.StartLevel();
+			BhvrAudio steps = level.Character.GetComponent<BhvrAudio>();
+			level.Run(50, KeyCode.UpArrow);
+			Assert.Same(gravel, steps.m_cue);
+			level.Run(80, KeyCode.UpArrow);
+			Assert.Same(grass, steps.m_cue);
+		}
+	}
+
+	[Fact]
 	public void ABurnSoundPlaysWhileTheCharacterIsInLightAndTheListenerKeepsToItsHeight()
 	{
 		using (LevelRun level = new LevelRun()) {

@@ -20,6 +20,7 @@ public class CharacterFootstep : MonoBehaviour
 	private float m_ctr;
 
 	Dictionary<string,int> m_dictCurrZones = new Dictionary<string, int>();
+	Dictionary<string,AudioCue> m_dictZoneCues = new Dictionary<string, AudioCue>();
 
 	// Use this for initialization
 	private void Start ()
@@ -62,6 +63,7 @@ public class CharacterFootstep : MonoBehaviour
 		}else
 		{
 			m_dictCurrZones.Add(newZoneCue.name,1);
+			m_dictZoneCues[newZoneCue.name] = newZoneCue;
 			m_bhvrAudio.m_cue = newZoneCue;
 		}
 	}
@@ -74,10 +76,19 @@ public class CharacterFootstep : MonoBehaviour
 			if(index <= 0)
 			{
 				m_dictCurrZones.Remove(exitZoneCue.name);
+				m_dictZoneCues.Remove(exitZoneCue.name);
 			}else
 			{
 				m_dictCurrZones[exitZoneCue.name] = index;
 				return;
+			}
+		}
+		if(m_dictCurrZones.Count > 0 && m_bhvrAudio.m_cue == exitZoneCue)
+		{
+			// back to a zone the character is still in
+			foreach(AudioCue zoneCue in m_dictZoneCues.Values)
+			{
+				m_bhvrAudio.m_cue = zoneCue;
 			}
 		}
 		if(m_dictCurrZones.Count == 0)
