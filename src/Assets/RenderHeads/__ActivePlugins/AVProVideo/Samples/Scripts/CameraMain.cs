@@ -107,7 +107,9 @@ public class CameraMain : MonoBehaviour
 			m_bIsTrackingEnabled = value;
 			if( m_bIsTrackingEnabled )
 			{
-				StartCoroutine(TrackingUpdate());
+				// one tracking loop at a time, when enabled again while already tracking
+				StopCoroutine("TrackingUpdate");
+				StartCoroutine("TrackingUpdate");
 			}
 		}
 	}
