@@ -127,7 +127,7 @@ public class LimboController :
                     if(m_footstepsElapsed > m_footstepsInterval + m_footstepsRand) {
                         m_charTrigger.Fire(m_triggerFootstep);
                         m_footstepsElapsed = 0;
-                        m_footstepsRand = Random.Range(-0.1f, -0.1f);
+                        m_footstepsRand = Random.Range(-0.1f, 0.1f);
                     }
 
                     m_bIsMovingUp = newFaceDirection == Vector3.forward;
@@ -197,7 +197,7 @@ public class LimboController :
                     if(m_footstepsElapsed > m_footstepsInterval + m_footstepsRand) {
                         m_charTrigger.Fire(m_triggerFootstep);
                         m_footstepsElapsed = 0;
-                        m_footstepsRand = Random.Range(-0.1f, -0.1f);
+                        m_footstepsRand = Random.Range(-0.1f, 0.1f);
                     }
 
                     m_bIsMovingUp = newFaceDirection == Vector3.forward;
@@ -275,7 +275,7 @@ public class LimboController :
                     if(m_footstepsElapsed > m_footstepsInterval + m_footstepsRand) {
                         m_charTrigger.Fire(m_triggerFootstep);
                         m_footstepsElapsed = 0;
-                        m_footstepsRand = Random.Range(-0.1f, -0.1f);
+                        m_footstepsRand = Random.Range(-0.1f, 0.1f);
                     }
                 }
             } break;
@@ -439,7 +439,7 @@ public class LimboController :
             if(m_footstepsElapsed > m_footstepsInterval + m_footstepsRand) {
                 m_charTrigger.Fire(m_triggerFootstep);
                 m_footstepsElapsed = 0;
-                m_footstepsRand = Random.Range(-0.1f, -0.1f);
+                m_footstepsRand = Random.Range(-0.1f, 0.1f);
             }
             yield return 0;
         }
