@@ -180,7 +180,7 @@ public class CharacterMove : MonoBehaviour
             }
             // Update our position
 
-            if( m_bIgnoreObstacles || (movementDirection != Vector3.zero && !CheckForObstacleInDirection( movementDirection )) )
+            if( movementDirection != Vector3.zero && (m_bIgnoreObstacles || !CheckForObstacleInDirection( movementDirection )) )
             {
                 Vector3 newPosition = rigidbody.position;
                 Vector3 delta = movementDirection.normalized * m_moveSpeed * Time.deltaTime;
