@@ -462,6 +462,8 @@ public class CharacterAnimation : MonoBehaviour
 		}
 		
 		m_anim.CrossFade(ANIMATIONS[(int)State.CastEnd],m_crossfadeDuration,PlayMode.StopAll);
-		SetToIdleAnim();
+		// idle after the cast end has played
+		StartCoroutine(StartAnimLoopWithVariations(State.Idle,QueueMode.CompleteOthers));
+		m_animState = State.Idle;
 	}
 }
