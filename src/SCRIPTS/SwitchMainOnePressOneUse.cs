@@ -9,7 +9,7 @@ public class SwitchMainOnePressOneUse : SwitchMainOnePress
 
 		m_input.Reset();
 		m_bIsPaused = false;
-		m_cooldownCtr = m_cooldown;
+		m_cooldownCtr = 0.0f;
 		m_cooldownBar.SetToPercentage( 1.0f );
 	}
 	public void SetUnusable()
