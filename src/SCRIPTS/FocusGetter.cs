@@ -115,7 +115,7 @@ public class FocusGetter : MonoBehaviour {
         }
         else
         {   
-            Debug.LogWarning("Could not get closest interaction point for " + ((Transform)transform.parent).name);
+            Debug.LogWarning("Could not get closest interaction point for " + (transform.parent != null ? transform.parent : transform).name);
             return collider.bounds.center;
         }
     }
