@@ -32,9 +32,11 @@ public class LightHitOverlay : MonoBehaviour
         ++m_inLightCtr;
 
         if (m_inLightCtr == 1)
+        {
             renderer.enabled = true;
-
-        StartCoroutine(OverlayUpdate());
+            // one overlay fade at a time: a second light starts none
+            StartCoroutine(OverlayUpdate());
+        }
     }
 
     void InDarkHandler(Message m)
