@@ -70,7 +70,12 @@ public class DoorTests
 			Assert.Equal(CharacterAnimation.State.OpenDoorL, anim.CurrState);
 			Assert.True(anim.m_anim.IsPlaying("open door left"));
 			Assert.False(move.movable);
+			// Carried out of its area while it opens, the character leaves the door without hints.
+			level.Character.transform.position = new Vector3(0f, 0f, -1f);
 			level.Run(90);
+			Assert.False(door.IsInteractorInBack);
+			Assert.Equal(0f, door.m_animation.m_hintFront.material.color.a);
+			level.Character.transform.position = new Vector3(0f, 0f, 2f);
 			Assert.Equal(DoorMain.State.OpenForward, door.DoorState);
 			Assert.Equal(new string[] { "door_open" }, fired);
 			Assert.Equal(CharacterAnimation.State.Idle, anim.CurrState);
@@ -117,6 +122,24 @@ public class DoorTests
 			Assert.Equal(0f, Mathf.DeltaAngle(0f, door.m_animation.m_doorObj.transform.rotation.eulerAngles.y), 0);
 			Assert.True(level.Character.GetComponent<CharacterMove>().movable);
 			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void ACharacterThatDiesInLightWhileWalkingUpToTheDoorStaysStill()
+	{
+		using (LevelRun level = new LevelRun()) {
+			Host.Build(() => Door(new Vector3(6.8f, 0f, 2f)));
+			level.StartLevel();
+			CharacterLightHandler lightHandler = level.Character.GetComponent<CharacterLightHandler>();
+			Host.SetKeys(KeyCode.RightArrow);
+			while (!lightHandler.IsHurtByLight) {
+				Host.Step();
+			}
+			level.Run(1, KeyCode.Space);
+			level.Run(90);
+			Assert.True(lightHandler.isDead);
+			Assert.False(level.Character.GetComponent<CharacterMove>().movable);
 		}
 	}
 }

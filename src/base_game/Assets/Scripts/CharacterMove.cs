@@ -180,7 +180,7 @@ public class CharacterMove : MonoBehaviour
             }
             // Update our position
 
-            if( m_bIgnoreObstacles || (movementDirection != Vector3.zero && !CheckForObstacleInDirection( movementDirection )) )
+            if( movementDirection != Vector3.zero && (m_bIgnoreObstacles || !CheckForObstacleInDirection( movementDirection )) )
             {
                 Vector3 newPosition = rigidbody.position;
                 Vector3 delta = movementDirection.normalized * m_moveSpeed * Time.deltaTime;
@@ -370,13 +370,13 @@ public class CharacterMove : MonoBehaviour
         {
             if( bAllowCancelling && !MgrInput.Instance.GetInput( InputKey.Interact ) )
             {
-                m_bMovable = true;
+                m_bMovable = !m_bHasEnded;
                 yield break;
             }
 
             if( timer > LOCKON_DURATION_MAX ) 
             {
-                m_bMovable = true;
+                m_bMovable = !m_bHasEnded;
                 m_bLockOnTimedOut = true;
                 Debug.LogWarning( "CharacterMove::LockOn is taking longer than necessary." );
                 yield break;
