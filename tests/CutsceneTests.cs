@@ -220,6 +220,23 @@ public class CutsceneTests
 	}
 
 	[Fact]
+	public void CancelDuringThePickupGivesTheCharacterAndTheBloomBack()
+	{
+		using (LevelRun level = new LevelRun()) {
+			level.StartLevel();
+			Camera pickupCam;
+			CutsceneCustom0901 custom = MakeFirstCutscene(out pickupCam);
+			level.Run(2);
+			custom.GetComponent<TriggerBase>().Fire(new TriggerElement("startScene"));
+			RunUntil(() => pickupCam.enabled, 900);
+			level.Run(1, KeyCode.Escape);
+			level.Run(65);
+			Assert.True(level.Character.activeSelf);
+			Assert.Equal(1f, custom.m_bloomEffect.bloomIntensity);
+		}
+	}
+
+	[Fact]
 	public void AfterTheFirstLoadTheFirstCutsceneIsGoneAndTheCharacterHasTheBag()
 	{
 		using (LevelRun level = new LevelRun()) {

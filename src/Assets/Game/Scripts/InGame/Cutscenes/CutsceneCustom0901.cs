@@ -28,6 +28,7 @@ public class CutsceneCustom0901 : CutsceneCustomBase
     private bool m_bHasSkipped = false;
     private bool m_bTryingShadowEcho = false;
     private int m_timesShadowEchoed = 0;
+    private float m_startBloom;
 
     private TriggerBase m_triggerBase;
     private CutscenePlayer m_cutscenePlayer;
@@ -72,6 +73,7 @@ public class CutsceneCustom0901 : CutsceneCustomBase
         m_dialogPanel = MgrGUI.Instance.GetComponentInChildren<DialoguePanel>();
         m_charMove = MgrCharacter.Instance.activeCharacter.GetComponent<CharacterMove>();
         m_npcAnim = m_npc.animation;
+        m_startBloom = m_bloomEffect.bloomIntensity;
     }
 
     void OnEnable()
@@ -179,7 +181,7 @@ public class CutsceneCustom0901 : CutsceneCustomBase
         m_camAnimPickup.GetComponentInChildren<Camera>().enabled = true;
         m_camAnimPickup.Play();
 
-        float startBloom = m_bloomEffect.bloomIntensity;
+        m_startBloom = m_bloomEffect.bloomIntensity;
         m_bloomEffect.bloomIntensity = 0.5f;
 
         // Enable render char with pocket item.
@@ -200,7 +202,7 @@ public class CutsceneCustom0901 : CutsceneCustomBase
         m_charCutsceneWithBag.SetActive(false);
 
         // Restore bloom.
-        m_bloomEffect.bloomIntensity = startBloom;
+        m_bloomEffect.bloomIntensity = m_startBloom;
 
         // Enable char (cs bmdf s82, orig no 2).
         MgrCharacter.Instance.activeCharacter.gameObject.SetActive(true);
@@ -341,6 +343,7 @@ public class CutsceneCustom0901 : CutsceneCustomBase
             m_listener.enabled = true;
 
         m_slingbagAndDevice.renderer.enabled = false;
+        m_bloomEffect.bloomIntensity = m_startBloom;
 
         m_pressurePlateAnim.transform.parent.collider.enabled = false;
         m_pressurePlateAnim.IsPlaying = true;
