@@ -34,6 +34,19 @@ public class LevelEndTests
 	}
 
 	[Fact]
+	public void TheLastLevelsExitLeadsOnToTheEnding()
+	{
+		using (LevelRun level = new LevelRun()) {
+			level.Run(1);
+			MgrLevel.Instance.LoadLevel("Level 21");
+			WalkToTheExit(level);
+			level.Run(61);
+			Assert.Equal(ExampleScenes.FAKE_ENDING, Application.loadedLevelName);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void AnExitThatActivatesTheLoopTurnsEchoModeOnInTheNextLevel()
 	{
 		using (LevelRun level = new LevelRun()) {

@@ -127,7 +127,7 @@ public sealed class MgrLevel {
 		MgrCharacter.Instance.ClearCharacter();
 
 		int nextLevelIndex = LEVELS[Application.loadedLevelName] + 1;
-		if (nextLevelIndex == TOTAL_LEVELS) {  // Go to first level after finishing LAST level.
+		if (nextLevelIndex >= TOTAL_LEVELS) {  // Go to first level after finishing LAST level.
 			nextLevelIndex = 0;
 		} else {
 			m_bLevelUnlocked[nextLevelIndex - 1] = true;  // Saved index starts at 0.
