@@ -399,6 +399,26 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AcceptAgainWhileTheLastChapterFadesOutLoadsItOnceInLoopMode()
+	{
+		using (LevelRun level = new LevelRun()) {
+			MgrLevel.Instance.UnlockLoopMode();
+			level.StartLevel();
+			foreach (KeyCode key in new KeyCode[] { KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Space, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.Space }) {
+				level.Run(1, key);
+			}
+			Assert.True(Shown("Pause Journal Page"));
+			level.Record(typeof(MessageStartFadeout));
+			level.Run(1, KeyCode.Space);
+			level.Run(1, KeyCode.Space);
+			level.Run(70);
+			Assert.Equal(1, level.Count<MessageStartFadeout>());
+			Assert.Equal(ExampleScenes.FAKE_ENDING, Application.loadedLevelName);
+			Assert.True(MgrSave.IsInLoopMode());
+		}
+	}
+
+	[Fact]
 	public void PauseOpensThePauseScreenWhoseOptionsResumeRestartAndLeaveForTheMainMenu()
 	{
 		using (LevelRun level = new LevelRun()) {

@@ -31,7 +31,9 @@ public class GUIActionLevelPreview : MonoBehaviour
     {
         if (MgrInput.Instance.GetInputDown(InputKey.GUI_Accept))
         {
-            LoadLevel();
+            ScreenFadeTransition t = MgrGUI.Instance.GetComponentInChildren<ScreenFadeTransition>();
+            if (t == null || !t.IsFading)
+                LoadLevel();
         }
         else if (MgrInput.Instance.GetInputDown(InputKey.GUI_Cancel))
         {
