@@ -196,6 +196,24 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ALockedOptionAtAChainsEndKeepsTheSelectionAndAMenuWithNoDefaultSelectsNone()
+	{
+		using (new MenuRun()) {
+			GUIMenuOption resume = Option("Main Menu", 0).GetComponent<GUIMenuOption>();
+			resume.locked = true;
+			resume.m_above = null;
+			Press(KeyCode.DownArrow, KeyCode.UpArrow);
+			Assert.True(Selected(Option("Main Menu", 1)));
+			GUIMenuOptionControl chapters = (GUIMenuOptionControl)GameObject.Find("GUI/Main Menu").GetComponent<GUIActionMainMenu>().m_loadChapter;
+			chapters.m_defaultSelectionIndex = -1;
+			Press(KeyCode.DownArrow, KeyCode.Space);
+			Assert.True(Shown("Load Chapter"));
+			Assert.False(Selected(GameObject.Find("GUI/Load Chapter/Level 01")));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void ResumeLeavesTheMenuAndPansToTheCharacterThenPlayGoesOn()
 	{
 		using (MenuRun run = new MenuRun()) {

@@ -54,7 +54,9 @@ public class GUIMenuOptionControl : GUIScreen {
 		if (m_defaultSelectionIndex >= 0) {
 			m_selectedOption = m_menuOptions[m_defaultSelectionIndex];
 		}
-		SetSelected(m_selectedOption.gameObject, false);
+		if (m_selectedOption != null) {
+			SetSelected(m_selectedOption.gameObject, false);
+		}
 	}
 	
 	public override void UpdateInput() {
@@ -62,7 +64,7 @@ public class GUIMenuOptionControl : GUIScreen {
 			GUIMenuOption newSelected = null;
 			if(m_selectedOption.m_above != null && MgrInput.Instance.GetInputDown(InputKey.Up)) {
 				newSelected = m_selectedOption.m_above;
-				while (newSelected.locked) {
+				while (newSelected != null && newSelected.locked) {
 					newSelected = newSelected.m_above;
 					if (newSelected == m_selectedOption) {
 						break;
@@ -72,7 +74,7 @@ public class GUIMenuOptionControl : GUIScreen {
 			}
 			else if(m_selectedOption.m_below != null && MgrInput.Instance.GetInputDown(InputKey.Down)) {
 				newSelected = m_selectedOption.m_below;
-				while (newSelected.locked) {
+				while (newSelected != null && newSelected.locked) {
 					newSelected = newSelected.m_below;
 					if (newSelected == m_selectedOption) {
 						break;
@@ -82,7 +84,7 @@ public class GUIMenuOptionControl : GUIScreen {
 			}
 			else if(m_selectedOption.m_left != null && MgrInput.Instance.GetInputDown(InputKey.Left)) {
 				newSelected = m_selectedOption.m_left;
-				while (newSelected.locked) {
+				while (newSelected != null && newSelected.locked) {
 					newSelected = newSelected.m_left;
 					if (newSelected == m_selectedOption) {
 						break;
@@ -92,7 +94,7 @@ public class GUIMenuOptionControl : GUIScreen {
 			}
 			else if(m_selectedOption.m_right != null && MgrInput.Instance.GetInputDown(InputKey.Right)) {
 				newSelected = m_selectedOption.m_right;
-				while (newSelected.locked) {
+				while (newSelected != null && newSelected.locked) {
 					newSelected = newSelected.m_right;
 					if (newSelected == m_selectedOption) {
 						break;
