@@ -147,4 +147,32 @@ public class SpriteTests
 			Assert.Equal(stopped, material.GetTextureOffset("_MainTex"));
 		}
 	}
+
+	[Fact]
+	public void APlaneMoveTextureCutsARotatedFrameOfAnotherHeightThanWidth()
+	{
+		using (LevelRun level = new LevelRun()) {
+			Texture2D atlasTexture = new Texture2D(8, 8);
+			Color[] pixels = new Color[64];
+			for (int i = 0; i < 64; ++i) {
+				pixels[i] = i >= 48 && i % 8 < 4 ? Color.red : Color.white;
+			}
+			atlasTexture.SetPixels(0, 0, 8, 8, pixels);
+			PlaneMoveTex move = null;
+			Host.Build(() => {
+				GameObject water = ExampleLevel.Make("Water");
+				water.AddComponent<MeshRenderer>().material.mainTexture = atlasTexture;
+				water.AddComponent<MeshFilter>().mesh.uv = new Vector2[] { Vector2.zero, Vector2.one };
+				move = water.AddComponent<PlaneMoveTex>();
+				move.m_textureData = new TextAsset();
+				move.m_textureData.text = @"{""frames"": {""r"": {""frame"": {""x"":0,""y"":0,""w"":2,""h"":4}, ""rotated"": true, ""trimmed"": false, ""spriteSourceSize"": {""x"":0,""y"":0,""w"":2,""h"":4}, ""sourceSize"": {""w"":2,""h"":4}}}, ""meta"": {""size"": {""w"":8,""h"":8}}}";
+				move.m_frame = 1;
+			});
+			level.Run(2);
+			Texture2D cut = (Texture2D)move.renderer.material.mainTexture;
+			Assert.Equal(new Vector2(4, 2), new Vector2(cut.width, cut.height));
+			Assert.All(cut.GetPixels(0, 0, 4, 2), c => Assert.Equal(Color.red, c));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }

@@ -89,7 +89,8 @@ public class PlaneMoveTex : MonoBehaviour
 
         if (frameData != null)
         {
-            m_cutTexture = new Texture2D((int)frameData.frameSize.x, (int)frameData.frameSize.y);
+            // A rotated frame's block is copied as it lies in the atlas: the cut texture is rotated too.
+            m_cutTexture = frameData.rotated ? new Texture2D((int)frameData.frameSize.y, (int)frameData.frameSize.x) : new Texture2D((int)frameData.frameSize.x, (int)frameData.frameSize.y);
 
             Texture2D srcTex = (renderer.material.GetTexture("_MainTex") as Texture2D);
             Color[] colours = srcTex.GetPixels((int)frameData.frame.x, (int)(frameData.atlasSize.y - frameData.frame.y - frameData.frame.height), (int)frameData.frame.width, (int)frameData.frame.height);
@@ -130,7 +131,7 @@ public class PlaneMoveTex : MonoBehaviour
                 m_movement.y = -tempF;
             }
 
-            m_cutTexture.SetPixels((int)frameData.spriteSize.x, (int)frameData.frameSize.y - (int)frameData.spriteSize.y - (int)frameData.frame.height, (int)frameData.frame.width, (int)frameData.frame.height, colours);
+            m_cutTexture.SetPixels((int)frameData.spriteSize.x, m_cutTexture.height - (int)frameData.spriteSize.y - (int)frameData.frame.height, (int)frameData.frame.width, (int)frameData.frame.height, colours);
             m_cutTexture.Apply();
 
             renderer.material.mainTexture = m_cutTexture;
