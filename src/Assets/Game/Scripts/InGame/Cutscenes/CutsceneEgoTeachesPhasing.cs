@@ -236,8 +236,9 @@ public class CutsceneEgoTeachesPhasing : MonoBehaviour
         Quaternion rotationEnd = Quaternion.AngleAxis(m_currLookAtAngle, Vector3.up);
         while (m_npc.rotation != rotationEnd)
         {
-            m_npc.rotation = Quaternion.RotateTowards(m_npc.rotation, rotationEnd, m_charMove.m_turnSpeed * Time.fixedDeltaTime);
+            m_npc.rotation = Quaternion.RotateTowards(m_npc.rotation, rotationEnd, m_charMove.m_turnSpeed * Time.deltaTime);
             yield return 0;
+            rotationEnd = Quaternion.AngleAxis(m_currLookAtAngle, Vector3.up);
         }
 
         m_bIsTurning = false;
