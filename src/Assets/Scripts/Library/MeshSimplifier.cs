@@ -66,7 +66,7 @@ public class MeshSimplifier
 		while(m_invalidVertices.Contains(currVertIndex))
 		{
 			currVertIndex++;
-			if(currVertIndex > m_combinedVertices.Count)
+			if(currVertIndex >= m_combinedVertices.Count)
 			{
 				Debug.LogError("All vertices are within mesh.");
 				break;
