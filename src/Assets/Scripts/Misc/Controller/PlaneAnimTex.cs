@@ -240,7 +240,8 @@ public class PlaneAnimTex : MonoBehaviour
         else
             scale = m_animationSets[m_currentSet].scale;
 
-        this.transform.parent.gameObject.transform.localScale = m_oriScale * scale;
+        if (frameNo == m_animationSets[m_currentSet].startFrame - 1)  // One scale a set.
+            this.transform.parent.gameObject.transform.localScale = m_oriScale * scale;
         this.transform.localScale = m_frameDataList[frameNo].planeScale;
         this.transform.localPosition = m_oriPosition + m_oriRotation * m_frameDataList[frameNo].planeOffset;
 
