@@ -24,6 +24,9 @@ public class SpriteAtlas : MonoBehaviour
 
     public void Init()
     {
+        if (m_textureData == null)
+            return;
+
         m_textureDataDict = MiniJSON.Json.Deserialize(m_textureData.text) as Dictionary<string, object>;
 
         Dictionary<string, object> frames = (Dictionary<string, object>)m_textureDataDict["frames"];
