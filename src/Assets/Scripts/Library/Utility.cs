@@ -92,7 +92,7 @@ public class Utility
 		{
 			v.x = 0.0f;
 		}
-		else // equal
+		else if( v.x != 0.0f ) // equal, not both zero
 		{
 			v.x = v.x / Mathf.Abs(v.x);
 			v.z = v.z / Mathf.Abs(v.z);
