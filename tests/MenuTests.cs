@@ -196,6 +196,24 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ALockedOptionAtAChainsEndKeepsTheSelectionAndAMenuWithNoDefaultSelectsNone()
+	{
+		using (new MenuRun()) {
+			GUIMenuOption resume = Option("Main Menu", 0).GetComponent<GUIMenuOption>();
+			resume.locked = true;
+			resume.m_above = null;
+			Press(KeyCode.DownArrow, KeyCode.UpArrow);
+			Assert.True(Selected(Option("Main Menu", 1)));
+			GUIMenuOptionControl chapters = (GUIMenuOptionControl)GameObject.Find("GUI/Main Menu").GetComponent<GUIActionMainMenu>().m_loadChapter;
+			chapters.m_defaultSelectionIndex = -1;
+			Press(KeyCode.DownArrow, KeyCode.Space);
+			Assert.True(Shown("Load Chapter"));
+			Assert.False(Selected(GameObject.Find("GUI/Load Chapter/Level 01")));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void ResumeLeavesTheMenuAndPansToTheCharacterThenPlayGoesOn()
 	{
 		using (MenuRun run = new MenuRun()) {
@@ -395,6 +413,26 @@ public class MenuTests
 			Assert.True(MgrLevel.Instance.IsFirstLoad);
 			Assert.Equal(ExampleLevel.CHARACTER_START, level.Character.transform.position);
 			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AcceptAgainWhileTheLastChapterFadesOutLoadsItOnceInLoopMode()
+	{
+		using (LevelRun level = new LevelRun()) {
+			MgrLevel.Instance.UnlockLoopMode();
+			level.StartLevel();
+			foreach (KeyCode key in new KeyCode[] { KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Space, KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.Space }) {
+				level.Run(1, key);
+			}
+			Assert.True(Shown("Pause Journal Page"));
+			level.Record(typeof(MessageStartFadeout));
+			level.Run(1, KeyCode.Space);
+			level.Run(1, KeyCode.Space);
+			level.Run(70);
+			Assert.Equal(1, level.Count<MessageStartFadeout>());
+			Assert.Equal(ExampleScenes.FAKE_ENDING, Application.loadedLevelName);
+			Assert.True(MgrSave.IsInLoopMode());
 		}
 	}
 
