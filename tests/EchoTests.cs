@@ -454,17 +454,24 @@ public class EchoTests
 		}
 	}
 
+	// A phaseable wall lit by a lamp, with a block between them that can cast an echo over it.
+	static (PropertyPhaseable, ShadowEcho) WallUnderBlock()
+	{
+		PropertyPhaseable wall = null;
+		ShadowEcho block = null;
+		Host.Build(() => {
+			GameObject lamp = SpotLight("Lamp", new Vector3(2f, 5f, 0f), 20f);
+			wall = PhaseWall(lamp);
+			block = Block("Block", new Vector3(2f, 3f, 0f), lamp);
+		});
+		return (wall, block);
+	}
+
 	[Fact]
 	public void AnEchoCastOverAPhaseableWallKeepsItPassableUntilTheEchoIsGone()
 	{
 		using (LevelRun level = EchoLevel()) {
-			PropertyPhaseable wall = null;
-			ShadowEcho block = null;
-			Host.Build(() => {
-				GameObject lamp = SpotLight("Lamp", new Vector3(2f, 5f, 0f), 20f);
-				wall = PhaseWall(lamp);
-				block = Block("Block", new Vector3(2f, 3f, 0f), lamp);
-			});
+			(PropertyPhaseable wall, ShadowEcho block) = WallUnderBlock();
 			level.StartLevel();
 			Assert.True(wall.IsPhaseActive);
 			Cast(level);
@@ -483,13 +490,7 @@ public class EchoTests
 	public void APhaseableWallDeactivatedWhileTrackingAnEchoIsSolidAgainOnceTheEchoIsGone()
 	{
 		using (LevelRun level = EchoLevel()) {
-			PropertyPhaseable wall = null;
-			ShadowEcho block = null;
-			Host.Build(() => {
-				GameObject lamp = SpotLight("Lamp", new Vector3(2f, 5f, 0f), 20f);
-				wall = PhaseWall(lamp);
-				block = Block("Block", new Vector3(2f, 3f, 0f), lamp);
-			});
+			(PropertyPhaseable wall, ShadowEcho block) = WallUnderBlock();
 			level.StartLevel();
 			Cast(level);
 			Object.Destroy(block.gameObject);

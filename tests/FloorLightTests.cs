@@ -11,19 +11,26 @@ public class FloorLightTests
 		return curve;
 	}
 
+	static FloorLightPanel Panel(bool autoChange)
+	{
+		FloorLightPanel panel = null;
+		Host.Build(() => {
+			GameObject gob = ExampleLevel.Make("Floor Light", null, new Vector3(2f, 0f, -3f));
+			gob.AddComponent<TriggerBase>();
+			panel = gob.AddComponent<FloorLightPanel>();
+			panel.m_autoChange = autoChange;
+			panel.m_panelRenderer = gob.AddComponent<MeshRenderer>();
+			panel.m_curveIntro = Curve(0f, 1f);
+			panel.m_curveOutro = Curve(1f, 0f);
+		});
+		return panel;
+	}
+
 	[Fact]
 	public void ThePanelCyclesOnAndOffByItsTimingsAndAnswersItsIds()
 	{
 		using (LevelRun level = new LevelRun()) {
-			FloorLightPanel panel = null;
-			Host.Build(() => {
-				GameObject gob = ExampleLevel.Make("Floor Light", null, new Vector3(2f, 0f, -3f));
-				gob.AddComponent<TriggerBase>();
-				panel = gob.AddComponent<FloorLightPanel>();
-				panel.m_panelRenderer = gob.AddComponent<MeshRenderer>();
-				panel.m_curveIntro = Curve(0f, 1f);
-				panel.m_curveOutro = Curve(1f, 0f);
-			});
+			FloorLightPanel panel = Panel(true);
 			TriggerBase tb = panel.GetComponent<TriggerBase>();
 			List<string> events = ConveyorTests.Listen(tb, "on_light_on", "on_light_off");
 			level.Run(40);
@@ -55,16 +62,7 @@ public class FloorLightTests
 	public void ALightTurnedOnBeforeTheEventDelayFiresItsEventsOnceTheDelayIsOver()
 	{
 		using (LevelRun level = new LevelRun()) {
-			FloorLightPanel panel = null;
-			Host.Build(() => {
-				GameObject gob = ExampleLevel.Make("Floor Light", null, new Vector3(2f, 0f, -3f));
-				gob.AddComponent<TriggerBase>();
-				panel = gob.AddComponent<FloorLightPanel>();
-				panel.m_autoChange = false;
-				panel.m_panelRenderer = gob.AddComponent<MeshRenderer>();
-				panel.m_curveIntro = Curve(0f, 1f);
-				panel.m_curveOutro = Curve(1f, 0f);
-			});
+			FloorLightPanel panel = Panel(false);
 			TriggerBase tb = panel.GetComponent<TriggerBase>();
 			List<string> events = ConveyorTests.Listen(tb, "on_light_on", "on_light_off");
 			level.Run(10);
