@@ -8,7 +8,7 @@ public class AudioFootstepZone : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        if (Utility.isObjectInLayer(other.gameObject, 512))
+        if (Utility.isObjectInLayer(other.gameObject, Settings.LAYERMASK_CHARACTER_ONLY))
         {
             CharacterFootstep footstepSound = other.gameObject.GetComponent<CharacterFootstep>();
             footstepSound.EnterZone(m_soundSet);
@@ -17,7 +17,7 @@ public class AudioFootstepZone : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (Utility.isObjectInLayer(other.gameObject, 512))
+        if (Utility.isObjectInLayer(other.gameObject, Settings.LAYERMASK_CHARACTER_ONLY))
         {
             CharacterFootstep footstepSound = other.gameObject.GetComponent<CharacterFootstep>();
             footstepSound.LeaveZone(m_soundSet);
