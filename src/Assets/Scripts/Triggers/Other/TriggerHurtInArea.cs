@@ -23,7 +23,7 @@ public class TriggerHurtInArea : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         // Is this object even on the valid layer to trigger us
-        if (Utility.isObjectInLayer(other.gameObject, (LayerMask) 512)) {
+        if (Utility.isObjectInLayer(other.gameObject, Settings.LAYERMASK_CHARACTER_ONLY)) {
             StartCoroutine(DetectHurt());
         }
     }
@@ -31,7 +31,7 @@ public class TriggerHurtInArea : MonoBehaviour
     void OnTriggerExit(Collider other)
     {
         // Is this object even on the valid layer to trigger us
-        if (Utility.isObjectInLayer(other.gameObject, (LayerMask) 512)) {
+        if (Utility.isObjectInLayer(other.gameObject, Settings.LAYERMASK_CHARACTER_ONLY)) {
             StopAllCoroutines();
         }
     }
