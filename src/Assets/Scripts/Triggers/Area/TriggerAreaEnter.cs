@@ -7,7 +7,7 @@ using UnityEngine;
 public class TriggerAreaEnter : MonoBehaviour
 {
     // The layer our trigger objects are on
-    public LayerMask m_mask = 512;
+    public LayerMask m_mask = Settings.LAYERMASK_CHARACTER_ONLY;
 
     public TriggerData m_triggerData;
 
