@@ -16,7 +16,7 @@ public class TriggerAreaEnterAndWait : MonoBehaviour
     }
 
     // The layer our trigger objects are on
-    public LayerMask m_mask = 512;
+    public LayerMask m_mask = Settings.LAYERMASK_CHARACTER_ONLY;
 
     public TriggerData m_triggerDataOnStepOn;
     public TriggerData m_triggerDataOnStepOff;
