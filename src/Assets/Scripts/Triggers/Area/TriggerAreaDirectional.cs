@@ -11,7 +11,7 @@ public class TriggerAreaDirectional : MonoBehaviour
     private const float RAYCAST_TEST_HEIGHT = 0.1f;
 
     // The layer our trigger objects are on
-    public LayerMask m_mask = 512;
+    public LayerMask m_mask = Settings.LAYERMASK_CHARACTER_ONLY;
     // Whether we detect triggering from the front of the box
     public bool m_triggerFromFront = true;
     // Whether we detect triggering from the back of the box
