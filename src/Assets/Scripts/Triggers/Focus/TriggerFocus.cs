@@ -10,7 +10,7 @@ using System.Collections.Generic;
 public class TriggerFocus : MonoBehaviour
 {
     // The layer our trigger objects are on
-    public LayerMask m_mask = 512;
+    public LayerMask m_mask = Settings.LAYERMASK_CHARACTER_ONLY;
 
     public TriggerData m_triggerData;
 
