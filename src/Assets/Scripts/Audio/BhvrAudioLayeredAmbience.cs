@@ -97,7 +97,7 @@ public class BhvrAudioLayeredAmbience : MonoBehaviour
         mainLayer.name = "[MAIN] " + mainLayer.name;
         foreach (LayerSet set in m_subLayerSet)
         {
-            set.GenerateChannels(transform); ;
+            set.GenerateChannels(transform);
         }
 
     }
@@ -135,7 +135,7 @@ public class BhvrAudioLayeredAmbience : MonoBehaviour
         m_mainLayerSet.Stop();
         foreach (LayerSet set in m_subLayerSet)
         {
-            set.Stop(); ;
+            set.Stop();
         }
     }
 }
