@@ -48,7 +48,7 @@ public class PushableOnGrid : PushableBase
 
 		// Add detector script to detector obj
 		m_obstDetectorFront = objFront.AddComponent<ObstacleDetectorPlus>();
-		m_obstDetectorFront.m_layer = 18688;
+		m_obstDetectorFront.m_layer = Settings.LAYERMASK_PATHBLOCKER | Settings.LAYERMASK_OBJECTBLOCKER_ONLY;
 
 		// Set detector obj layer to Ignore Raycast to disable damage but still detect the layer
 		objFront.layer = LayerMask.NameToLayer("Ignore Raycast");
@@ -70,7 +70,7 @@ public class PushableOnGrid : PushableBase
 
 		// Add detector script to detector obj
 		m_obstDetectorBack = objBack.AddComponent<ObstacleDetectorPlus>();
-		m_obstDetectorBack.m_layer = 16640;
+		m_obstDetectorBack.m_layer = Settings.LAYERMASK_PATHBLOCKER;
 
 		// Set detector obj layer to Ignore Raycast to disable damage but still detect the layer
 		objBack.layer = LayerMask.NameToLayer("Ignore Raycast");
