@@ -48,7 +48,7 @@ public class PushableOnPath : PushableBase
 
 		// Add detector script to detector obj
 		m_obstDetector = obj.AddComponent<ObstacleDetectorPlus>();
-		m_obstDetector.m_layer = 18688;
+		m_obstDetector.m_layer = Settings.LAYERMASK_PATHBLOCKER | Settings.LAYERMASK_OBJECTBLOCKER_ONLY;
 
 		// Set detector obj layer to Ignore Raycast to disable damage but still detect the layer
 		obj.layer = LayerMask.NameToLayer("Ignore Raycast");
