@@ -393,12 +393,12 @@ public class CutsceneCustom0901 : CutsceneCustomBase
     /// </summary>
     void ChangeMainToModelWithBag()
     {
-        bool toDisable = m_charCutsceneWithBag.gameObject.activeSelf;
+        bool wasActive = m_charCutsceneWithBag.gameObject.activeSelf;
 
         if (m_charCutsceneWithBag != null && m_charCutsceneWithBag.gameObject.activeSelf == false)
             m_charCutsceneWithBag.SetActive(true);
         MgrCharacter.Instance.activeCharacter.GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh = m_charCutsceneWithBag.GetComponentInChildren<SkinnedMeshRenderer>().sharedMesh;
 
-        m_charCutsceneWithBag.SetActive(toDisable);
+        m_charCutsceneWithBag.SetActive(wasActive);
     }
 }
