@@ -39,10 +39,10 @@ public class BhvrTransfScaleTo : MonoBehaviour
 		paramsTable.Add("id", m_id);
 		paramsTable.Add("targetTransf", targetTransform);
 		
-		Hashtable paramsTable2 = new Hashtable();
+		Hashtable tweenParams = new Hashtable();
 		if( m_targetList.GetCurrent().speed > 0.0f )
 		{
-			paramsTable2 = iTween.Hash(
+			tweenParams = iTween.Hash(
 			    "name", 			m_id, 
 			    "delay", 			m_targetList.GetCurrent().delay,
 			    "scale", 			m_targetList.GetCurrent().target,
@@ -55,7 +55,7 @@ public class BhvrTransfScaleTo : MonoBehaviour
 		}
 		else
 		{
-			paramsTable2 = iTween.Hash(
+			tweenParams = iTween.Hash(
 			    "name", 			m_id,
 			    "delay", 			m_targetList.GetCurrent().delay,
 			    "scale", 			m_targetList.GetCurrent().target,
@@ -66,7 +66,7 @@ public class BhvrTransfScaleTo : MonoBehaviour
 			    "oncompleteparams", paramsTable 
 			    );
 		}
-		iTween.ScaleTo(targetTransform.gameObject, paramsTable2);
+		iTween.ScaleTo(targetTransform.gameObject, tweenParams);
 	}
 	
 	void DoTransform( Transform targetTransform )
