@@ -149,10 +149,10 @@ public class CameraMain : MonoBehaviour
 	
 	void OnLevelRestore(Message m)
 	{
-		StartCoroutine( WaitOneFrameAndChangePosition() );
+		StartCoroutine( WaitAndMoveToCharacter() );
 	}
 	
-	IEnumerator WaitOneFrameAndChangePosition()
+	IEnumerator WaitAndMoveToCharacter()
 	{
 		TrackingEnabled = false;
 		yield return new WaitForSeconds( 0.750f );
