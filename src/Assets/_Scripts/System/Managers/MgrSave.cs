@@ -143,8 +143,8 @@ public static class MgrSave {
 	}
 
 	public static int GetGraphicsQuality() {
-		int quality = PlayerPrefs.GetInt(KEY_GFX_QUALITY, (int)FAIL_DEFAULT_VALUE);
-		if (quality == (int)FAIL_DEFAULT_VALUE) {
+		int quality = PlayerPrefs.GetInt(KEY_GFX_QUALITY, FAIL_DEFAULT_VALUE);
+		if (quality == FAIL_DEFAULT_VALUE) {
 			quality = QualitySettings.GetQualityLevel();
 			SaveGraphicQuality(quality);
 		}
@@ -180,8 +180,8 @@ public static class MgrSave {
 	}
 
 	public static bool GetIsFullScreen() {
-		int isFullScreen = PlayerPrefs.GetInt(KEY_GFX_FULLSCREEN, (int)FAIL_DEFAULT_VALUE);
-		if (isFullScreen == (int)FAIL_DEFAULT_VALUE) {
+		int isFullScreen = PlayerPrefs.GetInt(KEY_GFX_FULLSCREEN, FAIL_DEFAULT_VALUE);
+		if (isFullScreen == FAIL_DEFAULT_VALUE) {
 			isFullScreen = 1;
 			SaveIsFullScreen(isFullScreen > 0);
 		}
@@ -195,9 +195,9 @@ public static class MgrSave {
 	}
 
 	public static int GetLanguage() {
-		int language = PlayerPrefs.GetInt(KEY_LANGUAGE, (int)FAIL_DEFAULT_VALUE);
+		int language = PlayerPrefs.GetInt(KEY_LANGUAGE, FAIL_DEFAULT_VALUE);
 		Debug.Log("Getting Language " + language);
-		if (language == (int)FAIL_DEFAULT_VALUE) {  // Failed to load data: Save default settings
+		if (language == FAIL_DEFAULT_VALUE) {  // Failed to load data: Save default settings
 			Debug.Log("Language!!");
 			language = (int)MgrLanguage.currLanguage;
 			SaveLanguage(language);
