@@ -21,8 +21,7 @@ public static class PS4Main
         User.OnUserProfileError += OnUserProfileError;
 
         // initialize NP
-    int kNpToolkitCreate_CacheTrophyIcons = Sony.NP.Main.kNpToolkitCreate_CacheTrophyIcons;
-        Sony.NP.Main.InitializeWithNpAgeRating(kNpToolkitCreate_CacheTrophyIcons, 0);
+        Sony.NP.Main.InitializeWithNpAgeRating(Sony.NP.Main.kNpToolkitCreate_CacheTrophyIcons, 0);
 
     UnityEngine.Debug.Log("[PS4Main] Initializing NP...");
     }
