@@ -117,11 +117,11 @@ public sealed class MgrShadowEcho {
 		foreach (Camera cam in cameras) {
 			if (cam.name == CAMERA_EFFECTS_NAME) {
 				cam.GetComponent<BloomAndLensFlares>().bloomThreshhold = MgrShadowEcho.BLOOMECHO;
-				cam.GetComponent<NoiseAndGrain>().generalIntensity = 0.5f;
-				cam.GetComponent<NoiseAndGrain>().blackIntensity = 0.5f;
-				cam.GetComponent<NoiseAndGrain>().midGrey = 0.5f;
-				cam.GetComponent<NoiseAndGrain>().whiteIntensity = 0.5f;
-				cam.GetComponent<NoiseAndGrain>().intensityMultiplier = 0.5f;
+				cam.GetComponent<NoiseAndGrain>().generalIntensity = MgrShadowEcho.NOISEECHO;
+				cam.GetComponent<NoiseAndGrain>().blackIntensity = MgrShadowEcho.NOISEECHO;
+				cam.GetComponent<NoiseAndGrain>().midGrey = MgrShadowEcho.NOISEECHO;
+				cam.GetComponent<NoiseAndGrain>().whiteIntensity = MgrShadowEcho.NOISEECHO;
+				cam.GetComponent<NoiseAndGrain>().intensityMultiplier = MgrShadowEcho.NOISEECHO;
 			}
 		}
 		MgrInput.Instance.DisableInput(InputKey.Interact);
