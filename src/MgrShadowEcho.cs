@@ -211,12 +211,12 @@ public sealed class MgrShadowEcho {
 	public void CleanUpEchoes(bool bFast) {
 		foreach (GameObject obj in Instance.GobShadowMesh) {
 			if (obj != null) {
-				ShadowEchoMesh so = obj.GetComponent<ShadowEchoMesh>();
-				if (so != null) {
+				ShadowEchoMesh echoMesh = obj.GetComponent<ShadowEchoMesh>();
+				if (echoMesh != null) {
 					if (!bFast) {
-						so.Remove();
+						echoMesh.Remove();
 					} else {
-						so.RemoveFast();
+						echoMesh.RemoveFast();
 					}
 				}
 			}
