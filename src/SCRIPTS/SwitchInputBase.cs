@@ -30,14 +30,14 @@ public class SwitchInputBase : MonoBehaviour
 	}
 	void OnTriggerEnter( Collider other )
 	{
-		if ( Utility.isObjectInLayer( other.gameObject, 512 ) )
+		if ( Utility.isObjectInLayer( other.gameObject, Settings.LAYERMASK_CHARACTER_ONLY ) )
 		{
 			StartCoroutine( CheckInput( other.gameObject ) );
 		}
 	}
 	void OnTriggerExit( Collider other )
 	{
-		if ( Utility.isObjectInLayer( other.gameObject, 512 ) )
+		if ( Utility.isObjectInLayer( other.gameObject, Settings.LAYERMASK_CHARACTER_ONLY ) )
 		{
 			StopAllCoroutines();
 		}
