@@ -119,7 +119,7 @@ public class Dozer : MonoBehaviour
 	
 	private void OnTriggerEnter(Collider other)
 	{
-		if (Utility.isObjectInLayer(other.gameObject, 256))
+		if (Utility.isObjectInLayer(other.gameObject, Settings.LAYERMASK_WORLD_ONLY))
 		{
 			for (int i=0; i<m_movingPanels.Count; i++)
 			{
