@@ -27,18 +27,18 @@ public class Chaser : MonoBehaviour
 
     void OnEnable()
     {
-        Messenger.Listen(typeof(MessageGameNewStart), new Messenger.ReceiveMessageDelegate(OnNewStart));
-        Messenger.Listen(typeof(MessageGameRetry), new Messenger.ReceiveMessageDelegate(OnRetry));
-        Messenger.Listen(typeof(MessageGameResumeLast), new Messenger.ReceiveMessageDelegate(OnResumeLast));
-        Messenger.Listen(typeof(MessageLevelRestore), new Messenger.ReceiveMessageDelegate(OnLevelRestore));
+        Messenger.Listen(typeof(MessageGameNewStart), OnNewStart);
+        Messenger.Listen(typeof(MessageGameRetry), OnRetry);
+        Messenger.Listen(typeof(MessageGameResumeLast), OnResumeLast);
+        Messenger.Listen(typeof(MessageLevelRestore), OnLevelRestore);
     }
 
     void OnDisable()
     {
-        Messenger.Remove(typeof(MessageGameNewStart), new Messenger.ReceiveMessageDelegate(OnNewStart));
-        Messenger.Remove(typeof(MessageGameRetry), new Messenger.ReceiveMessageDelegate(OnRetry));
-        Messenger.Remove(typeof(MessageGameResumeLast), new Messenger.ReceiveMessageDelegate(OnResumeLast));
-        Messenger.Remove(typeof(MessageLevelRestore), new Messenger.ReceiveMessageDelegate(OnLevelRestore));
+        Messenger.Remove(typeof(MessageGameNewStart), OnNewStart);
+        Messenger.Remove(typeof(MessageGameRetry), OnRetry);
+        Messenger.Remove(typeof(MessageGameResumeLast), OnResumeLast);
+        Messenger.Remove(typeof(MessageLevelRestore), OnLevelRestore);
     }
 
     IEnumerator Start()
