@@ -19,12 +19,12 @@ public class FallingPhysicsPool : MonoBehaviour
 
     void OnEnable()
     {
-        Messenger.Listen(typeof(MessageLevelRestore), new Messenger.ReceiveMessageDelegate(OnRestore));
+        Messenger.Listen(typeof(MessageLevelRestore), OnRestore);
     }
     
     void OnDisable()
     {
-        Messenger.Remove(typeof(MessageLevelRestore), new Messenger.ReceiveMessageDelegate(OnRestore));
+        Messenger.Remove(typeof(MessageLevelRestore), OnRestore);
     }
 
     public void StartFall(Vector3 position)
