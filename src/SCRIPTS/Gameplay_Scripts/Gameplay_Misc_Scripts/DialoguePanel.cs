@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class DialoguePanel : MonoBehaviour
 {
     public const float PANEL_WIDTH          = 1366;
-    public const float PANEL_HALFWIDTH      = 1366 * 0.5f;
+    public const float PANEL_HALFWIDTH      = PANEL_WIDTH * 0.5f;
     public const float MAX_RIGHT_MARGIN     = 409.8f;
 
     public const float CONTINUE_INDICATOR_BLINK_DURATION    = 0.5f;
