@@ -27,8 +27,8 @@ public class SwitchInputOnePressTwoState : SwitchInputOnePress
 	}
 	public void Flip( bool bAnimate )
 	{
-		SwitchAnimLeftRight sr = (SwitchAnimLeftRight)m_switchAnimation;
-		sr.Flip( bAnimate );
+		SwitchAnimLeftRight switchAnimLR = (SwitchAnimLeftRight)m_switchAnimation;
+		switchAnimLR.Flip( bAnimate );
 
 		if ( m_state == SwitchLRState.Left )
 		{
@@ -38,6 +38,6 @@ public class SwitchInputOnePressTwoState : SwitchInputOnePress
 		{
 			m_state = SwitchLRState.Left;
 		}
-		sr.LRState = m_state;
+		switchAnimLR.LRState = m_state;
 	}
 }
