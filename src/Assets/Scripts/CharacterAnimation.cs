@@ -147,13 +147,13 @@ public class CharacterAnimation : MonoBehaviour
 		m_animState = State.Dying;
 		m_anim.CrossFadeQueued(ANIMATIONS[(int)State.Dying],m_crossfadeDuration,QueueMode.PlayNow,PlayMode.StopAll);
 
-        if (Physics.Raycast(collider.bounds.center, transform.forward, 1.0f, 1 << 8))
+        if (Physics.Raycast(collider.bounds.center, transform.forward, 1.0f, Settings.LAYERMASK_WORLD_ONLY))
         {
-            if (!Physics.Raycast(collider.bounds.center, transform.right, 1.0f, 1 << 8))
+            if (!Physics.Raycast(collider.bounds.center, transform.right, 1.0f, Settings.LAYERMASK_WORLD_ONLY))
             {
                 m_move.OverrideDirectionToFace(transform.right);
             }
-            else if (!Physics.Raycast(collider.bounds.center, -transform.right, 1.0f, 1 << 8))
+            else if (!Physics.Raycast(collider.bounds.center, -transform.right, 1.0f, Settings.LAYERMASK_WORLD_ONLY))
             {
                 m_move.OverrideDirectionToFace(-transform.right);
             }
