@@ -115,8 +115,7 @@ public class CharacterFocus : MonoBehaviour
 	{
 		RaycastHit hit;
 
-		bool result = Physics.Linecast(startPt, testPt, out hit, (1 << 8)
-		                               | (1 << 14));
+		bool result = Physics.Linecast(startPt, testPt, out hit, Settings.LAYERMASK_PATHBLOCKER);
 		if (!result ||
 		    (result &&
 		    requiredCollider == hit.collider))
