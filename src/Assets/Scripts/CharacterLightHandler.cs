@@ -137,7 +137,7 @@ public class CharacterLightHandler : MonoBehaviour
 
 	private void CharInLight()
 	{
-		m_charMove.ScaleMoveSpeedFromDefault(0.2f);
+		m_charMove.ScaleMoveSpeedFromDefault(Settings.MOVE_SCALE_DOWN_PENALTY);
 		m_renderer.material = m_matInLight;
 	}
 
