@@ -35,7 +35,7 @@ public class ShadowEchoFloorLight : MonoBehaviour
 	{
 		if (!other.isTrigger)
 		{
-			if (Utility.isObjectInLayer(other.gameObject, 1 << 8/*interactable*/))
+			if (Utility.isObjectInLayer(other.gameObject, Settings.LAYERMASK_WORLD_ONLY))
 			{
 				// find it's shadow echo script
 				ShadowEcho echo = other.GetComponent<ShadowEcho>();
@@ -52,7 +52,7 @@ public class ShadowEchoFloorLight : MonoBehaviour
 	{
 		if (!other.isTrigger)
 		{
-			if (Utility.isObjectInLayer(other.gameObject, 1 << 8/*interactable*/))
+			if (Utility.isObjectInLayer(other.gameObject, Settings.LAYERMASK_WORLD_ONLY))
 			{
 				// find it's shadow echo script
 				ShadowEcho echo = other.GetComponent<ShadowEcho>();
