@@ -16,7 +16,7 @@ public class ShadowEchoNullerCollision : MonoBehaviour
 	private void OnTriggerEnter(Collider other)
 	{
 		// if mesh collider && has parent
-		if (Utility.isObjectInLayer(other.gameObject, 1 << 8) && other.transform.parent != null)
+		if (Utility.isObjectInLayer(other.gameObject, Settings.LAYERMASK_WORLD_ONLY) && other.transform.parent != null)
 		{
 			ShadowEchoMesh gob = other.transform.parent.GetComponent<ShadowEchoMesh>();
 			if (gob != null)
