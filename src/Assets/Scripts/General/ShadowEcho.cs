@@ -244,7 +244,7 @@ public class ShadowEcho : MonoBehaviour
 		}
 
 		RaycastHit hit;
-		if (Physics.Raycast(lightPosition, vector, out hit, rayLength, 256) &&
+		if (Physics.Raycast(lightPosition, vector, out hit, rayLength, Settings.LAYERMASK_WORLD_ONLY) &&
 		    !hit.collider.transform.IsChildOf(transform) && hit.collider != collider)
 		{
 			return false;
