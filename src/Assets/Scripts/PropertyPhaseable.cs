@@ -107,9 +107,9 @@ public class PropertyPhaseable : MonoBehaviour {
 				RaycastHit hitInfoLeft;
 				RaycastHit hitInfoRight;
 				
-				if(Physics.Linecast(lhfp.transform.position,m_minShadowPtMid, out hitInfoMid, 256)
-				&& Physics.Linecast(lhfp.transform.position,m_minShadowPtLeft, out hitInfoLeft, 256)
-				&& Physics.Linecast(lhfp.transform.position,m_minShadowPtRight, out hitInfoRight, 256))
+				if(Physics.Linecast(lhfp.transform.position,m_minShadowPtMid, out hitInfoMid, Settings.LAYERMASK_WORLD_ONLY)
+				&& Physics.Linecast(lhfp.transform.position,m_minShadowPtLeft, out hitInfoLeft, Settings.LAYERMASK_WORLD_ONLY)
+				&& Physics.Linecast(lhfp.transform.position,m_minShadowPtRight, out hitInfoRight, Settings.LAYERMASK_WORLD_ONLY))
 				{
 					int lightBlockerHitCount = 0;
 					int raycastHitCount = 0;
@@ -228,9 +228,9 @@ public class PropertyPhaseable : MonoBehaviour {
 				RaycastHit hitInfoLeft;
 				RaycastHit hitInfoRight;
 				
-				if(Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtMid, out hitInfoMid, 256)
-				&& Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtLeft, out hitInfoLeft, 256)
-				&& Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtRight, out hitInfoRight, 256)
+				if(Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtMid, out hitInfoMid, Settings.LAYERMASK_WORLD_ONLY)
+				&& Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtLeft, out hitInfoLeft, Settings.LAYERMASK_WORLD_ONLY)
+				&& Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtRight, out hitInfoRight, Settings.LAYERMASK_WORLD_ONLY)
 				&& (hitInfoMid.collider == msec.BlockingObject.collider)
 				&& (hitInfoLeft.collider == msec.BlockingObject.collider)
 				&& (hitInfoRight.collider == msec.BlockingObject.collider))
