@@ -3,7 +3,7 @@ using UnityEngine;
 [RequireComponent(typeof(Collider))]
 public class ObstacleDetector : MonoBehaviour {
 
-	public LayerMask m_layer = (1<<8)|(1<<9);
+	public LayerMask m_layer = Settings.LAYERMASK_WORLD_ONLY | Settings.LAYERMASK_CHARACTER_ONLY;
 	public bool m_includeIsTrigger;
 	
 	protected int m_inColliderCount;
