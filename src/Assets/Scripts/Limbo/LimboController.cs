@@ -117,7 +117,7 @@ public class LimboController :
                     newFaceDirection += Vector3.right;
                 }
                 if(newFaceDirection != Vector3.zero) {
-                    float angle = 57.29578f * Mathf.Atan(newFaceDirection.x / newFaceDirection.z);
+                    float angle = Mathf.Rad2Deg * Mathf.Atan(newFaceDirection.x / newFaceDirection.z);
                     if(newFaceDirection.z < 0) {
                         angle += 180;
                     }
@@ -185,7 +185,7 @@ public class LimboController :
                     newFaceDirection += Vector3.right;
                 }
                 if(newFaceDirection != Vector3.zero) {
-                    float angle = 57.29578f * Mathf.Atan(newFaceDirection.x / newFaceDirection.z);
+                    float angle = Mathf.Rad2Deg * Mathf.Atan(newFaceDirection.x / newFaceDirection.z);
                     if(newFaceDirection.z < 0) {
                         angle += 180;
                     }
