@@ -14,7 +14,7 @@ public class BhvrPlaneAnimToggle : MonoBehaviour
 	// Trigger
 	private TriggerBase 		m_trigger;
 	// Plane animation
-	private PlaneAnimTex m_planAnim;
+	private PlaneAnimTex m_planeAnim;
 	#endregion
 	
 	#region Private Functions
@@ -23,13 +23,13 @@ public class BhvrPlaneAnimToggle : MonoBehaviour
 	{
 		m_trigger = GetComponent<TriggerBase>();
 		m_trigger.AddFireCallBack(m_id, ToggleAnim);
-		m_planAnim = GetComponent<PlaneAnimTex>();
+		m_planeAnim = GetComponent<PlaneAnimTex>();
 	}
 	
 	// Toggles PlaneAnimTex
 	private void ToggleAnim()
 	{
-		m_planAnim.m_enabled = !m_planAnim.m_enabled;
+		m_planeAnim.m_enabled = !m_planeAnim.m_enabled;
 	}
 	#endregion
 }
