@@ -22,12 +22,12 @@ public class BhvrPlaneMoveToggle : MonoBehaviour
 	void Start () 
 	{
 		m_trigger = GetComponent<TriggerBase>();
-		m_trigger.AddFireCallBack(m_id, ToggleAnim);
+		m_trigger.AddFireCallBack(m_id, ToggleMove);
 		m_planeMove = GetComponent<PlaneMoveTex>();
 	}
 	
 	// Toggles PlaneMoveTex
-	private void ToggleAnim()
+	private void ToggleMove()
 	{
 		m_planeMove.m_enabled = !m_planeMove.m_enabled;
 	}
