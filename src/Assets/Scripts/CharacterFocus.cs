@@ -48,18 +48,18 @@ public class CharacterFocus : MonoBehaviour
 	
 	public void RemoveFromList(FocusGetter focusGetter)
 	{
-		int currFocusIndex = m_listFocusGetter.IndexOf(focusGetter);
+		int removedIndex = m_listFocusGetter.IndexOf(focusGetter);
 		
-		if (currFocusIndex >= 0)
+		if (removedIndex >= 0)
 		{
-			m_listFocusGetter.RemoveAt(currFocusIndex);
+			m_listFocusGetter.RemoveAt(removedIndex);
 			
-			if (m_currFocusIndex == currFocusIndex)
+			if (m_currFocusIndex == removedIndex)
 			{
 				m_currFocusIndex = -1;
 				SetCurrentFocus();
 			}
-			else if (m_currFocusIndex > currFocusIndex)
+			else if (m_currFocusIndex > removedIndex)
 			{
 				m_currFocusIndex--;
 			}
