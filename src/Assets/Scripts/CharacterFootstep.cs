@@ -72,14 +72,14 @@ public class CharacterFootstep : MonoBehaviour
 	{
 		if(m_dictCurrZones.ContainsKey(exitZoneCue.name))
 		{
-			int index = m_dictCurrZones[exitZoneCue.name]-1;
-			if(index <= 0)
+			int remainingCount = m_dictCurrZones[exitZoneCue.name]-1;
+			if(remainingCount <= 0)
 			{
 				m_dictCurrZones.Remove(exitZoneCue.name);
 				m_dictZoneCues.Remove(exitZoneCue.name);
 			}else
 			{
-				m_dictCurrZones[exitZoneCue.name] = index;
+				m_dictCurrZones[exitZoneCue.name] = remainingCount;
 				return;
 			}
 		}
