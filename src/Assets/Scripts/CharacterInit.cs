@@ -64,7 +64,7 @@ public class CharacterInit : MonoBehaviour
 
 		transform.rotation = Quaternion.AngleAxis(angle, Vector3.up);
 
-		CharacterMove m = MgrCharacter.Instance.activeCharacter.GetComponent<CharacterMove>();
-		m.OverrideDirectionToFace(m.transform.forward);
+		CharacterMove charMove = MgrCharacter.Instance.activeCharacter.GetComponent<CharacterMove>();
+		charMove.OverrideDirectionToFace(charMove.transform.forward);
 	}
 }
