@@ -18,11 +18,11 @@ public class ShadowEchoNullerCollision : MonoBehaviour
 		// if mesh collider && has parent
 		if (Utility.isObjectInLayer(other.gameObject, Settings.LAYERMASK_WORLD_ONLY) && other.transform.parent != null)
 		{
-			ShadowEchoMesh gob = other.transform.parent.GetComponent<ShadowEchoMesh>();
-			if (gob != null)
+			ShadowEchoMesh echoMesh = other.transform.parent.GetComponent<ShadowEchoMesh>();
+			if (echoMesh != null)
 			{
-				gob.m_dissolve = true;
-				gob.renderer.castShadows = false;
+				echoMesh.m_dissolve = true;
+				echoMesh.renderer.castShadows = false;
 				// remove from mgr list
 				MgrShadowEcho.Instance.RemoveShadowEchoable(other.transform.parent.gameObject);
 				MgrShadowEcho.Instance.CleanUpEchoes();
