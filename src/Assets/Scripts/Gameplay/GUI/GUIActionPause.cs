@@ -33,10 +33,10 @@ public class GUIActionPause : GUIActionSettingsBase
 		{
 			pathHelpName += "Standalone/Help Keyboard";
 		}
-		GameObject go = Resources.Load<GameObject>(pathHelpName);
+		GameObject helpPrefab = Resources.Load<GameObject>(pathHelpName);
 		
-		m_help = Instantiate(go) as GameObject;
-		m_help.name = go.name;
+		m_help = Instantiate(helpPrefab) as GameObject;
+		m_help.name = helpPrefab.name;
 		m_help.transform.parent = m_body.transform;        
 		m_help.transform.localScale = Vector3.one;
 		m_help.transform.localPosition = m_helpInstantiateLocalPosOffset;  
