@@ -231,20 +231,20 @@ public class ShadowEcho : MonoBehaviour
 
 	private bool PointInLight(Vector3 position, Vector3 lightPosition, Vector3 lightDirection, float lightCosAngle, float lightRange)
 	{
-		Vector3 vector = (position - lightPosition).normalized;
+		Vector3 rayDirection = (position - lightPosition).normalized;
 		float rayLength = (position - lightPosition).magnitude;
 		if (rayLength > lightRange)
 		{
 			return false;
 		}
 
-		if (Vector3.Dot(lightDirection, vector) < lightCosAngle) // incorrect angle != affect by light
+		if (Vector3.Dot(lightDirection, rayDirection) < lightCosAngle) // incorrect angle != affect by light
 		{
 			return false;
 		}
 
 		RaycastHit hit;
-		if (Physics.Raycast(lightPosition, vector, out hit, rayLength, Settings.LAYERMASK_WORLD_ONLY) &&
+		if (Physics.Raycast(lightPosition, rayDirection, out hit, rayLength, Settings.LAYERMASK_WORLD_ONLY) &&
 		    !hit.collider.transform.IsChildOf(transform) && hit.collider != collider)
 		{
 			return false;
