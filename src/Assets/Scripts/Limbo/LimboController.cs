@@ -63,7 +63,7 @@ public class LimboController :
     private bool m_bIsMovingUp;
     private bool m_bIsWalking;
     private float m_fadeElapse;
-    private Color m_temp;
+    private Color m_fadeColour;
     private bool m_bIsOver;
     private bool m_bIsLeftHidden;
     private bool m_bIsRightHidden;
@@ -85,7 +85,7 @@ public class LimboController :
         m_charDead["waking up"].time = 0;
         m_charDead["waking up"].speed = 0;
         m_charDead.Play("waking up");
-        m_temp = new Color(1, 1, 1, 1);
+        m_fadeColour = new Color(1, 1, 1, 1);
         m_charTrigger = m_charMain.gameObject.GetComponent<TriggerBase>();
         m_selfTrigger = GetComponent<TriggerBase>();
         newFaceDirection = Vector3.zero;
@@ -294,10 +294,10 @@ public class LimboController :
                 StartCoroutine(WaitThenFadeToWhite());
                 break;
             case LimboSceneState.END: {
-                m_temp.a = (m_timeToFadeAway - m_fadeElapse)/m_timeToFadeAway;
-                m_rendLeftChar.renderer.material.color = m_temp;
-                m_rendRightChar.renderer.material.color = m_temp;
-                m_rendMainChar.renderer.material.color = m_temp;
+                m_fadeColour.a = (m_timeToFadeAway - m_fadeElapse)/m_timeToFadeAway;
+                m_rendLeftChar.renderer.material.color = m_fadeColour;
+                m_rendRightChar.renderer.material.color = m_fadeColour;
+                m_rendMainChar.renderer.material.color = m_fadeColour;
                 if(m_fadeElapse > m_timeToFadeAway) {
                     MainIdle();
                     m_bIsOver = true;
