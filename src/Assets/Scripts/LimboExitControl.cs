@@ -81,9 +81,9 @@ public class LimboExitControl : MonoBehaviour
 				}
 				else if(!m_bHasLeftNpcAppeared)
 				{
-					Vector3 tempVecLocalPos = m_charMoveLeft.transform.position;
-					tempVecLocalPos.z = m_charMoveMain.transform.position.z;
-					m_charMoveLeft.transform.position = tempVecLocalPos; 
+					Vector3 npcPos = m_charMoveLeft.transform.position;
+					npcPos.z = m_charMoveMain.transform.position.z;
+					m_charMoveLeft.transform.position = npcPos; 
 				}
 				// at the start, npcs should keep up
 				if(!m_bHasRightNpcAppeared && m_timeElapsed > m_timeBeforeRightNpcAppears)
@@ -93,9 +93,9 @@ public class LimboExitControl : MonoBehaviour
 				}
 				else if(!m_bHasRightNpcAppeared)
 				{
-					Vector3 tempVecLocalPos = m_charMoveRight.transform.position;
-					tempVecLocalPos.z = m_charMoveMain.transform.position.z;
-					m_charMoveRight.transform.position = tempVecLocalPos; 
+					Vector3 npcPos = m_charMoveRight.transform.position;
+					npcPos.z = m_charMoveMain.transform.position.z;
+					m_charMoveRight.transform.position = npcPos; 
 				}
 				
 				if(m_bHasLeftNpcAppeared && Vector3.Distance(m_charMoveLeft.transform.position, m_charMoveMain.transform.position) > m_npcMinDistFromMainChar)
