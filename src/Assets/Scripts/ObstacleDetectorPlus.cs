@@ -22,10 +22,10 @@ public class ObstacleDetectorPlus : ObstacleDetector {
 			m_inColliderCount++;
 			
 			// if a phaseable, tracks for phaseable off/on and adjust collider count accordingly
-			PropertyPhaseable pp = c.GetComponent<PropertyPhaseable>() as PropertyPhaseable;
-			if(pp != null)
+			PropertyPhaseable phaseable = c.GetComponent<PropertyPhaseable>() as PropertyPhaseable;
+			if(phaseable != null)
 			{
-				StartCoroutine(TrackPhaseable(pp));
+				StartCoroutine(TrackPhaseable(phaseable));
 			}
 		}
 	}
