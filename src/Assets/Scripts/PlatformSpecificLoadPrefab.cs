@@ -11,19 +11,19 @@ public class PlatformSpecificLoadPrefab : MonoBehaviour {
 	
 	void Awake ()
 	{
-		string resourceFolder = "Exclusive ";
+		string resourcePath = "Exclusive ";
 		// if using a controller
 		if(MgrInput.Instance.IsUsingController)
 		{
-			resourceFolder += "Standalone/" + m_xbox;
+			resourcePath += "Standalone/" + m_xbox;
 		}
 		// else if using a keyboard + mouse combo
 		else
 		{
-			resourceFolder += "Standalone/" + m_keyboard;
+			resourcePath += "Standalone/" + m_keyboard;
 		}
 		
-		GameObject resource = Resources.Load(resourceFolder) as GameObject;
+		GameObject resource = Resources.Load(resourcePath) as GameObject;
 		
 		m_instantiatedObj = Instantiate(resource) as GameObject;
 		m_instantiatedObj.name = resource.name;
