@@ -98,10 +98,10 @@ public class PropertyPhaseable : MonoBehaviour {
 				if(!lhfp.light.enabled)			continue;											// skip if disabled
 				if(Vector3.Distance(m_minShadowPtMid, lhfp.transform.position) >= lhfp.LightRange) 	continue;	// do not count when too far 
 				
-				Vector3 tmpVec = lhfp.transform.forward;
-				Vector3 tmpVec2 = (m_minShadowPtMid - lhfp.transform.position).normalized;
+				Vector3 lightForward = lhfp.transform.forward;
+				Vector3 toMinShadowPtMid = (m_minShadowPtMid - lhfp.transform.position).normalized;
 				
-				if(Vector3.Dot(tmpVec,tmpVec2) <= lhfp.LightCosAngle) 													continue;	// do not count when lights don't hit
+				if(Vector3.Dot(lightForward,toMinShadowPtMid) <= lhfp.LightCosAngle) 													continue;	// do not count when lights don't hit
 				
 				RaycastHit hitInfoMid;
 				RaycastHit hitInfoLeft;
