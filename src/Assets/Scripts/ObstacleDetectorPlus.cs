@@ -22,7 +22,7 @@ public class ObstacleDetectorPlus : ObstacleDetector {
 			m_inColliderCount++;
 			
 			// if a phaseable, tracks for phaseable off/on and adjust collider count accordingly
-			PropertyPhaseable phaseable = c.GetComponent<PropertyPhaseable>() as PropertyPhaseable;
+			PropertyPhaseable phaseable = c.GetComponent<PropertyPhaseable>();
 			if(phaseable != null)
 			{
 				StartCoroutine(TrackPhaseable(phaseable));
