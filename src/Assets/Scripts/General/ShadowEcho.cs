@@ -76,7 +76,7 @@ public class ShadowEcho : MonoBehaviour
 		m_bIsAddedToMgr = false;
 		
 		// backup initial prefab properties
-		if ((bool)m_selectionFlash)
+		if (m_selectionFlash)
 		{
 			m_initialFlashSpeed = m_selectionFlash.speed;
 			m_initialFlashTexture = m_selectionFlash.renderer.material.GetTexture(SHADER_FIELD_FLASHING_TEXTURE);
@@ -452,7 +452,7 @@ public class ShadowEcho : MonoBehaviour
 
 	public void SetUnselectedFlash()
 	{
-		if ((bool)m_selectionFlash)
+		if (m_selectionFlash)
 		{
 			m_selectionFlash.speed = m_initialFlashSpeed;
             m_selectionFlash.renderer.material.SetTexture(SHADER_FIELD_FLASHING_TEXTURE, m_initialFlashTexture);
@@ -464,7 +464,7 @@ public class ShadowEcho : MonoBehaviour
 	// Edit the glow colour for shadow echo object
 	public void SetSelectedFlash()
 	{
-		if ((bool)m_selectionFlash)
+		if (m_selectionFlash)
 		{
 			m_selectionFlash.speed = m_flashSpeed;
 			m_selectionFlash.renderer.material.SetTexture(SHADER_FIELD_FLASHING_TEXTURE, m_flashBlack);
