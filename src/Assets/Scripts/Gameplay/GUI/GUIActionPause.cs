@@ -21,7 +21,7 @@ public class GUIActionPause : GUIActionSettingsBase
 		m_menuOptionCtrl = GetComponent<GUIMenuOptionControl>();		
 		SetDefaultSelection();
 		
-		Messenger.Listen(typeof(MessageGameUnpause), new Messenger.ReceiveMessageDelegate(OnUnpause));
+		Messenger.Listen(typeof(MessageGameUnpause), OnUnpause);
 		Main.Instance.SetEnablePause(true);
 		
 		string pathHelpName = "Exclusive ";
@@ -60,7 +60,7 @@ public class GUIActionPause : GUIActionSettingsBase
 	
 	private void OnDestroy()
 	{
-		Messenger.Remove(typeof(MessageGameUnpause), new Messenger.ReceiveMessageDelegate(OnUnpause));
+		Messenger.Remove(typeof(MessageGameUnpause), OnUnpause);
 		
 		if(Main.Instance != null) // Avoid null exception on quiting game
 			Main.Instance.SetEnablePause(true);
