@@ -146,7 +146,7 @@ public static class PS4SavedGame
             gameData.ReadFromBuffer(data);
             MgrSave.SaveLevelProgress(gameData.levelProgress);
             MgrSave.SaveCheckPoint(gameData.lastLevel, gameData.lastCheckpoint, gameData.saveables);
-            MgrSave.SetLoopMode(gameData.isLoop > 0 ? true : false);
+            MgrSave.SetLoopMode(gameData.isLoop > 0);
             
             ReturnStatus = PS4SavedGame.Status.LoadSuccess;
 
