@@ -215,10 +215,10 @@ public class CharacterAnimation : MonoBehaviour
         if (pushable is PushableOnGrid)
         {
          
-            PushableOnGrid tempPushable = (PushableOnGrid)pushable;
+            PushableOnGrid gridPushable = (PushableOnGrid)pushable;
 
-            m_anim[ANIMATIONS[(int)State.Pulling]].speed = m_anim[ANIMATIONS[(int)State.Pulling]].length/tempPushable.TimePerGrid;
-            m_anim[ANIMATIONS[(int)State.Pushing]].speed = m_anim[ANIMATIONS[(int)State.Pushing]].length/tempPushable.TimePerGrid;
+            m_anim[ANIMATIONS[(int)State.Pulling]].speed = m_anim[ANIMATIONS[(int)State.Pulling]].length/gridPushable.TimePerGrid;
+            m_anim[ANIMATIONS[(int)State.Pushing]].speed = m_anim[ANIMATIONS[(int)State.Pushing]].length/gridPushable.TimePerGrid;
         }
 		while(pushable.CurrState != PushableBase.State.Idle)
 		{
@@ -284,8 +284,8 @@ public class CharacterAnimation : MonoBehaviour
 			m_animState = State.SwitchUD;
 			break;
 		case SwitchType.LeftRight:
-			SwitchAnimLeftRight tempSwitchAnim = (SwitchAnimLeftRight)switchAnim;
-			if (tempSwitchAnim.LRState == SwitchLRState.Left)
+			SwitchAnimLeftRight leftRightSwitch = (SwitchAnimLeftRight)switchAnim;
+			if (leftRightSwitch.LRState == SwitchLRState.Left)
 			{
 				m_animState = State.SwitchLR;
 			}
@@ -443,8 +443,8 @@ public class CharacterAnimation : MonoBehaviour
 
 	private void OnShadowEcho(Message msg)
 	{
-		MessageShadowEchoMode tempMsg = (MessageShadowEchoMode)msg;
-		if (tempMsg.shadowEchoMode)
+		MessageShadowEchoMode echoModeMsg = (MessageShadowEchoMode)msg;
+		if (echoModeMsg.shadowEchoMode)
 		{
 			StartCoroutine(ShadowEchoUpdate());
 		}
