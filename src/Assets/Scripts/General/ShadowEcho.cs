@@ -304,7 +304,7 @@ public class ShadowEcho : MonoBehaviour
 					m_shadowVert[vertIndex] = Math3D.ProjectPointOnPlane(Vector3.up, Vector3.zero, vImaginaryPoint);
 				}
 				// regardless, shadow has to be on the ground
-				m_shadowVert[vertIndex].y = 0.1f;	// above ground shadow
+				m_shadowVert[vertIndex].y = Settings.SHADOWMESH_HEIGHT;	// above ground shadow
 
 			}
 			else
