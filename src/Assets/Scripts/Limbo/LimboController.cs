@@ -98,7 +98,7 @@ public class LimboController :
             return;
         }
         switch(m_state) {
-            case (LimboSceneState.SEARCHING): {
+            case LimboSceneState.SEARCHING: {
                 if(m_charMainSearchElaspedTime > m_charMainTimeToSearch) {
                     m_state = LimboSceneState.JOINING;
                     iTween.MoveTo(m_leftBlocker, m_leftBlocker.transform.position + Vector3.back * 10,3);
