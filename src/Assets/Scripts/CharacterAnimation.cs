@@ -113,7 +113,7 @@ public class CharacterAnimation : MonoBehaviour
 		m_move = GetComponent<CharacterMove>();
 		m_charLH = GetComponent<CharacterLightHandler>();
 		m_anim = GetComponentInChildren<Animation>();
-		StartCoroutine(StartAnimLoopWithVariations(State.Idle,(QueueMode.PlayNow)));
+		StartCoroutine(StartAnimLoopWithVariations(State.Idle,QueueMode.PlayNow));
 	}
 	
 	// Update is called once per frame
@@ -180,7 +180,7 @@ public class CharacterAnimation : MonoBehaviour
 		switch(pushable.CurrState)
 		{
 			case PushableBase.State.LockingOn:
-				StartCoroutine(StartAnimLoopWithVariations(State.Walk,(QueueMode.PlayNow)));
+				StartCoroutine(StartAnimLoopWithVariations(State.Walk,QueueMode.PlayNow));
 				
 				while (pushable.CurrState == PushableBase.State.LockingOn)
 				{
@@ -322,7 +322,7 @@ public class CharacterAnimation : MonoBehaviour
 		}
 		m_animState = State.Idle;
 		StopAllCoroutines();
-		StartCoroutine(StartAnimLoopWithVariations(State.Idle,(QueueMode.PlayNow)));
+		StartCoroutine(StartAnimLoopWithVariations(State.Idle,QueueMode.PlayNow));
 	}
 	
 	public void StartOpenDoor(bool bIsInFront)
@@ -367,7 +367,7 @@ public class CharacterAnimation : MonoBehaviour
 		}
 		m_animState = State.Idle;
 		StopAllCoroutines();
-		StartCoroutine(StartAnimLoopWithVariations(State.Idle,(QueueMode.PlayNow)));
+		StartCoroutine(StartAnimLoopWithVariations(State.Idle,QueueMode.PlayNow));
 	}
 	
 	public void StartWheelTurn()
