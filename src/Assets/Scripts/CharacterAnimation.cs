@@ -113,7 +113,7 @@ public class CharacterAnimation : MonoBehaviour
 		m_move = GetComponent<CharacterMove>();
 		m_charLH = GetComponent<CharacterLightHandler>();
 		m_anim = GetComponentInChildren<Animation>();
-		StartCoroutine(StartAnimLoopWithVariations(State.Idle,(QueueMode.PlayNow)));
+		StartCoroutine(StartAnimLoopWithVariations(State.Idle,QueueMode.PlayNow));
 	}
 	
 	// Update is called once per frame
@@ -147,13 +147,13 @@ public class CharacterAnimation : MonoBehaviour
 		m_animState = State.Dying;
 		m_anim.CrossFadeQueued(ANIMATIONS[(int)State.Dying],m_crossfadeDuration,QueueMode.PlayNow,PlayMode.StopAll);
 
-        if (Physics.Raycast(collider.bounds.center, transform.forward, 1.0f, 1 << 8))
+        if (Physics.Raycast(collider.bounds.center, transform.forward, 1.0f, Settings.LAYERMASK_WORLD_ONLY))
         {
-            if (!Physics.Raycast(collider.bounds.center, transform.right, 1.0f, 1 << 8))
+            if (!Physics.Raycast(collider.bounds.center, transform.right, 1.0f, Settings.LAYERMASK_WORLD_ONLY))
             {
                 m_move.OverrideDirectionToFace(transform.right);
             }
-            else if (!Physics.Raycast(collider.bounds.center, -transform.right, 1.0f, 1 << 8))
+            else if (!Physics.Raycast(collider.bounds.center, -transform.right, 1.0f, Settings.LAYERMASK_WORLD_ONLY))
             {
                 m_move.OverrideDirectionToFace(-transform.right);
             }
@@ -180,7 +180,7 @@ public class CharacterAnimation : MonoBehaviour
 		switch(pushable.CurrState)
 		{
 			case PushableBase.State.LockingOn:
-				StartCoroutine(StartAnimLoopWithVariations(State.Walk,(QueueMode.PlayNow)));
+				StartCoroutine(StartAnimLoopWithVariations(State.Walk,QueueMode.PlayNow));
 				
 				while (pushable.CurrState == PushableBase.State.LockingOn)
 				{
@@ -215,10 +215,10 @@ public class CharacterAnimation : MonoBehaviour
         if (pushable is PushableOnGrid)
         {
          
-            PushableOnGrid tempPushable = (PushableOnGrid)pushable;
+            PushableOnGrid gridPushable = (PushableOnGrid)pushable;
 
-            m_anim[ANIMATIONS[(int)State.Pulling]].speed = m_anim[ANIMATIONS[(int)State.Pulling]].length/tempPushable.TimePerGrid;
-            m_anim[ANIMATIONS[(int)State.Pushing]].speed = m_anim[ANIMATIONS[(int)State.Pushing]].length/tempPushable.TimePerGrid;
+            m_anim[ANIMATIONS[(int)State.Pulling]].speed = m_anim[ANIMATIONS[(int)State.Pulling]].length/gridPushable.TimePerGrid;
+            m_anim[ANIMATIONS[(int)State.Pushing]].speed = m_anim[ANIMATIONS[(int)State.Pushing]].length/gridPushable.TimePerGrid;
         }
 		while(pushable.CurrState != PushableBase.State.Idle)
 		{
@@ -284,8 +284,8 @@ public class CharacterAnimation : MonoBehaviour
 			m_animState = State.SwitchUD;
 			break;
 		case SwitchType.LeftRight:
-			SwitchAnimLeftRight tempSwitchAnim = (SwitchAnimLeftRight)switchAnim;
-			if (tempSwitchAnim.LRState == SwitchLRState.Left)
+			SwitchAnimLeftRight leftRightSwitch = (SwitchAnimLeftRight)switchAnim;
+			if (leftRightSwitch.LRState == SwitchLRState.Left)
 			{
 				m_animState = State.SwitchLR;
 			}
@@ -322,7 +322,7 @@ public class CharacterAnimation : MonoBehaviour
 		}
 		m_animState = State.Idle;
 		StopAllCoroutines();
-		StartCoroutine(StartAnimLoopWithVariations(State.Idle,(QueueMode.PlayNow)));
+		StartCoroutine(StartAnimLoopWithVariations(State.Idle,QueueMode.PlayNow));
 	}
 	
 	public void StartOpenDoor(bool bIsInFront)
@@ -367,7 +367,7 @@ public class CharacterAnimation : MonoBehaviour
 		}
 		m_animState = State.Idle;
 		StopAllCoroutines();
-		StartCoroutine(StartAnimLoopWithVariations(State.Idle,(QueueMode.PlayNow)));
+		StartCoroutine(StartAnimLoopWithVariations(State.Idle,QueueMode.PlayNow));
 	}
 	
 	public void StartWheelTurn()
@@ -443,8 +443,8 @@ public class CharacterAnimation : MonoBehaviour
 
 	private void OnShadowEcho(Message msg)
 	{
-		MessageShadowEchoMode tempMsg = (MessageShadowEchoMode)msg;
-		if (tempMsg.shadowEchoMode)
+		MessageShadowEchoMode echoModeMsg = (MessageShadowEchoMode)msg;
+		if (echoModeMsg.shadowEchoMode)
 		{
 			StartCoroutine(ShadowEchoUpdate());
 		}

@@ -98,18 +98,18 @@ public class PropertyPhaseable : MonoBehaviour {
 				if(!lhfp.light.enabled)			continue;											// skip if disabled
 				if(Vector3.Distance(m_minShadowPtMid, lhfp.transform.position) >= lhfp.LightRange) 	continue;	// do not count when too far 
 				
-				Vector3 tmpVec = lhfp.transform.forward;
-				Vector3 tmpVec2 = (m_minShadowPtMid - lhfp.transform.position).normalized;
+				Vector3 lightForward = lhfp.transform.forward;
+				Vector3 toMinShadowPtMid = (m_minShadowPtMid - lhfp.transform.position).normalized;
 				
-				if(Vector3.Dot(tmpVec,tmpVec2) <= lhfp.LightCosAngle) 													continue;	// do not count when lights don't hit
+				if(Vector3.Dot(lightForward,toMinShadowPtMid) <= lhfp.LightCosAngle) 													continue;	// do not count when lights don't hit
 				
 				RaycastHit hitInfoMid;
 				RaycastHit hitInfoLeft;
 				RaycastHit hitInfoRight;
 				
-				if(Physics.Linecast(lhfp.transform.position,m_minShadowPtMid, out hitInfoMid, 256)
-				&& Physics.Linecast(lhfp.transform.position,m_minShadowPtLeft, out hitInfoLeft, 256)
-				&& Physics.Linecast(lhfp.transform.position,m_minShadowPtRight, out hitInfoRight, 256))
+				if(Physics.Linecast(lhfp.transform.position,m_minShadowPtMid, out hitInfoMid, Settings.LAYERMASK_WORLD_ONLY)
+				&& Physics.Linecast(lhfp.transform.position,m_minShadowPtLeft, out hitInfoLeft, Settings.LAYERMASK_WORLD_ONLY)
+				&& Physics.Linecast(lhfp.transform.position,m_minShadowPtRight, out hitInfoRight, Settings.LAYERMASK_WORLD_ONLY))
 				{
 					int lightBlockerHitCount = 0;
 					int raycastHitCount = 0;
@@ -228,9 +228,9 @@ public class PropertyPhaseable : MonoBehaviour {
 				RaycastHit hitInfoLeft;
 				RaycastHit hitInfoRight;
 				
-				if(Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtMid, out hitInfoMid, 256)
-				&& Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtLeft, out hitInfoLeft, 256)
-				&& Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtRight, out hitInfoRight, 256)
+				if(Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtMid, out hitInfoMid, Settings.LAYERMASK_WORLD_ONLY)
+				&& Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtLeft, out hitInfoLeft, Settings.LAYERMASK_WORLD_ONLY)
+				&& Physics.Linecast(msec.LightHitSource.transform.position,m_minShadowPtRight, out hitInfoRight, Settings.LAYERMASK_WORLD_ONLY)
 				&& (hitInfoMid.collider == msec.BlockingObject.collider)
 				&& (hitInfoLeft.collider == msec.BlockingObject.collider)
 				&& (hitInfoRight.collider == msec.BlockingObject.collider))

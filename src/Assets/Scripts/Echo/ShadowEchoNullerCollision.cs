@@ -16,13 +16,13 @@ public class ShadowEchoNullerCollision : MonoBehaviour
 	private void OnTriggerEnter(Collider other)
 	{
 		// if mesh collider && has parent
-		if (Utility.isObjectInLayer(other.gameObject, 1 << 8) && other.transform.parent != null)
+		if (Utility.isObjectInLayer(other.gameObject, Settings.LAYERMASK_WORLD_ONLY) && other.transform.parent != null)
 		{
-			ShadowEchoMesh gob = other.transform.parent.GetComponent<ShadowEchoMesh>();
-			if (gob != null)
+			ShadowEchoMesh echoMesh = other.transform.parent.GetComponent<ShadowEchoMesh>();
+			if (echoMesh != null)
 			{
-				gob.m_dissolve = true;
-				gob.renderer.castShadows = false;
+				echoMesh.m_dissolve = true;
+				echoMesh.renderer.castShadows = false;
 				// remove from mgr list
 				MgrShadowEcho.Instance.RemoveShadowEchoable(other.transform.parent.gameObject);
 				MgrShadowEcho.Instance.CleanUpEchoes();

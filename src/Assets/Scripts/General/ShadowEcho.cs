@@ -76,7 +76,7 @@ public class ShadowEcho : MonoBehaviour
 		m_bIsAddedToMgr = false;
 		
 		// backup initial prefab properties
-		if ((bool)m_selectionFlash)
+		if (m_selectionFlash)
 		{
 			m_initialFlashSpeed = m_selectionFlash.speed;
 			m_initialFlashTexture = m_selectionFlash.renderer.material.GetTexture(SHADER_FIELD_FLASHING_TEXTURE);
@@ -231,20 +231,20 @@ public class ShadowEcho : MonoBehaviour
 
 	private bool PointInLight(Vector3 position, Vector3 lightPosition, Vector3 lightDirection, float lightCosAngle, float lightRange)
 	{
-		Vector3 vector = (position - lightPosition).normalized;
+		Vector3 rayDirection = (position - lightPosition).normalized;
 		float rayLength = (position - lightPosition).magnitude;
 		if (rayLength > lightRange)
 		{
 			return false;
 		}
 
-		if (Vector3.Dot(lightDirection, vector) < lightCosAngle) // incorrect angle != affect by light
+		if (Vector3.Dot(lightDirection, rayDirection) < lightCosAngle) // incorrect angle != affect by light
 		{
 			return false;
 		}
 
 		RaycastHit hit;
-		if (Physics.Raycast(lightPosition, vector, out hit, rayLength, 256) &&
+		if (Physics.Raycast(lightPosition, rayDirection, out hit, rayLength, Settings.LAYERMASK_WORLD_ONLY) &&
 		    !hit.collider.transform.IsChildOf(transform) && hit.collider != collider)
 		{
 			return false;
@@ -304,7 +304,7 @@ public class ShadowEcho : MonoBehaviour
 					m_shadowVert[vertIndex] = Math3D.ProjectPointOnPlane(Vector3.up, Vector3.zero, vImaginaryPoint);
 				}
 				// regardless, shadow has to be on the ground
-				m_shadowVert[vertIndex].y = 0.1f;	// above ground shadow
+				m_shadowVert[vertIndex].y = Settings.SHADOWMESH_HEIGHT;	// above ground shadow
 
 			}
 			else
@@ -452,7 +452,7 @@ public class ShadowEcho : MonoBehaviour
 
 	public void SetUnselectedFlash()
 	{
-		if ((bool)m_selectionFlash)
+		if (m_selectionFlash)
 		{
 			m_selectionFlash.speed = m_initialFlashSpeed;
             m_selectionFlash.renderer.material.SetTexture(SHADER_FIELD_FLASHING_TEXTURE, m_initialFlashTexture);
@@ -464,7 +464,7 @@ public class ShadowEcho : MonoBehaviour
 	// Edit the glow colour for shadow echo object
 	public void SetSelectedFlash()
 	{
-		if ((bool)m_selectionFlash)
+		if (m_selectionFlash)
 		{
 			m_selectionFlash.speed = m_flashSpeed;
 			m_selectionFlash.renderer.material.SetTexture(SHADER_FIELD_FLASHING_TEXTURE, m_flashBlack);

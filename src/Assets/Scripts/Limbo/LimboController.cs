@@ -63,7 +63,7 @@ public class LimboController :
     private bool m_bIsMovingUp;
     private bool m_bIsWalking;
     private float m_fadeElapse;
-    private Color m_temp;
+    private Color m_fadeColour;
     private bool m_bIsOver;
     private bool m_bIsLeftHidden;
     private bool m_bIsRightHidden;
@@ -85,7 +85,7 @@ public class LimboController :
         m_charDead["waking up"].time = 0;
         m_charDead["waking up"].speed = 0;
         m_charDead.Play("waking up");
-        m_temp = new Color(1, 1, 1, 1);
+        m_fadeColour = new Color(1, 1, 1, 1);
         m_charTrigger = m_charMain.gameObject.GetComponent<TriggerBase>();
         m_selfTrigger = GetComponent<TriggerBase>();
         newFaceDirection = Vector3.zero;
@@ -98,7 +98,7 @@ public class LimboController :
             return;
         }
         switch(m_state) {
-            case (LimboSceneState.SEARCHING): {
+            case LimboSceneState.SEARCHING: {
                 if(m_charMainSearchElaspedTime > m_charMainTimeToSearch) {
                     m_state = LimboSceneState.JOINING;
                     iTween.MoveTo(m_leftBlocker, m_leftBlocker.transform.position + Vector3.back * 10,3);
@@ -117,7 +117,7 @@ public class LimboController :
                     newFaceDirection += Vector3.right;
                 }
                 if(newFaceDirection != Vector3.zero) {
-                    float angle = 57.29578f * Mathf.Atan(newFaceDirection.x / newFaceDirection.z);
+                    float angle = Mathf.Rad2Deg * Mathf.Atan(newFaceDirection.x / newFaceDirection.z);
                     if(newFaceDirection.z < 0) {
                         angle += 180;
                     }
@@ -185,7 +185,7 @@ public class LimboController :
                     newFaceDirection += Vector3.right;
                 }
                 if(newFaceDirection != Vector3.zero) {
-                    float angle = 57.29578f * Mathf.Atan(newFaceDirection.x / newFaceDirection.z);
+                    float angle = Mathf.Rad2Deg * Mathf.Atan(newFaceDirection.x / newFaceDirection.z);
                     if(newFaceDirection.z < 0) {
                         angle += 180;
                     }
@@ -294,10 +294,10 @@ public class LimboController :
                 StartCoroutine(WaitThenFadeToWhite());
                 break;
             case LimboSceneState.END: {
-                m_temp.a = (m_timeToFadeAway - m_fadeElapse)/m_timeToFadeAway;
-                m_rendLeftChar.renderer.material.color = m_temp;
-                m_rendRightChar.renderer.material.color = m_temp;
-                m_rendMainChar.renderer.material.color = m_temp;
+                m_fadeColour.a = (m_timeToFadeAway - m_fadeElapse)/m_timeToFadeAway;
+                m_rendLeftChar.renderer.material.color = m_fadeColour;
+                m_rendRightChar.renderer.material.color = m_fadeColour;
+                m_rendMainChar.renderer.material.color = m_fadeColour;
                 if(m_fadeElapse > m_timeToFadeAway) {
                     MainIdle();
                     m_bIsOver = true;

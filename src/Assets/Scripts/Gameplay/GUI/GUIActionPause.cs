@@ -21,7 +21,7 @@ public class GUIActionPause : GUIActionSettingsBase
 		m_menuOptionCtrl = GetComponent<GUIMenuOptionControl>();		
 		SetDefaultSelection();
 		
-		Messenger.Listen(typeof(MessageGameUnpause), new Messenger.ReceiveMessageDelegate(OnUnpause));
+		Messenger.Listen(typeof(MessageGameUnpause), OnUnpause);
 		Main.Instance.SetEnablePause(true);
 		
 		string pathHelpName = "Exclusive ";
@@ -33,10 +33,10 @@ public class GUIActionPause : GUIActionSettingsBase
 		{
 			pathHelpName += "Standalone/Help Keyboard";
 		}
-		GameObject go = Resources.Load<GameObject>(pathHelpName);
+		GameObject helpPrefab = Resources.Load<GameObject>(pathHelpName);
 		
-		m_help = Instantiate(go) as GameObject;
-		m_help.name = go.name;
+		m_help = Instantiate(helpPrefab) as GameObject;
+		m_help.name = helpPrefab.name;
 		m_help.transform.parent = m_body.transform;        
 		m_help.transform.localScale = Vector3.one;
 		m_help.transform.localPosition = m_helpInstantiateLocalPosOffset;  
@@ -60,7 +60,7 @@ public class GUIActionPause : GUIActionSettingsBase
 	
 	private void OnDestroy()
 	{
-		Messenger.Remove(typeof(MessageGameUnpause), new Messenger.ReceiveMessageDelegate(OnUnpause));
+		Messenger.Remove(typeof(MessageGameUnpause), OnUnpause);
 		
 		if(Main.Instance != null) // Avoid null exception on quiting game
 			Main.Instance.SetEnablePause(true);
