@@ -35,17 +35,17 @@ public class GUIScale : MonoBehaviour {
 		float aspect = (float)System.Math.Round(cam.aspect, 3);
 		
 		Vector3 scale = transform.localScale;
-		if (aspect == 1.778f) {
+		if (aspect == Settings.DEFAULT_ASPECT_RATIO) {
 			scale.x = m_original.x;
 			scale.z = m_original.y;
 		}
-		else if (aspect < 1.778f) {
-			scale.x = m_original.x*cam.aspect/1.778f;
-			scale.z = m_original.y*cam.aspect/1.778f;
+		else if (aspect < Settings.DEFAULT_ASPECT_RATIO) {
+			scale.x = m_original.x*cam.aspect/Settings.DEFAULT_ASPECT_RATIO;
+			scale.z = m_original.y*cam.aspect/Settings.DEFAULT_ASPECT_RATIO;
 		} 
 		else {
-			scale.x = m_original.x*1.778f/cam.aspect;
-			scale.z = m_original.y*1.778f/cam.aspect;
+			scale.x = m_original.x*Settings.DEFAULT_ASPECT_RATIO/cam.aspect;
+			scale.z = m_original.y*Settings.DEFAULT_ASPECT_RATIO/cam.aspect;
 		}
 		transform.localScale = scale;
 	}
