@@ -17,7 +17,7 @@ public class GrabberCarrier : MonoBehaviour
     /// <summary>
     /// Layer mask which determines what's under the carrier.
     /// </summary>
-    public LayerMask m_mask = 1 << 8;
+    public LayerMask m_mask = Settings.LAYERMASK_WORLD_ONLY;
 
     /// <summary>
     /// The associated GrabberMain object.
