@@ -8,7 +8,7 @@ public class ConveyorLoadInPoint : MonoBehaviour
 	private SystemConstants.CbNoParam m_cbOnUnload;
 	
 	public float m_minRange = 0.01f;
-	public LayerMask m_mask = (1 << 8);
+	public LayerMask m_mask = Settings.LAYERMASK_WORLD_ONLY;
 	
 	void OnTriggerStay(Collider other)
 	{
