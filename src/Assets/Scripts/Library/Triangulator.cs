@@ -33,10 +33,10 @@ public class Triangulator
 				V[v] = (n - 1) - v;
 		}
 
-		int j = n;
+		int vertsLeft = n;
 		int count = 2 * n; 
 		int nv = n-1;
-		for(int m = 0; j>2; )
+		for(int m = 0; vertsLeft>2; )
 		{
 			/* if we loop, it is probably a non-simple polygon */
 			if (0 >= (count--))
@@ -49,16 +49,16 @@ public class Triangulator
 			
 			/* three consecutive vertices in current polygon, <u,v,w> */
 			u = nv; 
-			if (j <= u) 
+			if (vertsLeft <= u) 
 				u = 0; /* previous */
 			nv = u + 1; 
-			if (j <= nv) 
+			if (vertsLeft <= nv) 
 				nv = 0; /* new v    */
 			w = nv + 1; 
-			if (j <= w) 
+			if (vertsLeft <= w) 
 				w = 0; /* next     */
 			
-			if (Snip(u,nv,w,j,V))
+			if (Snip(u,nv,w,vertsLeft,V))
 			{
 				int a, b, c, s, t;
 				/* true names of the vertices */
@@ -73,13 +73,13 @@ public class Triangulator
 
 				m++;
 				
-				for (s=nv, t=nv+1;t<j;s++,t++) 
+				for (s=nv, t=nv+1;t<vertsLeft;s++,t++) 
 					V[s] = V[t]; 
 
-				j--;
+				vertsLeft--;
 
 				// reset error detection counter
-				count = 2*j;	
+				count = 2*vertsLeft;	
 			}		
 
 		}
