@@ -170,11 +170,11 @@ public class MeshSimplifier
 		if(m_isSimplified)
 		{
 			m_simVertices = new Vector3[m_simpleVertIndices.Count];
-			int testCounter2 = 0;
+			int simVertIndex = 0;
 			foreach(int i in m_simpleVertIndices)
 			{
-				m_simVertices[testCounter2] = m_combinedVertices[i];
-				testCounter2 ++;
+				m_simVertices[simVertIndex] = m_combinedVertices[i];
+				simVertIndex ++;
 			}
 			Triangulator tr = new Triangulator(Vec3ToVec2(m_simVertices));
 			m_simTriangles = tr.Triangulate();
