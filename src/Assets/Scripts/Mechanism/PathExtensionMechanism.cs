@@ -233,8 +233,7 @@ public class PathExtensionMechanism : MonoBehaviour {
     
     m_state = ExtendState.Extending;
 
-    Quaternion rotateTarget = m_rotatingObject.transform.localRotation;
-    Vector3 rotationEuler = rotateTarget.eulerAngles;
+    Vector3 rotationEuler = m_rotatingObject.transform.localRotation.eulerAngles;
     rotationEuler.y = m_extendedAngle;
 
     iTween.Stop(m_rotatingObject);
@@ -265,8 +264,7 @@ public class PathExtensionMechanism : MonoBehaviour {
     
     m_state = ExtendState.Retracting;
 
-    Quaternion rotateTarget = m_rotatingObject.transform.localRotation;
-    Vector3 rotationEuler = rotateTarget.eulerAngles;
+    Vector3 rotationEuler = m_rotatingObject.transform.localRotation.eulerAngles;
     rotationEuler.y = m_retractedAngle;
 
     iTween.Stop(m_rotatingObject);
