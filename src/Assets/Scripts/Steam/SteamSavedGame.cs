@@ -26,7 +26,7 @@ public static class SteamSavedGame {
       
       byte[] buffer = data.WriteToBuffer();
       
-      bool saveSuccess = SteamRemoteStorage.FileWrite(MESSAGE_FILE_NAME, buffer, buffer.Length);
+      SteamRemoteStorage.FileWrite(MESSAGE_FILE_NAME, buffer, buffer.Length);
   }
   
   public static void Load()
@@ -49,8 +49,7 @@ public static class SteamSavedGame {
       
       if(read > 0)
       {
-	  	bool comparisonResult = MgrSave.CompareSaves(data.levelProgress, data.lastCheckpoint);
-	  	if(comparisonResult)
+	  	if(MgrSave.CompareSaves(data.levelProgress, data.lastCheckpoint))
 	  	{
 	      MgrSave.SaveLevelProgress(data.levelProgress);
 	      MgrSave.SaveCheckPoint(data.lastLevel, data.lastCheckpoint, data.saveables);
