@@ -36,21 +36,21 @@ public class Utility
 
 	public static void ResizeArray<T>(ref T[] array, T padValue, int size)
 	{
-		T[] newVerts = new T[size];
+		T[] resized = new T[size];
 
-		for(int i = 0; i < newVerts.Length; i++)
+		for(int i = 0; i < resized.Length; i++)
 		{
 			if(i < array.Length)
 			{
-				newVerts[i] = array[i];
+				resized[i] = array[i];
 			}
 			else
 			{
-				newVerts[i] = padValue;
+				resized[i] = padValue;
 			}
 		}
 
-		array = newVerts;
+		array = resized;
 	}
 
 	public static Vector3 GetRoundedGridPos(Vector3 worldPos)
