@@ -13,7 +13,7 @@ public class LightHitBase : MonoBehaviour {
 
 	// Use this for initialization
 	protected virtual void Start () {
-		m_hitMask = (1 << 8);
+		m_hitMask = Settings.LAYERMASK_WORLD_ONLY;
 		m_charSphereCollider = MgrCharacter.Instance.activeCharacter.GetComponent<SphereCollider>();
 		if (!(bool)m_charSphereCollider) {
 			Debug.LogError ("[LightOnCharacter] Character's SphereCollider not detected!");
