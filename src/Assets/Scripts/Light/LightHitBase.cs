@@ -15,7 +15,7 @@ public class LightHitBase : MonoBehaviour {
 	protected virtual void Start () {
 		m_hitMask = Settings.LAYERMASK_WORLD_ONLY;
 		m_charSphereCollider = MgrCharacter.Instance.activeCharacter.GetComponent<SphereCollider>();
-		if (!(bool)m_charSphereCollider) {
+		if (!m_charSphereCollider) {
 			Debug.LogError ("[LightOnCharacter] Character's SphereCollider not detected!");
 		}
 	}
