@@ -14,13 +14,13 @@ public class LightHitFromFloor : LightHitBase {
 
 	void OnTriggerStay(Collider other) {
 
-		if (Utility.isObjectInLayer (other.gameObject, 1 << 9)) {
+		if (Utility.isObjectInLayer (other.gameObject, Settings.LAYERMASK_CHARACTER_ONLY)) {
 			if (!m_bIgnoreEffect && m_floorLight.IsOn()) {
 
 				RaycastHit Hit;
 				Vector3 charCenter = other.transform.position + Vector3.up; // +Vector3.up for last known position issue
 
-				if (Physics.Linecast (charCenter, transform.position, out Hit, (1 << 8))) {
+				if (Physics.Linecast (charCenter, transform.position, out Hit, Settings.LAYERMASK_WORLD_ONLY)) {
 					if (Hit.collider == collider) {
 						CharacterInLight ();
 						Debug.DrawLine (charCenter, Hit.point, Color.red);
@@ -38,7 +38,7 @@ public class LightHitFromFloor : LightHitBase {
 		}
 	}
 	void OnTriggerExit(Collider other) {
-		if (Utility.isObjectInLayer (other.gameObject, 1 << 9)
+		if (Utility.isObjectInLayer (other.gameObject, Settings.LAYERMASK_CHARACTER_ONLY)
 		    && m_floorLight.IsOn()) {
 			CharacterInDark (LightOn.NONE);
 		}
