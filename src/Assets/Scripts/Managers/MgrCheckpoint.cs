@@ -170,13 +170,13 @@ public sealed class MgrCheckpoint : MonoBehaviour {
 				RestoreStringToMemento( MgrSave.GetSaveablesString() );
 			}
 
-			foreach (KeyValuePair<string, MementoBase> pairs in m_mementos) {
+			foreach (KeyValuePair<string, MementoBase> pair in m_mementos) {
 				SaveableFromCheckpoint saveable;
-				if (m_saveables.TryGetValue (pairs.Key, out saveable)) {
+				if (m_saveables.TryGetValue (pair.Key, out saveable)) {
 					GameObject gobToRestore = saveable.gameObject;
-					pairs.Value.RestoreGob (ref gobToRestore);
+					pair.Value.RestoreGob (ref gobToRestore);
 				} else {
-					Debug.LogError("[MgrCheckpoint] CANNOT FIND KEY: " + pairs.Key);
+					Debug.LogError("[MgrCheckpoint] CANNOT FIND KEY: " + pair.Key);
 				}
 			}
 		}
@@ -209,10 +209,10 @@ public sealed class MgrCheckpoint : MonoBehaviour {
 			string[] strKeyValuePair = item.Split( new char[] { DELIMITER_FIELD } );
 			string key = strKeyValuePair[0];
 			if( m_saveables.ContainsKey( key ) ) {
-				MementoBase newMements = MementoBase.CreateMemento(m_saveables[key].m_type, m_saveables[key].transform);
-				newMements.RestoreFromString( strKeyValuePair[1] );
+				MementoBase newMemento = MementoBase.CreateMemento(m_saveables[key].m_type, m_saveables[key].transform);
+				newMemento.RestoreFromString( strKeyValuePair[1] );
 				m_mementos.Remove(key);
-				m_mementos.Add(key, newMements);
+				m_mementos.Add(key, newMemento);
 			}
 			else {
 				Debug.LogError("[MgrCheckpoint] Failed restoring: " + key);
