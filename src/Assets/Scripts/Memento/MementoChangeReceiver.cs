@@ -5,8 +5,8 @@ public class MementoChangeReceiver : MementoBase
 {
 	public MementoChangeReceiver( Transform trans ) 
 	{
-		BhvrChangeReceiver[] reses = trans.GetComponents<BhvrChangeReceiver>();
-		foreach( BhvrChangeReceiver r in reses ) 
+		BhvrChangeReceiver[] receivers = trans.GetComponents<BhvrChangeReceiver>();
+		foreach( BhvrChangeReceiver r in receivers ) 
 		{
 			if( r.m_targetSender.receiverData.receivers[r.m_receiverIndexInSender].value == r.m_targetReceiver ) 
 			{
@@ -43,8 +43,8 @@ public class MementoChangeReceiver : MementoBase
 	public override void RestoreGob( ref GameObject gob )
 	{
 		TriggerBase trigger = gob.GetComponent<TriggerBase>();
-		BhvrChangeReceiver[] reses = gob.GetComponents<BhvrChangeReceiver>();
-		foreach( BhvrChangeReceiver r in reses ) 
+		BhvrChangeReceiver[] receivers = gob.GetComponents<BhvrChangeReceiver>();
+		foreach( BhvrChangeReceiver r in receivers ) 
 		{
 			if( m_bhvrsToRestore.Contains( r.m_id ) ) 
 			{
