@@ -14,8 +14,7 @@ public class MementoCrossroad : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = ((int)m_moveAxis).ToString();
-		return s;
+		return ((int)m_moveAxis).ToString();
 	}
 	
 	public override void RestoreFromString( string str )
