@@ -14,8 +14,7 @@ public class MementoDoor : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = ((int)m_doorState).ToString();
-		return s;
+		return ((int)m_doorState).ToString();
 	}
 	
 	public override void RestoreFromString( string str )
