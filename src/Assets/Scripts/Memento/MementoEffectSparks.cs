@@ -14,8 +14,7 @@ public class MementoEffectSparks : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = (m_bIsPlaying) ? "1" : "0";
-		return s;
+		return (m_bIsPlaying) ? "1" : "0";
 	}
 	
 	public override void RestoreFromString( string str )
