@@ -15,8 +15,7 @@ public class MementoGrabber : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_bIsAtOutput ? "1" : "0";
-		return s;
+		return m_bIsAtOutput ? "1" : "0";
 	}
 	
 	public override void RestoreFromString( string str )
