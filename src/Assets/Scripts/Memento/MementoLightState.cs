@@ -15,8 +15,7 @@ public class MementoLightState : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_bIsOn ? "1" : "0";
-		return s;
+		return m_bIsOn ? "1" : "0";
 	}
 	
 	public override void RestoreFromString( string str )
