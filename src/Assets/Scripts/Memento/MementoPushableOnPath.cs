@@ -15,8 +15,7 @@ public class MementoPushableOnPath : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_percentagePos.ToString();
-		return s;
+		return m_percentagePos.ToString();
 	}
 	
 	public override void RestoreFromString( string str )
