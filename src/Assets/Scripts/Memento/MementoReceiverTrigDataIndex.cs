@@ -15,8 +15,7 @@ public class MementoReceiverTrigDataIndex : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string outStr = m_index.ToString();
-		return outStr;
+		return m_index.ToString();
 	}
 	
 	public override void RestoreFromString( string str )
