@@ -16,8 +16,7 @@ public class MementoSender : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_bIsDisabled ? "1" : "0";
-		return s;
+		return m_bIsDisabled ? "1" : "0";
 	}
 	
 	public override void RestoreFromString( string str )
