@@ -24,8 +24,7 @@ public class MementoSwitchConnection : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = (m_bIsDisabled) ? "1" : "0";
-		return s;
+		return (m_bIsDisabled) ? "1" : "0";
 	}
 	
 	public override void RestoreFromString( string str )
