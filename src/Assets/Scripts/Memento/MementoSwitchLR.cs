@@ -14,8 +14,7 @@ public class MementoSwitchLR : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = ((int)m_state).ToString();
-		return s;
+		return ((int)m_state).ToString();
 	}
 	
 	public override void RestoreFromString( string str )
