@@ -14,8 +14,7 @@ public class MementoSwitchOnePressUsed : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_bIsUsed ? "1" : "0";
-		return s;
+		return m_bIsUsed ? "1" : "0";
 	}
 	
 	public override void RestoreFromString( string str )
