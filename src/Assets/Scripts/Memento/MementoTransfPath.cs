@@ -17,8 +17,7 @@ public class MementoTransfPath : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_percentage.ToString();
-		return s;
+		return m_percentage.ToString();
 	}
 	
 	public override void RestoreFromString( string str )
