@@ -17,8 +17,7 @@ public class MementoTransfPathPlus : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_percentage.ToString() + '|' + m_rotation.x.ToString() + '|' + m_rotation.y.ToString() + '|' + m_rotation.z.ToString();
-		return s;
+		return m_percentage.ToString() + '|' + m_rotation.x.ToString() + '|' + m_rotation.y.ToString() + '|' + m_rotation.z.ToString();
 	}
 	
 	public override void RestoreFromString( string str )
