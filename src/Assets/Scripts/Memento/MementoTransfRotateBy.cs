@@ -14,8 +14,7 @@ public class MementoTransfRotateBy : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_rotation.x.ToString() + '|' + m_rotation.y.ToString() + '|' + m_rotation.z.ToString();
-		return s;
+		return m_rotation.x.ToString() + '|' + m_rotation.y.ToString() + '|' + m_rotation.z.ToString();
 	}
 	
 	public override void RestoreFromString( string str )
