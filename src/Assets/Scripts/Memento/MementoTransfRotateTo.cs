@@ -17,9 +17,8 @@ public class MementoTransfRotateTo : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_rotation.x.ToString() + '|' + m_rotation.y.ToString() + '|' + m_rotation.z.ToString() + '|' 
+		return m_rotation.x.ToString() + '|' + m_rotation.y.ToString() + '|' + m_rotation.z.ToString() + '|' 
 			+ m_index.ToString() + '|' + m_increment.ToString();
-		return s;
 	}
 	
 	public override void RestoreFromString( string str )
