@@ -15,9 +15,8 @@ public class MementoTransform : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_position.x.ToString() + '|' + m_position.y.ToString() + '|' + m_position.z.ToString() + '|' 
+		return m_position.x.ToString() + '|' + m_position.y.ToString() + '|' + m_position.z.ToString() + '|' 
 			+ m_rotation.x.ToString() + '|' + m_rotation.y.ToString() + '|' + m_rotation.z.ToString();
-		return s;
 	}
 	
 	public override void RestoreFromString( string str )
