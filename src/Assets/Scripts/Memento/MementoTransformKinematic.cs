@@ -16,10 +16,9 @@ public class MementoTransformKinematic : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_position.x.ToString() + '|' + m_position.y.ToString() + '|' + m_position.z.ToString() + '|' 
+		return m_position.x.ToString() + '|' + m_position.y.ToString() + '|' + m_position.z.ToString() + '|' 
 			+ m_rotation.x.ToString() + '|' + m_rotation.y.ToString() + '|' + m_rotation.z.ToString() + '|' 
 			+ ( m_bIsKinematic ? "1" : "0" );
-		return s;
 	}
 	
 	public override void RestoreFromString( string str )
