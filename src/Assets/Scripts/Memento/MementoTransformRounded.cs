@@ -14,8 +14,7 @@ public class MementoTransformRounded : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = m_position.x.ToString() + '|' + m_position.y.ToString() + '|' + m_position.z.ToString();
-		return s;
+		return m_position.x.ToString() + '|' + m_position.y.ToString() + '|' + m_position.z.ToString();
 	}
 	
 	public override void RestoreFromString( string str )
