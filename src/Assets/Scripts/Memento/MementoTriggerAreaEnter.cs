@@ -16,8 +16,7 @@ public class MementoTriggerAreaEnter : MementoBase
 	
 	public override string SaveAsString()
 	{
-		string s = ((int)m_fireMode).ToString() + '|' + m_index.ToString();
-		return s;
+		return ((int)m_fireMode).ToString() + '|' + m_index.ToString();
 	}
 	
 	public override void RestoreFromString( string str )
