@@ -11,11 +11,11 @@ public class GUIMenuOptionControl : GUIScreen {
 	private bool m_bInputEnabled = true;
 
 	private void OnEnable () {
-		Messenger.Listen(typeof(MessageStartFadeout), new Messenger.ReceiveMessageDelegate(OnFadeOut));
+		Messenger.Listen(typeof(MessageStartFadeout), OnFadeOut);
 	}
 	
 	private void OnDisable () {
-		Messenger.Remove(typeof(MessageStartFadeout), new Messenger.ReceiveMessageDelegate(OnFadeOut));
+		Messenger.Remove(typeof(MessageStartFadeout), OnFadeOut);
 	}
 
 	public void ResetFirstLoadFlag() {

@@ -12,11 +12,11 @@ public class GUIScale : MonoBehaviour {
 	
 	private void OnEnable () {
 		UpdateScale();
-		Messenger.Listen(typeof(MessageRefreshGUI), new Messenger.ReceiveMessageDelegate(OnRefreshGUI));
+		Messenger.Listen(typeof(MessageRefreshGUI), OnRefreshGUI);
 	}
 	
 	private void OnDisable () {
-		Messenger.Remove(typeof(MessageRefreshGUI), new Messenger.ReceiveMessageDelegate(OnRefreshGUI));
+		Messenger.Remove(typeof(MessageRefreshGUI), OnRefreshGUI);
 	}
 	
 	private void OnRefreshGUI (Message m) {
