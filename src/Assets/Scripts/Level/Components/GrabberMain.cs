@@ -56,9 +56,9 @@ public class GrabberMain : MonoBehaviour {
 
 	private void Start () {
 		m_triggerBase = GetComponent<TriggerBase>();
-		m_triggerBase.AddFireCallBack (m_actionIdGrabAndGo, new TriggerBase.OnFireCallback (BeginGoSequence));
-		m_triggerBase.AddFireCallBack (m_actionIdGrabAndReturn, new TriggerBase.OnFireCallback (BeginReturnSequenceLoaded));
-		m_triggerBase.AddFireCallBack (m_actionIdLockedTry, new TriggerBase.OnFireCallback (BeginLockedTry));
+		m_triggerBase.AddFireCallBack (m_actionIdGrabAndGo, BeginGoSequence);
+		m_triggerBase.AddFireCallBack (m_actionIdGrabAndReturn, BeginReturnSequenceLoaded);
+		m_triggerBase.AddFireCallBack (m_actionIdLockedTry, BeginLockedTry);
 		m_triggerBaseAudio = m_audio.GetComponent<TriggerBase> ();
 		m_switchMain.m_bLocked = true;
 		m_switchCooldownBar = m_switchMain.GetComponentInChildren<SwitchCooldownBar> ();

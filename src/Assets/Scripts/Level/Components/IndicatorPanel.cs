@@ -24,11 +24,11 @@ public class IndicatorPanel : MonoBehaviour {
 		m_triggerBase = GetComponent<TriggerBase>();
 		if (m_triggerBase != null) {
 			if(m_showReadyId != string.Empty) {
-				m_triggerBase.AddFireCallBack(m_showReadyId, new TriggerBase.OnFireCallback(StartTweenToReady)); 
+				m_triggerBase.AddFireCallBack(m_showReadyId, StartTweenToReady); 
 			}
 
 			if(m_showNotReadyId != string.Empty) {
-				m_triggerBase.AddFireCallBack(m_showNotReadyId, new TriggerBase.OnFireCallback(StartTweenToNotReady));
+				m_triggerBase.AddFireCallBack(m_showNotReadyId, StartTweenToNotReady);
 			}
 			m_triggerAudioReady = new TriggerElement(m_audioReadyId);
 			m_triggerAudioNotReady = new TriggerElement(m_audioNotReadyId);
