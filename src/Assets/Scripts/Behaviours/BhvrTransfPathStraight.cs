@@ -27,7 +27,7 @@ public class BhvrTransfPathStraight : MonoBehaviour
 	void Start()
 	{
 		m_trigger = this.GetComponent<TriggerBase>();
-		m_trigger.AddFireCallBack(m_id,new TriggerBase.OnFireCallback(Move));
+		m_trigger.AddFireCallBack(m_id,Move);
 		
 		m_path = iTweenPath.GetPath(m_pathName);
 		

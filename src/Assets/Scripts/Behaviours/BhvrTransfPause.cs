@@ -10,7 +10,7 @@ public class BhvrTransfPause : MonoBehaviour
 	void Start()
 	{
 		m_trigger = this.GetComponent<TriggerBase>();
-		m_trigger.AddFireCallBack(m_id,new TriggerBase.OnFireCallback(Pause));
+		m_trigger.AddFireCallBack(m_id,Pause);
 	}
 	
 	void Pause()

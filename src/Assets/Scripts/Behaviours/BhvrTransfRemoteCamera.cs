@@ -17,7 +17,7 @@ public class BhvrTransfRemoteCamera : MonoBehaviour
 	void Start()
 	{
 		m_trigger = this.GetComponent<TriggerBase>();
-		m_trigger.AddFireCallBack(m_id,new TriggerBase.OnFireCallback(StartRemoteTransform));
+		m_trigger.AddFireCallBack(m_id,StartRemoteTransform);
 	}
 	
 	void StartRemoteTransform()

@@ -19,7 +19,7 @@ public class BhvrTransfRotateBy : MonoBehaviour
 	void Start ()
     {
 		m_trigger = this.GetComponent<TriggerBase>();
-		m_trigger.AddFireCallBack(m_id,new TriggerBase.OnFireCallback(Rotate));
+		m_trigger.AddFireCallBack(m_id,Rotate);
         // Store the value of game object's current rotation
 		m_startRotation = this.transform.rotation;
 	}

@@ -19,11 +19,11 @@ public class BhvrTransfRotateTo : MonoBehaviour
 		m_trigger = GetComponent<TriggerBase>();
 		if( m_runOnTriggerer )
 		{
-			m_trigger.AddFireWithTriggererCallBack(m_id, new TriggerBase.OnFireWithTriggererCallback(StartTransformOnTriggerer));
+			m_trigger.AddFireWithTriggererCallBack(m_id, StartTransformOnTriggerer);
 		}
 		else
 		{
-			m_trigger.AddFireCallBack(m_id,new TriggerBase.OnFireCallback(StartTransform));
+			m_trigger.AddFireCallBack(m_id,StartTransform);
 		}
 	}
 	

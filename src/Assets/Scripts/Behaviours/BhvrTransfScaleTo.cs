@@ -18,7 +18,7 @@ public class BhvrTransfScaleTo : MonoBehaviour
 	void Start()
 	{
 		m_trigger = this.GetComponent<TriggerBase>();
-		m_trigger.AddFireCallBack(m_id,new TriggerBase.OnFireCallback(StartTransform));
+		m_trigger.AddFireCallBack(m_id,StartTransform);
 	}
 	
 	public void StartTransform()

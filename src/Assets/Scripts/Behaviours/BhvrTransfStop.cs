@@ -14,7 +14,7 @@ public class BhvrTransfStop : MonoBehaviour
 	void Start()
 	{
 		m_trigger = this.GetComponent<TriggerBase>();
-		m_trigger.AddFireCallBack(m_id,new TriggerBase.OnFireCallback(Stop));
+		m_trigger.AddFireCallBack(m_id,Stop);
 	}
 	
 	void Stop()
