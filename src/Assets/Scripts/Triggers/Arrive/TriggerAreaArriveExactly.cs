@@ -9,7 +9,7 @@ using System.Collections;
 public class TriggerAreaArriveExactly : MonoBehaviour
 {
     // The layer our objects are on
-    public LayerMask m_mask = 256;
+    public LayerMask m_mask = Settings.LAYERMASK_WORLD_ONLY;
 
     public TriggerData m_triggerData;
     public float m_confirmationDuration = 0.0f;

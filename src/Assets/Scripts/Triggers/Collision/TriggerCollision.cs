@@ -7,7 +7,7 @@ using UnityEngine;
 public class TriggerCollision : MonoBehaviour
 {
     // The layer our trigger objects are on
-    public LayerMask m_mask = 256;
+    public LayerMask m_mask = Settings.LAYERMASK_WORLD_ONLY;
 
     public TriggerData m_triggerData;
 
