@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class PressurePlateMain : MonoBehaviour {
 	public float m_durationToActivate = 0.3f;
-	public LayerMask m_mask = 768;
+	public LayerMask m_mask = Settings.LAYERMASK_WORLD_ONLY | Settings.LAYERMASK_CHARACTER_ONLY;
 	private List<Collider> m_listCollider = new List<Collider>();
 	public string m_idStart = "senderStart";
 	public string m_idStop = "senderStop";

@@ -6,7 +6,7 @@ using UnityEngine;
 public class TriggerAreaObjectCount : MonoBehaviour
 {
     // The layer our trigger objects are on
-    public LayerMask m_mask = 768;
+    public LayerMask m_mask = Settings.LAYERMASK_WORLD_ONLY | Settings.LAYERMASK_CHARACTER_ONLY;
 
     public int m_count = 1;
     public TriggerData m_triggerData;
