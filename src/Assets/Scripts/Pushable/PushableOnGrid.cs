@@ -185,7 +185,7 @@ public class PushableOnGrid : PushableBase
 
 				float currDeltaTime = Time.deltaTime;
 				if (charLH.IsHurtByLight)
-					currDeltaTime *= .2f;
+					currDeltaTime *= Settings.MOVE_SCALE_DOWN_PENALTY;
 
 				timer += currDeltaTime;
 

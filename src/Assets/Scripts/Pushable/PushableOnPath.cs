@@ -194,7 +194,7 @@ public class PushableOnPath : PushableBase
 
 			float currDeltaTime = Time.deltaTime;
 			if (charLH.IsHurtByLight)
-				currDeltaTime *= .2f;
+				currDeltaTime *= Settings.MOVE_SCALE_DOWN_PENALTY;
 
 			if (m_state == State.Pushing)
 			{
