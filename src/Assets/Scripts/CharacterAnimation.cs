@@ -407,7 +407,7 @@ public class CharacterAnimation : MonoBehaviour
 			{
 				if (m_charLH.IsHurtByLight)
 				{
-					clonedAnim.speed = 0.2f;
+					clonedAnim.speed = Settings.MOVE_SCALE_DOWN_PENALTY;
 				}
 				else
 				{
@@ -418,7 +418,7 @@ public class CharacterAnimation : MonoBehaviour
 			float deltaTime = Time.deltaTime;
 			if (m_charLH.IsHurtByLight)
 			{
-				deltaTime *= 0.2f;
+				deltaTime *= Settings.MOVE_SCALE_DOWN_PENALTY;
 			}
 			ctr += deltaTime;
 			yield return null;

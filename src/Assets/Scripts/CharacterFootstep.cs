@@ -50,7 +50,7 @@ public class CharacterFootstep : MonoBehaviour
 		float deltaTime = Time.deltaTime;
 		if (m_charLH.IsHurtByLight)
 		{
-			deltaTime *= 0.2f;
+			deltaTime *= Settings.MOVE_SCALE_DOWN_PENALTY;
 		}
 		m_ctr += deltaTime;
 	}
