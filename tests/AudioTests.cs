@@ -322,12 +322,8 @@ public class AudioTests
 			});
 			level.StartLevel();
 			Assert.Equal(new Vector3(3f, 0f, 0f), ear.transform.position);
-			CharacterLightHandler lightHandler = level.Character.GetComponent<CharacterLightHandler>();
 			Assert.False(burn.Source.isPlaying);
-			Host.SetKeys(KeyCode.RightArrow);
-			while (!lightHandler.IsHurtByLight) {
-				Host.Step();
-			}
+			level.WalkRightUntilHurtByLight();
 			level.Run(1);
 			Assert.True(burn.Source.isPlaying);
 			level.Run(20, KeyCode.LeftArrow);

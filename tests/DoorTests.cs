@@ -131,11 +131,7 @@ public class DoorTests
 		using (LevelRun level = new LevelRun()) {
 			Host.Build(() => Door(new Vector3(6.8f, 0f, 2f)));
 			level.StartLevel();
-			CharacterLightHandler lightHandler = level.Character.GetComponent<CharacterLightHandler>();
-			Host.SetKeys(KeyCode.RightArrow);
-			while (!lightHandler.IsHurtByLight) {
-				Host.Step();
-			}
+			CharacterLightHandler lightHandler = level.WalkRightUntilHurtByLight();
 			level.Run(1, KeyCode.Space);
 			level.Run(90);
 			Assert.True(lightHandler.isDead);

@@ -57,6 +57,17 @@ public class LevelRun : IDisposable
 		Run(300);
 	}
 
+	// Walks the character right until the light hurts it; the arrow stays held.
+	public CharacterLightHandler WalkRightUntilHurtByLight()
+	{
+		CharacterLightHandler lightHandler = Character.GetComponent<CharacterLightHandler>();
+		Host.SetKeys(KeyCode.RightArrow);
+		while (!lightHandler.IsHurtByLight) {
+			Host.Step();
+		}
+		return lightHandler;
+	}
+
 	public void Dispose()
 	{
 		Host.Reset();

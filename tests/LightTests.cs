@@ -19,11 +19,7 @@ public class LightTests
 			level.StartLevel();
 			level.Record(typeof(MessageCharacterDies));
 			CharacterMove move = level.Character.GetComponent<CharacterMove>();
-			CharacterLightHandler lightHandler = level.Character.GetComponent<CharacterLightHandler>();
-			Host.SetKeys(KeyCode.RightArrow);
-			while (!lightHandler.IsHurtByLight) {
-				Host.Step();
-			}
+			CharacterLightHandler lightHandler = level.WalkRightUntilHurtByLight();
 			Assert.InRange(level.Character.transform.position.x, 6f, 7f);
 			Assert.Equal(0.2f * move.m_defaultMoveSpeed, move.CurrMoveSpeed, 3);
 			Host.Step(Mathf.RoundToInt(lightHandler.m_timeInLightBeforeDeath * 60) - 5);
@@ -55,11 +51,7 @@ public class LightTests
 		using (LevelRun level = new LevelRun()) {
 			level.StartLevel();
 			level.Record(typeof(MessageCharacterDies));
-			CharacterLightHandler lightHandler = level.Character.GetComponent<CharacterLightHandler>();
-			Host.SetKeys(KeyCode.RightArrow);
-			while (!lightHandler.IsHurtByLight) {
-				Host.Step();
-			}
+			CharacterLightHandler lightHandler = level.WalkRightUntilHurtByLight();
 			level.Run(20, KeyCode.LeftArrow);
 			level.Run(120);
 			Assert.False(lightHandler.IsHurtByLight);

@@ -386,15 +386,12 @@ public class TriggerTests
 			});
 			List<string> fired = Listen(hurt.GetComponent<TriggerBase>(), "hurt");
 			level.StartLevel();
-			CharacterLightHandler lightHandler = level.Character.GetComponent<CharacterLightHandler>();
 			Host.SetKeys(KeyCode.RightArrow);
 			while (level.Character.transform.position.x < 5.5f) {
 				Host.Step();
 			}
 			Assert.Empty(fired);
-			while (!lightHandler.IsHurtByLight) {
-				Host.Step();
-			}
+			level.WalkRightUntilHurtByLight();
 			Host.Step();
 			Assert.Equal(new[] { "hurt" }, fired);
 			Assert.Empty(Host.Exceptions);
