@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 [RequireComponent(typeof(BhvrAudio))]
 [RequireComponent(typeof(CharacterMove))]
@@ -86,10 +87,7 @@ public class CharacterFootstep : MonoBehaviour
 		if(m_dictCurrZones.Count > 0 && m_bhvrAudio.m_cue == exitZoneCue)
 		{
 			// back to a zone the character is still in
-			foreach(AudioCue zoneCue in m_dictZoneCues.Values)
-			{
-				m_bhvrAudio.m_cue = zoneCue;
-			}
+			m_bhvrAudio.m_cue = m_dictZoneCues.Values.Last();
 		}
 		if(m_dictCurrZones.Count == 0)
 		{
